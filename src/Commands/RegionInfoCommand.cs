@@ -1,0 +1,38 @@
+using System;
+using libsecondlife;
+
+namespace RenriVex.Commands
+{
+    public class RegionInfoCommand : Command
+    {
+        public RegionInfoCommand(BotCore Bot)
+        {
+            Name = "regioninfo";
+            Description = "shows the info of the given region, can also show info about the current region if no name is given. \"usage: /regioninfo [name]\"";
+            Category = CommandCategory.Info;
+        }
+
+        public override string Execute(CommunicationInfo comminf, string[] args)
+        {
+            // With only the command word, the current sim name is used as the region.
+            if (args.Length == 1)
+            {
+                args = new string[] { args[0], Bot.Network.CurrentSim.Name };
+            }
+            string net = "";
+            // Arguments after the command are joined with single spaces, so region names can
+            // contain spaces.
+            for (int i = 1; i < args.Length; i++)
+			{
+                net = net + args[i] + " ";
+			}
+            net = net.Trim();
+            GridRegion h;
+            // The result of the lookup is ignored; h is printed whether or not the region was
+            // found.
+            Bot.Grid.GetGridRegion(net, GridLayerType.Objects, out h);
+            Bot.CommandReply(comminf, h.ToString().Trim('\r'));
+            return "regioninfo";
+        }
+    }
+}

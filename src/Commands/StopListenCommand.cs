@@ -1,0 +1,50 @@
+using libsecondlife;
+using System.Collections.Generic;
+
+namespace RenriVex.Commands
+{
+    /// <summary>
+    /// Removes every chat listener tied to the caller's session or messenger session.
+    /// </summary>
+    public class StopListenCommand : Command
+    {
+        public StopListenCommand(BotCore Bot)
+        {
+            Name = "stoplisten";
+            Description = "stops listening on local chat";
+            Category = CommandCategory.Communication;
+        }
+
+        public override string Execute(CommunicationInfo comminf, string[] args)
+        {
+            var alfound = false;
+            var allist = new List<SLChatListener>();
+            // Matches are gathered first and removed after the scan, because removing during
+            // foreach would invalidate the enumerator.
+            lock (Bot.SLChatListeners){
+                foreach(SLChatListener lis in Bot.SLChatListeners){
+                    // Non-short-circuit OR: a match on either key is enough, so several listeners
+                    // can be dropped at once.
+                    if (comminf.sessionkey == lis.sessionkey | comminf.msnsessionkey == lis.msnsessionkey)
+                    {
+                        allist.Add(lis);
+                        alfound = true;
+                    }
+                }
+                if (alfound)
+                {
+                    for(var i = 0; i < allist.Count; i++)
+                    {
+                        Bot.SLChatListeners.Remove(allist[i]);
+                    }
+                    Bot.CommandReply(comminf,"listening stopped.");
+                }
+                else
+                {
+                    Bot.CommandReply(comminf,"couldn't find a listener, you should use /listen to add one.");
+                }
+            }
+            return "listen";
+        }
+    }
+}

@@ -1,0 +1,359 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using System.Drawing;
+using libsecondlife;
+using libsecondlife.TestClient;
+using System.ComponentModel;
+
+namespace RenriVex.Tabs.Communication
+{
+    public partial class CommunicationTab : UserControl
+    {
+        #region objects
+
+        private IContainer components = null;
+
+        public frmSLBOT BotFrm = null;
+
+        //current communicationobject. either local chat or an IM session
+        private CommunicationObject curCommObject = null;
+
+        //panel. shows a list of friends that u can click if u want an IM session with em
+        private CommunicationFriends CommunicationFriendsObject = null;
+
+        //Local Chat
+        private CommunicationObject LocalChat = null;
+
+        //IM Sessions list
+        private Dictionary<LLUUID, CommunicationObject> IMSessions = new Dictionary<LLUUID, CommunicationObject>();
+
+        #endregion objects
+
+        #region Constructor
+
+        public CommunicationTab(frmSLBOT botform)
+        {
+            BotFrm = botform;
+            CommunicationFriendsObject = new CommunicationFriends(this);
+            LocalChat = new CommunicationObject(BotFrm.Bot);
+
+            InitializeComponent();
+
+            //start screen is friendlist
+            SetCurrentPanel(CommunicationFriendsObject);
+
+        }
+
+        #endregion Constructor
+
+        #region IM stuff
+
+        public Dictionary<LLUUID, CommunicationObject> GetIMObjects()
+        {
+            return IMSessions;
+        }
+
+        public CommunicationObject GetIMSession(LLUUID Session, LLUUID ReceiverID, string ReceiverName)
+        {
+            CommunicationObject ret = null;
+
+            //finding exist IM session
+            if (IMSessions.ContainsKey(Session))
+            {
+                ret = IMSessions[Session];
+            }
+            else //making new one
+            {
+                CommunicationObject Obj = new CommunicationObject(BotFrm.Bot, ReceiverID, Session);
+                IMSessions.Add(Session, Obj);
+
+                ((CommunicationIMPanel)Obj.panel).OnClose += new CommunicationIMPanel.Close(CommunicationTab_OnClose);
+
+                ToolStripButton newButton = new ToolStripButton("[IM] " + ReceiverName);
+                newButton.Click += new EventHandler(IMWindowButton_Click);
+                newButton.Tag = Session;
+
+                this.toolStrip1.Items.Add(newButton);
+
+                ret = Obj;
+            }
+
+            return ret;
+        }
+
+        public void FocusIMWindow(LLUUID Session)
+        {
+            foreach (ToolStripItem obj in toolStrip1.Items)
+            {
+                if (obj.Tag is LLUUID && (LLUUID)obj.Tag == Session)
+                {
+                    if (obj is ToolStripButton)
+                    {
+                        ToolStripButton button = (ToolStripButton)obj;
+                        button.PerformClick();
+                    }
+                }
+            }
+        }
+
+        public void IncommingMessageFlash(LLUUID Session)
+        {
+            foreach (ToolStripItem obj in toolStrip1.Items)
+            {
+                if (obj.Tag is LLUUID && (LLUUID)obj.Tag == Session)
+                {
+                    obj.ForeColor = Color.Red;
+                }
+            }
+        }
+        
+        public void IMWindowButtonChecked(LLUUID Session, bool check)
+        {
+            foreach (ToolStripItem obj in toolStrip1.Items)
+            {
+                if (obj.Tag is LLUUID && (LLUUID)obj.Tag == Session)
+                {
+                    if (obj is ToolStripButton)
+                    {
+                        ToolStripButton button = (ToolStripButton)obj;
+                        button.CheckState = (check ? CheckState.Checked : CheckState.Unchecked);
+                    }
+                }
+            }
+        }
+
+        public void RemoveMessageFlash(LLUUID Session)
+        {
+            foreach (ToolStripItem obj in toolStrip1.Items)
+            {
+                if (obj.Tag is LLUUID && (LLUUID)obj.Tag == Session)
+                {
+                    obj.ForeColor = Color.Black;
+                }
+            }
+        }
+
+        void CommunicationTab_OnClose(LLUUID session)
+        {
+            ToolStripItem BTN = null;
+            int ind = 0;
+
+            foreach (ToolStripItem obj in toolStrip1.Items)
+            {
+                if (obj.Tag is LLUUID)
+                {
+                    if ((LLUUID)obj.Tag == session)
+                    {
+                        BTN = obj;
+                        ind = toolStrip1.Items.IndexOf(obj);
+                    }
+                }
+            }
+
+            if (BTN != null)
+            {
+                toolStrip1.Items.Remove(BTN);
+            }
+
+            if (curCommObject.panel is CommunicationIMPanel)
+                if (((CommunicationIMPanel)curCommObject.panel).SessionID == session)
+                {
+                    toolStrip1.Items[ind - 2].PerformClick();
+                }
+
+            if (IMSessions.ContainsKey(session))
+            {
+                IMSessions.Remove(session);
+            }
+        }
+
+        #endregion IM stuff
+
+        #region Event Handlers
+
+        //This method gets executed when a instant message has been recieved
+        public void IncommingInstantMessage(InstantMessage im)
+        {
+            CommunicationObject CommObj = GetIMSession(im.IMSessionID, im.FromAgentID, im.FromAgentName);
+
+            CommObj.IncommingMessage(im.FromAgentName, im.Message);
+            LLUUID CCOSessionID = (curCommObject == null ? LLUUID.Zero : curCommObject.sessionID);
+
+            if (CCOSessionID != CommObj.sessionID)
+            {
+                IncommingMessageFlash(CommObj.sessionID);
+            }
+        }
+
+        void IMWindowButton_Click(object sender, EventArgs e)
+        {
+            if (sender is ToolStripButton)
+            {
+                ToolStripButton button = (ToolStripButton)sender;
+                if (button.Tag is LLUUID)
+                {
+                    LLUUID ID = (LLUUID)button.Tag;
+                    if (IMSessions.ContainsKey(ID))
+                    {
+                        SetCurrentPanel(IMSessions[ID].panel);
+                    }
+                }
+            }
+        }
+
+        public void IncommingLocalChat(string[] data)
+        {
+            LocalChat.IncommingLocalChat(data[0], data[1], data[2]);
+
+            if (curCommObject != this.LocalChat)
+                this.tsbLocalChat.ForeColor = Color.Red;
+        }
+
+        #endregion Event Handlers
+
+        #region Change Panel
+
+        public void CallOnLogin()
+        {
+            CommunicationFriendsObject.CallOnLogin();
+        }
+
+        public void SetCurrentPanel(UserControl Panel)
+        {
+            UserControl CurrentPanel = null;
+
+            if (curCommObject != null)
+            {
+                CurrentPanel = curCommObject.panel;
+            }
+
+            if (Panel != CurrentPanel)
+            {
+                this.SuspendLayout();
+
+                foreach (ToolStripItem obj in toolStrip1.Items)
+                {
+                    if (obj is ToolStripButton)
+                    {
+                        ToolStripButton button = (ToolStripButton)obj;
+                        button.CheckState = CheckState.Unchecked;
+                    }
+                }
+
+                if (Panel == CommunicationFriendsObject)
+                {
+                    this.curCommObject = null;
+                    splitContainer1.Panel2Collapsed = true;
+
+                    tsbFriends.CheckState = CheckState.Indeterminate;
+                }
+                else if (Panel == LocalChat.panel)
+                {
+                    this.curCommObject = LocalChat;
+
+                    tsbLocalChat.CheckState = CheckState.Indeterminate;
+                }
+                else if (Panel is CommunicationIMPanel)
+                {
+                    CommunicationIMPanel imPanel = (CommunicationIMPanel)Panel;
+
+                    if (IMSessions.ContainsKey(imPanel.SessionID))
+                    {
+                        this.curCommObject = IMSessions[imPanel.SessionID];
+
+                        RemoveMessageFlash(imPanel.SessionID);
+                        IMWindowButtonChecked(imPanel.SessionID, true);
+                    }
+                    else
+                    {
+                        this.curCommObject = LocalChat;
+                        tsbLocalChat.CheckState = CheckState.Indeterminate;
+                    }
+                }
+                else
+                {
+                    throw new Exception("Unknown Panel Switch in CommunicationTab");
+                }
+
+                if (Panel != CommunicationFriendsObject)
+                    splitContainer1.Panel2Collapsed = false;
+
+                this.toolStripContainer1.ContentPanel.Controls.Clear();
+
+                if (curCommObject != null)
+                {
+                    this.toolStripContainer1.ContentPanel.Controls.Add(curCommObject.panel);
+                }
+                else
+                {
+                    this.toolStripContainer1.ContentPanel.Controls.Add(CommunicationFriendsObject);
+                }
+
+                this.ResumeLayout(false);
+            }
+        }
+
+        #endregion Change Panel
+
+        #region Send chat methods
+
+        //Send the current message of the current communication session
+        private void tbChatInput_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            if (e.KeyChar == '\r')
+            {
+                e.Handled = true;
+                SendLocalChat();
+            }
+        }
+
+        private void btnSendChat_Click(object sender, EventArgs e)
+        {
+            SendLocalChat();
+        }
+
+        #endregion Send chat methods
+
+        #region Some void methods that cant be left out
+        public void SendLocalChat()
+        {
+            if (curCommObject.panel is CommunicationChatPanel)
+            {
+                CommunicationChatPanel ChatPan = (CommunicationChatPanel)LocalChat.panel;
+
+                BotFrm.Bot.LocalChat(ChatPan.GetChannel(), tbChatInput.Text, ChatPan.GetChatType());
+            }
+            else if (curCommObject.panel is CommunicationIMPanel)
+            {
+                curCommObject.Message(tbChatInput.Text);
+            }
+
+            tbChatInput.Text = "";
+
+            tbChatInput.Focus();
+        }
+
+        private void CommunicationTab_Load(object sender, EventArgs e)
+        {
+            btnSendChat.Text = "Send";
+
+            this.tsbFriends.Text = "Friends";
+            this.tsbLocalChat.Text = "Local";
+        }
+        #endregion Some void methods that cant be left out
+
+        #region Dispose
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #endregion Dispose
+    }
+}
