@@ -9,7 +9,6 @@ using Professionalbot;
 using System.Timers;
 using System.Threading;
 using System.Xml;
-using System.Text.RegularExpressions;
 using System.Diagnostics;
 
 
@@ -28,13 +27,13 @@ namespace RenriVex
         public libsecondlife.InventoryTools InventoryTool;
 
         private const float UPDATE_INTERVAL = 5f;        
-        private const string PANDORA_URL = "http://www.pandorabots.com/pandora/talk-xml";
+        private static readonly string PANDORA_URL = System.Configuration.ConfigurationManager.AppSettings["PandoraUrl"] ?? "http://www.pandorabots.com/pandora/talk-xml";
 
         public delegate void SLBOTCallback(SLBOTEventType what, object data);
 
         public event SLBOTCallback OnBotEvent;
 
-        public Dictionary<Simulator, Dictionary<uint, Primitive>> SimPrims;
+        public Dictionary<Simulator, Dictionary<uint, Primitive>> SimPrims = new Dictionary<Simulator, Dictionary<uint, Primitive>>();
 
         public int regionX, regionY;
 
@@ -143,7 +142,7 @@ namespace RenriVex
                     }
                     if (forceresit)
                     {
-                        if (new LLUUID((ulong)Self.SittingOn) != sittarget && sittarget != LLUUID.Zero)
+                        if (SeatKey(Self.SittingOn) != sittarget && sittarget != LLUUID.Zero)
                         {
                             AvSit(sittarget, LLVector3.Zero);
                         }
@@ -377,6 +376,11 @@ namespace RenriVex
                     BotEvent(SLBOTEventType.LOGMSG, data);
                     break;
                 case NetworkEventType.OFFLINE:
+                    if (MSNConnection != null)
+                    {
+                        MSNConnection.Dispose();
+                        MSNConnection = null;
+                    }
                     BotEvent(SLBOTEventType.OFFLINE, data);
                     break;
                 case NetworkEventType.ONLINE:
@@ -389,6 +393,19 @@ namespace RenriVex
         {
             pandororabotid = botid;
             pandoraenabled = on;
+        }
+
+        /// <summary>
+        /// Opens the MSN bridge with the account, under the bot's name: MSN messages run commands
+        /// and the replies go back over MSN.
+        /// </summary>
+        public void ConnectMSN(string email, string password)
+        {
+            MSNConnection = new msnconnect(email, password, Self.FirstName + " " + Self.LastName);
+            MSNConnection.OnMessage += new MSNMessageEventHandler(delegate(string session, string message, string sender)
+            {
+                onIMRecievedMessage(CommunicationType.MSN, sender, message, LLUUID.Zero, LLUUID.Zero, session);
+            });
         }
 
         public void TurnOffBot()
@@ -813,7 +830,22 @@ namespace RenriVex
             return null;
         }
 
-        
+
+        /// <summary>
+        /// The key of the prim with this local id in the current region (a seat), or Zero.
+        /// </summary>
+        public LLUUID SeatKey(uint localID)
+        {
+            lock (SimPrims)
+            {
+                if (SimPrims.ContainsKey(Network.CurrentSim) && SimPrims[Network.CurrentSim].ContainsKey(localID))
+                {
+                    return SimPrims[Network.CurrentSim][localID].ID;
+                }
+            }
+            return LLUUID.Zero;
+        }
+
         public LLVector3 GetSitLocation(LLUUID avatarKey)
         {
             // find the avatar
@@ -858,6 +890,10 @@ namespace RenriVex
                 {
                     Self.InstantMessage(userkey, message, sessionkey);
                 }
+            }
+            else if (comm == CommunicationType.UserInterface)
+            {
+                BotEvent(SLBOTEventType.LOGMSG, message);
             }
         }
 
@@ -1017,7 +1053,7 @@ namespace RenriVex
                         switch (w.action)
                         {
                             case PeopleFindAction.BotOwner:
-                                if (w.parameters[0] != null)
+                                if (w.parameters != null)
                                 {
                                     if (w.parameters[0] == "nomsg")
                                     {
@@ -1153,36 +1189,36 @@ namespace RenriVex
             // and report the rest upwards
 
             
-            string chattype = Constants.DIALOG.CHAT_NORMAL;
+            string chattype = LanguageStrings.ChatSay;
             switch (type)
             {
                 case ChatType.Whisper:
-                    chattype = Constants.DIALOG.CHAT_WHISPER;
+                    chattype = LanguageStrings.ChatWhisper;
                     break;
                 case ChatType.Normal:
-                    chattype = Constants.DIALOG.CHAT_NORMAL;
+                    chattype = LanguageStrings.ChatSay;
                     break;
                 case ChatType.Shout:
-                    chattype = Constants.DIALOG.CHAT_SHOUT;
+                    chattype = LanguageStrings.ChatShout;
                     break;
                 case ChatType.Debug:
-                    chattype = Constants.DIALOG.CHAT_DEBUG;
+                    chattype = LanguageStrings.ChatDebugText;
                     break;
             }
-            string srctype = Constants.DIALOG.SPEAKBY_UNKNOWN;
+            string srctype = LanguageStrings.ChatSourceUnknown;
             switch (sourceType)
             {
                 case ChatSourceType.Agent:
-                    srctype = Constants.DIALOG.SPEAKBY_AVATAR;
+                    srctype = LanguageStrings.ChatSourceAgent;
                     break;
                 case ChatSourceType.Object:
-                    srctype = Constants.DIALOG.SPEAKBY_OBJECT;
+                    srctype = LanguageStrings.ChatSourceObject;
                     break;
                 case ChatSourceType.System:
-                    srctype = Constants.DIALOG.SPEAKBY_SYSTEM;
+                    srctype = LanguageStrings.ChatSourceSystem;
                     break;
                 default:
-                    srctype = Constants.DIALOG.SPEAKBY_UNKNOWN;
+                    srctype = LanguageStrings.ChatSourceUnknown;
                     break;
             }
             OnBotEvent(SLBOTEventType.IMRECVCHAT, new string[] { "(" + srctype + ") " + fromName, chattype, message });
@@ -1290,20 +1326,20 @@ namespace RenriVex
                 }
                 if (l.active)
                 {
-                    string modtype = Constants.DIALOG.CHAT_NORMAL;
+                    string modtype = LanguageStrings.ChatSay;
                     switch (type)
                     {
                         case ChatType.Whisper:
-                            modtype = Constants.DIALOG.CHAT_WHISPER;
+                            modtype = LanguageStrings.ChatWhisper;
                             break;
                         case ChatType.Normal:
-                            modtype = Constants.DIALOG.CHAT_NORMAL;
+                            modtype = LanguageStrings.ChatSay;
                             break;
                         case ChatType.Shout:
-                            modtype = Constants.DIALOG.CHAT_SHOUT;
+                            modtype = LanguageStrings.ChatShout;
                             break;
                         case ChatType.Debug:
-                            modtype = Constants.DIALOG.CHAT_DEBUG;
+                            modtype = LanguageStrings.ChatDebugText;
                             break;
                     }
                     string modfromtype = "U";
@@ -1335,7 +1371,7 @@ namespace RenriVex
                         Self.Chat("", 0, ChatType.StartTyping);
                         message = message.Replace("&", "%26").Replace("?", "%3F").Replace("=", "%3D").Replace("!", "%21");
                         WebRequest wrGETURL;
-                        wrGETURL = WebRequest.Create("http://www.pandorabots.com/pandora/talk-xml?botid=" + pandororabotid + "&custid=" + id + "&input=" + message);
+                        wrGETURL = WebRequest.Create(PANDORA_URL + "?botid=" + pandororabotid + "&custid=" + id + "&input=" + message);
 
 
                         wrGETURL.Credentials = CredentialCache.DefaultCredentials;

@@ -314,9 +314,9 @@ namespace RenriVex
             set
             {
                 communicationenabled = value;
-                if (Program.Configuration.Loaded)
+                if (Program.rg.Loaded)
                 {
-                    Program.Configuration.Save();
+                    Program.rg.Save();
                 }
             }
         }

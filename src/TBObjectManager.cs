@@ -67,7 +67,7 @@ namespace RenriVex
                     Client.SitAfterPlace = 0;
                     Client.SitAfterUserID = 0;
                 }
-                LLUUID sitonID = new LLUUID(sittingOn);
+                LLUUID sitonID = Client.SeatKey(sittingOn);
                 // With forced re-sit on, any seat other than the sit target, including standing,
                 // triggers a new sit; nothing is logged on this path.
                 if (Client.forceresit)

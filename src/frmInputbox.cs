@@ -24,7 +24,7 @@ namespace RenriVex
         {
             // The box is prefilled with the current owner, so pressing OK without editing keeps
             // that owner.
-            tbBotOwnerChange.Text = ConfigRegistry.BotOwner;
+            tbBotOwnerChange.Text = Program.owner;
             this.Text = LanguageStrings.ChangeOwnerAllBots;
             lblTBDesc.Text = LanguageStrings.EnterFullNameOwnerHere;
             btnCancel.Text = LanguageStrings.Cancel;

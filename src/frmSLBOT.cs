@@ -182,6 +182,9 @@ namespace RenriVex
                     if (OnBotFormEvent != null)
                         OnBotFormEvent(this, BotFormEventType.LOGGEDOFF, BotConf.FirstName + " " + BotConf.LastName);
                 }
+                // The login panel was disabled by the login; another try or another bot can be
+                // picked now.
+                LoginPanel.Enabled = true;
                 // Puts back the offline title after any sign-out or failed sign-in.
                 this.Text = "Torneno' bot v0.705 " + Program.BuildDate;
             }
@@ -196,6 +199,10 @@ namespace RenriVex
                 // Looks up the owner only on a live connection. The lookup is silent and passes
                 // "nomsg", so signing in sends no message.
                 if (Bot.Network.Connected) Bot.FindPeople(BotConf.BotOwner, PeopleFindAction.BotOwner | PeopleFindAction.SilentFinding, new CommunicationInfo(CommunicationType.UserInterface), new string[] { "nomsg" });
+                // The MSN bridge opens for a bot with communication enabled, when an account is set.
+                string msnEmail = System.Configuration.ConfigurationManager.AppSettings["MsnEmail"];
+                if (BotConf.Communicationenabled && !String.IsNullOrEmpty(msnEmail) && Bot.MSNConnection == null)
+                    Bot.ConnectMSN(msnEmail, System.Configuration.ConfigurationManager.AppSettings["MsnPassword"]);
                 // The sign-in attempt ends here as well as on failure, so LoggingIn is false once
                 // the outcome is known.
                 LoggingIn = false;

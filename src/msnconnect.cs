@@ -13,6 +13,8 @@ using System.Security.Cryptography.X509Certificates;
 
 namespace RenriVex
 {
+    public delegate void MSNMessageEventHandler(string session, string message, string sender);
+
     /// <summary>
     /// Connects to the messaging server on a background thread. Connection state, the streams and
     /// the session list are static, so one live instance at a time is assumed. The last one
@@ -59,10 +61,10 @@ namespace RenriVex
         string MSNBOX_name = "";
         string MSNBOX_auth = "";
 
-        string msgr_host = "messenger.hotmail.com";
+        string msgr_host = System.Configuration.ConfigurationManager.AppSettings["MsnHost"] ?? "messenger.hotmail.com";
         string passport_auth = "";
 
-        int msgr_port = 1863;
+        int msgr_port = Convert.ToInt32(System.Configuration.ConfigurationManager.AppSettings["MsnPort"] ?? "1863");
         int listcounterold = 0;
         int listcounter = 0;
         /// <summary>

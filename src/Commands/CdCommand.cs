@@ -56,7 +56,7 @@ namespace RenriVex.Commands
                 else
                 {
                     string folder = BotCore.combineCmdArg(args);
-                    this.Bot.Inventory.RequestFolderContents(newdirID, this.Bot.Self.AgentID, true, true, InventorySortOrder.SystemFoldersToTop);
+                    this.Bot.Inventory.RequestFolderContents(this.Bot.curDirectoryID, this.Bot.Self.AgentID, true, true, InventorySortOrder.SystemFoldersToTop);
                     newdir = this.Bot.curDirectory + "/" + folder;
                     // Only contents already in the local store are searched. The first folder
                     // whose name matches exactly, with case, is used.
@@ -79,6 +79,7 @@ namespace RenriVex.Commands
                 }
                 else
                 {
+                    this.Bot.curDirectoryID = newdirID;
                     // This keeps the stored path starting with "/".
                     if (newdir.StartsWith("/"))
                     {

@@ -42,6 +42,10 @@ namespace RenriVex.Commands
                         libsecondlife.InventoryItem invo = (libsecondlife.InventoryItem)inv;
                         if(invo.Name.Trim().ToLower() == comminf.message.Substring(args[0].Length).Trim().ToLower())
                         {
+                            // rezzed beside the bot
+                            Bot.Inventory.RequestRezFromInventory(Bot.Network.CurrentSim, libsecondlife.LLQuaternion.Identity, Bot.Self.SimPosition + new libsecondlife.LLVector3(1, 0, 0), invo);
+                            Bot.CommandReply(comminf, "Rezzing " + invo.Name + ".");
+                            break;
                         }
                     }
                 }

@@ -25,7 +25,7 @@ namespace RenriVex.Commands
                         {
                             if (prim.ID == obj.Object)
                             {
-                                string reply = "The default texture of this prim is: " + prim.Textures.FaceTextures[0].TextureID.ToString();
+                                string reply = "The default texture of this prim is: " + prim.Textures.DefaultTexture.TextureID.ToString();
 
                                 for (int i = 0; i < prim.Textures.FaceTextures.Length; i++)
                                 {

@@ -193,7 +193,7 @@ namespace GhettoScript
 
         /// <summary>
         /// Returns false for an unknown alias. The lock covers only the lookup, so the alias body
-        /// runs without holding it.
+        /// runs without holding it. The args become $1..$n in the given identifiers.
         /// </summary>
         public bool CallAlias(object sender, string aliasName, string[] args, Dictionary<string,string> identifiers)
         {
@@ -203,6 +203,8 @@ namespace GhettoScript
                     return false;
             }
 
+            for (int i = 0; i < args.Length; i++)
+                identifiers["$" + (i + 1)] = args[i];
             this.ExecuteCommands(sender, aliases[aliasName].Lines, identifiers);
            
             return true;
@@ -585,13 +587,16 @@ namespace GhettoScript
                     if (words.Length < 3)
                         continue;
                     
-                    // "timer -r name" takes the entry out of the table.
+                    // "timer -r name" stops the timer and takes the entry out of the table.
                     if (words[1] == "-r")
                     {
                         lock (timers)
                         {
                             if (timers.ContainsKey(words[2]))
+                            {
+                                timers[words[2]].Change(System.Threading.Timeout.Infinite, 0, timers[words[2]].Command);
                                 timers.Remove(words[2]);
+                            }
                         }
                     }
                     else
@@ -636,6 +641,18 @@ namespace GhettoScript
         {
             string[] split;
             string[] space = new string[] { " " };
+            // The whole condition, and then each operand, is trimmed and loses one trailing ")"
+            // and one leading "(": "((a) || (b))" and "(a) || (b)" both work. Parentheses do not
+            // group.
+            words = words.Trim();
+            int len = words.Length - 1;
+
+            if (words.Substring(len, 1) == ")")
+                words = words.Substring(0, len);
+
+            if (words.Substring(0, 1) == "(")
+                words = words.Substring(1);
+
             // "||" is split first, so "&&" binds tighter: "a || b && c" means a || (b && c). Both
             // short-circuit.
             split = words.Split(new string[] { "||" }, StringSplitOptions.None);
@@ -662,16 +679,6 @@ namespace GhettoScript
 
                 return true;
             }
-
-            // Only one trailing ")" and one leading "(" are removed per operand; parentheses do
-            // not group.
-            int len = words.Length - 1;
-
-            if (words.Substring(len, 1) == ")")
-                words = words.Substring(0, len);
-
-            if (words.Substring(0, 1) == "(")
-                words = words.Substring(1);
 
             // Operators are tried in a fixed order. ">=" and "<=" come before ">" and "<" so that
             // "a >= b" is not split on ">".

@@ -85,7 +85,8 @@ namespace GhettoScript
                 {
                     if (scripts.ContainsKey(scriptName))
                         scripts.Remove(scriptName);
-                    LoadScript(scriptContents);
+                    System.IO.File.WriteAllText(scriptName, scriptContents);
+                    LoadScript(scriptName);
                 }
             });
             scriptEditor.OnScriptUnload += new OnScriptLoadDelegate(delegate(string scriptName) {

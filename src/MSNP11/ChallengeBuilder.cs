@@ -84,11 +84,11 @@ namespace MSNP11
 
             // The final values are byte-reversed again before they are put together.
             tHigh = (tHigh + Keys[1]) % 0x7FFFFFFF;
-            String tTHexString = ReHex(string.Format("{0:x}", tHigh));
+            String tTHexString = ReHex(string.Format("{0:x8}", tHigh));
             tHigh = Convert.ToInt64("0x" + (tTHexString), 16);
             
             tLow = (tLow + Keys[3]) % 0x7FFFFFFF;
-            String tLHexString = ReHex(String.Format("{0:x}", tLow));
+            String tLHexString = ReHex(String.Format("{0:x8}", tLow));
             tLow = Convert.ToInt64("0x" + (tLHexString), 16);
 
             // Xor High & Low
@@ -96,7 +96,7 @@ namespace MSNP11
 
             String tMD5String = String.Empty;
             // Both 16-digit halves of the digest are XORed with the same mask and then joined.
-            tMD5String = String.Format("{0:x}", Convert.ToInt64(tAString.Substring(0, 16), 16) ^ tMask) + String.Format("{0:x}", Convert.ToInt64(tAString.Substring(16, 16), 16) ^ tMask);
+            tMD5String = String.Format("{0:x16}", Convert.ToInt64(tAString.Substring(0, 16), 16) ^ tMask) + String.Format("{0:x16}", Convert.ToInt64(tAString.Substring(16, 16), 16) ^ tMask);
 
             while (tMD5String.Length < 32)
             {

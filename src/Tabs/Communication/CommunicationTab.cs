@@ -159,7 +159,7 @@ namespace RenriVex.Tabs.Communication
             if (curCommObject.panel is CommunicationIMPanel)
                 if (((CommunicationIMPanel)curCommObject.panel).SessionID == session)
                 {
-                    toolStrip1.Items[ind - 2].PerformClick();
+                    tsbLocalChat.PerformClick();
                 }
 
             if (IMSessions.ContainsKey(session))

@@ -138,13 +138,12 @@ namespace RenriVex.Tabs.Inventory
 
         /// <summary>
         /// Does nothing unless ifol is the folder of the last clicked node. A folder that was
-        /// opened earlier never overwrites the current list. lastclickedTreeViewNode must be set
-        /// before this is called.
+        /// opened earlier never overwrites the current list, and before any click nothing is shown.
         /// </summary>
         public void ProcessReceivedFolder(InventoryFolder ifol)
         {
             
-            if (lastclickedTreeViewNode.Name == ifol.UUID.ToString())
+            if (lastclickedTreeViewNode != null && lastclickedTreeViewNode.Name == ifol.UUID.ToString())
             {
                 List<InventoryBase> uuidfolderstore = Bot.Inventory.Store.GetContents(ifol);
                 TreeNode sourceTreeNode = null;

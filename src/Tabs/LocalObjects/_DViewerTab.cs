@@ -144,6 +144,50 @@ namespace RenriVex.Tabs.LocalObjects
             Gl.glPopMatrix();
         }
         
+        // The six faces of the -1..1 cube drawn by drawAv (top, bottom, front, back, left, right),
+        // four corners each, and the texture corner of each.
+        private static readonly float[,] boxFaces = new float[,] {
+            { 1, 1, -1 }, { -1, 1, -1 }, { -1, 1, 1 }, { 1, 1, 1 },
+            { 1, -1, 1 }, { -1, -1, 1 }, { -1, -1, -1 }, { 1, -1, -1 },
+            { 1, 1, 1 }, { -1, 1, 1 }, { -1, -1, 1 }, { 1, -1, 1 },
+            { 1, -1, -1 }, { -1, -1, -1 }, { -1, 1, -1 }, { 1, 1, -1 },
+            { -1, 1, 1 }, { -1, 1, -1 }, { -1, -1, -1 }, { -1, -1, 1 },
+            { 1, 1, -1 }, { 1, 1, 1 }, { 1, -1, 1 }, { 1, -1, -1 } };
+        private static readonly float[,] boxTexCoords = new float[,] { { 1, 1 }, { 0, 1 }, { 0, 0 }, { 1, 0 } };
+
+        /// <summary>
+        /// Draws one prim as a box like drawAv, at its global position and rotation and scaled by
+        /// its size, each face with the texture and colour applyTextures gives it.
+        /// </summary>
+        private void renderPrim(Primitive prim)
+        {
+            Gl.glPushMatrix();
+            LLVector3 pos = Bot.Bot.GlobalPosition(prim);
+            Gl.glTranslatef(pos.X, pos.Y, pos.Z);
+            LLQuaternion rot = Bot.Bot.GlobalRotation(prim);
+            double angle = 2 * Math.Acos(Math.Max(-1.0, Math.Min(1.0, rot.W)));
+            double sin = Math.Sin(angle / 2);
+            if (sin > 0.0001)
+            {
+                Gl.glRotatef((float)(angle * 180 / Math.PI), (float)(rot.X / sin), (float)(rot.Y / sin), (float)(rot.Z / sin));
+            }
+            // The cube runs from -1 to 1, so half the size scales it to the prim.
+            Gl.glScalef(prim.Scale.X / 2, prim.Scale.Y / 2, prim.Scale.Z / 2);
+            for (uint face = 0; face < 6; face++)
+            {
+                applyTextures(face, prim.Textures);
+                Gl.glBegin(Gl.GL_QUADS);
+                for (int corner = 0; corner < 4; corner++)
+                {
+                    int v = (int)face * 4 + corner;
+                    Gl.glTexCoord2f(boxTexCoords[corner, 0], boxTexCoords[corner, 1]);
+                    Gl.glVertex3f(boxFaces[v, 0], boxFaces[v, 1], boxFaces[v, 2]);
+                }
+                Gl.glEnd();
+            }
+            Gl.glPopMatrix();
+        }
+
         /// <summary>
         /// Each colour channel is one byte of col: red in the low byte, then green, then blue,
         /// stored inverted (~), while alpha in the top byte is not inverted. For example 0xFF000000
@@ -406,11 +450,11 @@ namespace RenriVex.Tabs.LocalObjects
         }
 
         /// <summary>
-        /// Takes the button caption from Language so it follows the chosen UI language.
+        /// Takes the button caption from LanguageStrings so it follows the chosen UI language.
         /// </summary>
         private void loaded(object sender, EventArgs e)
         {
-            btnUpdate.Text = Language.Update;
+            btnUpdate.Text = LanguageStrings.Update;
         }
 
        

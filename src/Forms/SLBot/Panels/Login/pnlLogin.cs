@@ -94,8 +94,8 @@ namespace RenriVex.Forms.SLBot.Panels.Login
 
                 this.botform.BotConf.GridServer = cbGridServer.Text;
                 // Saved before login starts, so the entry is kept even if the login fails.
-                ConfigRegistry.rg.AddBot(this.botform.BotConf);
-                ConfigRegistry.rg.Save();
+                Program.rg.AddBot(this.botform.BotConf);
+                Program.rg.Save();
 
                 //start bot
                 botform.LoggingIn = true;

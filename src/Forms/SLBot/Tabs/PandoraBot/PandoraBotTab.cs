@@ -32,7 +32,7 @@ namespace RenriVex.Forms.SLBot.Tabs.PandoraBot
             // the config before the bot is switched over to it.
             this.BotID = tbPandoraBotID.Text.Trim();
             this.Bot.BotConf.PandoraID = this.BotID;
-            ConfigRegistry.rg.Save();
+            Program.rg.Save();
             this.Bot.Bot.setPandoraChat(this.cbPandoraEnabled.Checked, this.BotID);
         }
 
