@@ -99,8 +99,7 @@ namespace RenriVex
                     break;
                 case BotFormEventType.CLOSE:
                     connectedForms.Remove(who);
-                    BotForms.Remove(who);
-                    if (BotForms.Count == 0)
+                    if (BotForms.Remove(who) && BotForms.Count == 0)
                     {
                         tray.Visible = false;
                         Application.Exit();

@@ -28,12 +28,16 @@ namespace libsecondlife
         public event LoginCallback OnLogin;
 
         public bool Connected;
-        public Simulator CurrentSim;
+        // before the login and after a drop, a simulator that is not connected
+        public Simulator CurrentSim = new Simulator();
 
         internal readonly SecondLife Client;
         internal ObjectManager Objects;
         private readonly Dictionary<PacketType, List<PacketCallback>> callbacks = new Dictionary<PacketType, List<PacketCallback>>();
-        private readonly Queue<Action> inbox = new Queue<Action>();
+        private readonly Queue<KeyValuePair<DateTime, Action>> inbox = new Queue<KeyValuePair<DateTime, Action>>();
+        // how long an answer takes to arrive, as over a network: callers set up what they wait
+        // for right after they ask
+        private static readonly TimeSpan Latency = TimeSpan.FromMilliseconds(30);
 
         public NetworkManager(SecondLife client)
         {
@@ -138,7 +142,7 @@ namespace libsecondlife
         {
             lock (inbox)
             {
-                inbox.Enqueue(action);
+                inbox.Enqueue(new KeyValuePair<DateTime, Action>(DateTime.UtcNow + Latency, action));
                 Monitor.Pulse(inbox);
             }
         }
@@ -147,19 +151,19 @@ namespace libsecondlife
         {
             while (true)
             {
-                Action action;
+                KeyValuePair<DateTime, Action> next;
                 lock (inbox)
                 {
                     while (inbox.Count == 0)
                         Monitor.Wait(inbox);
-                    action = inbox.Dequeue();
+                    next = inbox.Dequeue();
                 }
-                // A little latency, as over a network: callers register what they wait for
-                // right after they ask.
-                Thread.Sleep(5);
+                TimeSpan wait = next.Key - DateTime.UtcNow;
+                if (wait > TimeSpan.Zero)
+                    Thread.Sleep(wait);
                 try
                 {
-                    action();
+                    next.Value();
                 }
                 catch (Exception e)
                 {

@@ -110,7 +110,7 @@ namespace libsecondlife
     /// <summary>A region of the grid: one simulator.</summary>
     public class Simulator
     {
-        public string Name;
+        public string Name = "";
         public ulong Handle;
         public LLUUID ID = LLUUID.Random();
         public bool Connected;
