@@ -99,6 +99,19 @@ namespace GhettoScript
             timers.Remove(timerName);
         }
 
+        /// <summary>
+        /// Stops every timer of this script, for when it is unloaded or replaced.
+        /// </summary>
+        public void StopTimers()
+        {
+            lock (timers)
+            {
+                foreach (ScriptTimer timer in timers.Values)
+                    timer.Change(System.Threading.Timeout.Infinite, 0, timer.Command);
+                timers.Clear();
+            }
+        }
+
         #endregion
 
         #region Public Methods

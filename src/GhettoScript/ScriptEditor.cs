@@ -160,7 +160,6 @@ namespace GhettoScript
             // 
             // tbScript
             // 
-            this.tbScript.AcceptsTab = true;
             this.tbScript.Dock = System.Windows.Forms.DockStyle.Fill;
             this.tbScript.Multiline = true;
             this.tbScript.Name = "tbScript";

@@ -84,7 +84,10 @@ namespace GhettoScript
                 lock (scripts)
                 {
                     if (scripts.ContainsKey(scriptName))
+                    {
+                        scripts[scriptName].StopTimers();
                         scripts.Remove(scriptName);
+                    }
                     System.IO.File.WriteAllText(scriptName, scriptContents);
                     LoadScript(scriptName);
                 }
@@ -93,7 +96,10 @@ namespace GhettoScript
                 lock (scripts)
                 {
                     if (scripts.ContainsKey(scriptName))
+                    {
+                        scripts[scriptName].StopTimers();
                         scripts.Remove(scriptName);
+                    }
                     scriptEditor.FinishUnloading(scriptName);
                 }
             });
@@ -225,6 +231,7 @@ namespace GhettoScript
                 if (scripts.ContainsKey(scriptFile))
                 {
                     Console.WriteLine("Reloading script: " + scriptFile);
+                    scripts[scriptFile].StopTimers();
                     scripts.Remove(scriptFile);
                 }
                 else

@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Threading;
+using GhettoScript;
+using Xunit;
+
+namespace RenriVex.Tests
+{
+    /// <summary>
+    /// The Scripting tab behind the licence: scripts loaded into the bot window's ScriptSystem run
+    /// bot commands and their own aliases, read from what the grid and the Main page log show.
+    /// </summary>
+    public class ScriptingTests : BotTest, IDisposable
+    {
+        private frmSLBOT form;
+        private string path;
+
+        private ScriptSystem Scripts
+        {
+            get { return form.TabBoardPanel.Scripts; }
+        }
+
+        /// <summary>Logs a bot in and loads the text as a script file, as the Load script
+        /// button does after its file box.</summary>
+        private void LoadScript(string text)
+        {
+            form = LoginBot();
+            path = Path.GetTempFileName();
+            File.WriteAllText(path, text);
+            Assert.Equal(ScriptStatus.ScriptLoaded, Ui.Run(delegate { return Scripts.LoadScript(path); }));
+        }
+
+        public void Dispose()
+        {
+            if (path != null)
+                File.Delete(path);
+        }
+
+        private void CallAlias(string name, params string[] args)
+        {
+            Ui.Run(delegate { Scripts.CallAlias(null, name, args); });
+        }
+
+        private void LogShows(string text)
+        {
+            Ui.Eventually(delegate { return form.TabBoardPanel.tbLog.Text.Contains(text); }, "the Main page log to show: " + text);
+        }
+
+        [Fact]
+        public void TheLoadEventRunsBotCommandsAndTheLogShowsTheLoadAndTheReplies()
+        {
+            LoadScript("event load { fly; version }");
+            Expect("Test Bot: flies");
+            LogShows("Script " + path + " loaded: 0 aliases, 1 events.");
+            LogShows("im running on version 0.705");
+        }
+
+        [Fact]
+        public void AliasesTakeArgumentsAndCallOtherAliases()
+        {
+            LoadScript("alias greet { shout hello $1 $2 }\nalias welcome { greet $1 Smith }");
+            Then("Shout on channel 0: hello Bob Smith", delegate { CallAlias("welcome", "Bob"); });
+        }
+
+        [Fact]
+        public void IfElseifElseRunsOneBranch()
+        {
+            LoadScript(
+                "alias choose {\n" +
+                "  if ((%a == 1) || (%b == 2)) { shout first }\n" +
+                "  elseif (%a == 2) { shout second }\n" +
+                "  else { shout third }\n" +
+                "}\n" +
+                "alias one { set %a 1; choose }\n" +
+                "alias two { set %a = 2; choose }\n" +
+                "alias three { set %a 3; choose }\n" +
+                "alias bee { set %b 2; choose }");
+            string[,] calls = { { "one", "first" }, { "two", "second" }, { "three", "third" }, { "bee", "first" } };
+            for (int i = 0; i < calls.GetLength(0); i++)
+                Then("Shout on channel 0: " + calls[i, 1], delegate { CallAlias(calls[i, 0]); });
+            Assert.Equal(4, Count("Shout on channel 0: "));
+        }
+
+        [Fact]
+        public void TimersFireTheirCountAndStopWhenRemoved()
+        {
+            LoadScript("event load { timer twice 2 100 fly; timer always 0 100 land }\nalias stop { timer -r always }");
+            Ui.Eventually(delegate { return Count("Test Bot: flies") == 2 && Count("Test Bot: lands") >= 2; }, "both timers firing");
+            CallAlias("stop");
+            Thread.Sleep(300);
+            int landed = Count("Test Bot: lands");
+            Thread.Sleep(500);
+            Assert.Equal(landed, Count("Test Bot: lands"));
+            Assert.Equal(2, Count("Test Bot: flies"));
+        }
+
+        [Fact]
+        public void ApplyInTheEditorReloadsTheEditedText()
+        {
+            LoadScript("event load { fly }");
+            Expect("Test Bot: flies");
+            ScriptEditor editor = Ui.Field<ScriptEditor>(Scripts, "scriptEditor");
+            Then("Test Bot: lands", delegate
+            {
+                Ui.Run(delegate
+                {
+                    editor.tbScript.Text = "event load { land }\r\nalias hop { fly }";
+                    editor.mnuApply.PerformClick();
+                });
+            });
+            Then("Test Bot: flies", delegate { CallAlias("hop"); });
+        }
+
+        [Fact]
+        public void AnUnknownSectionKeywordIsALoadError()
+        {
+            Assert.Equal(ScriptStatus.UnknownSectionType, new Script().LoadScript(Encoding.ASCII.GetBytes("macro greet { shout hello }")));
+        }
+
+        [Fact]
+        public void UnloadingAScriptStopsItsTimers()
+        {
+            LoadScript("event load { timer always 0 100 land }");
+            Ui.Eventually(delegate { return Count("Test Bot: lands") >= 2; }, "the timer firing");
+            ScriptEditor editor = Ui.Field<ScriptEditor>(Scripts, "scriptEditor");
+            Ui.Run(delegate { editor.mnuUnload.PerformClick(); });
+            Thread.Sleep(300);
+            int landed = Count("Test Bot: lands");
+            Thread.Sleep(500);
+            Assert.Equal(landed, Count("Test Bot: lands"));
+        }
+    }
+}
