@@ -1114,11 +1114,11 @@ namespace RenriVex
 
         private void Self_OnScriptDialog(string message, string objectname, LLUUID imageid, LLUUID objectid, string firstname, string lastname, int chatchannel, List<string> buttons)
         {
-            foreach (SLDialogListener l in SLDialogListeners)
+            foreach (SLDialogListener l in SLDialogListeners.ToArray())
             {
                 if (l.CommForm == CommunicationType.MSN)
                 {
-                    if (!MSNConnection.CheckSBSession(l.msnsessionkey))
+                    if (MSNConnection == null || !MSNConnection.CheckSBSession(l.msnsessionkey))
                     {
                         l.active = false;
                         SLDialogListeners.Remove(l);
@@ -1314,11 +1314,11 @@ namespace RenriVex
                 
             // end of no command commands, process reducted commands
 
-            foreach (SLChatListener l in SLChatListeners)
+            foreach (SLChatListener l in SLChatListeners.ToArray())
             {
                 if (l.CommForm == CommunicationType.MSN)
                 {
-                    if (!MSNConnection.CheckSBSession(l.msnsessionkey))
+                    if (MSNConnection == null || !MSNConnection.CheckSBSession(l.msnsessionkey))
                     {
                         l.active = false;
                         SLChatListeners.Remove(l);
@@ -1369,7 +1369,7 @@ namespace RenriVex
                     if (LLVector3.Dist(GetSitLocation(Self.AgentID), position) < 5f)
                     {
                         Self.Chat("", 0, ChatType.StartTyping);
-                        message = message.Replace("&", "%26").Replace("?", "%3F").Replace("=", "%3D").Replace("!", "%21");
+                        message = Uri.EscapeDataString(message);
                         WebRequest wrGETURL;
                         wrGETURL = WebRequest.Create(PANDORA_URL + "?botid=" + pandororabotid + "&custid=" + id + "&input=" + message);
 

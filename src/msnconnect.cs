@@ -473,7 +473,6 @@ namespace RenriVex
                 sw.WriteLine("ANS " + transaction_id + " " + outer.my_mail + " " + my_auth + " " + ID);
                 sw.Flush();
                 MainThread.Start();
-                buffer = "";
             }
             ~SBSession()
             {
