@@ -144,6 +144,13 @@ namespace RenriVex.Tests
             Expect("Test Bot: deletes folder Clothes");
         }
 
+        [Fact]
+        public void AFolderReplyBeforeAnyClickIsIgnored()
+        {
+            frmSLBOT fresh = Ui.Run(delegate { return Program.NewBot(); });
+            Ui.Run(delegate { fresh.TabBoardPanel.InvTab.ProcessReceivedFolder(Grid.RootFolder); });
+        }
+
         /// <summary>Answers the open message box with one of its buttons.</summary>
         private static void ClickMessageBoxButton(string text)
         {
