@@ -27,60 +27,60 @@ namespace libsecondlife
         public event ObjectPropertiesFamilyCallback OnObjectPropertiesFamily;
 #pragma warning restore 67
 
-        protected SecondLife Client;
+        private readonly SecondLife client;
         // the avatars handed to the program, kept up to date as the library tracks them
         private readonly Dictionary<uint, Avatar> avatars = new Dictionary<uint, Avatar>();
 
         public ObjectManager(SecondLife client)
         {
-            Client = client;
+            this.client = client;
             client.Network.Objects = this;
         }
 
         public void SetName(Simulator simulator, uint localID, string name)
         {
-            StandInGrid.Current.SetName(Client.Network, localID, name);
+            StandInGrid.Current.SetName(client.Network, localID, name);
         }
 
         public void SetTextures(Simulator simulator, uint localID, LLObject.TextureEntry textures)
         {
-            StandInGrid.Current.SetTextures(Client.Network, localID, textures);
+            StandInGrid.Current.SetTextures(client.Network, localID, textures);
         }
 
         public void SetPermissions(Simulator simulator, List<uint> localIDs, PermissionWho who, PermissionMask permissions, bool set)
         {
             foreach (uint localID in localIDs)
-                StandInGrid.Current.Record(Client.Network, (set ? "allows " : "denies ") + permissions + " to " + who + " on " + StandInGrid.Current.NameOf(localID));
+                StandInGrid.Current.Record(client.Network, (set ? "allows " : "denies ") + permissions + " to " + who + " on " + StandInGrid.Current.NameOf(localID));
         }
 
         /// <summary>Deletes an object of the region (it goes to the owner's trash).</summary>
         public void DeleteObject(Simulator simulator, uint localID)
         {
-            StandInGrid.Current.Delete(Client.Network, localID);
+            StandInGrid.Current.Delete(client.Network, localID);
         }
 
         internal void RaiseNewPrim(Primitive prim)
         {
-            if (OnNewPrim != null) OnNewPrim(Client.Network.CurrentSim, prim, prim.RegionHandle, 0);
+            if (OnNewPrim != null) OnNewPrim(client.Network.CurrentSim, prim, prim.RegionHandle, 0);
         }
 
         internal void RaiseNewAvatar(Avatar avatar)
         {
             lock (avatars)
                 avatars[avatar.LocalID] = avatar;
-            if (OnNewAvatar != null) OnNewAvatar(Client.Network.CurrentSim, avatar, Client.Network.CurrentSim.Handle, 0);
+            if (OnNewAvatar != null) OnNewAvatar(client.Network.CurrentSim, avatar, client.Network.CurrentSim.Handle, 0);
         }
 
         internal void RaiseUpdate(ObjectUpdate update)
         {
-            if (OnObjectUpdated != null) OnObjectUpdated(Client.Network.CurrentSim, update, Client.Network.CurrentSim.Handle, 0);
+            if (OnObjectUpdated != null) OnObjectUpdated(client.Network.CurrentSim, update, client.Network.CurrentSim.Handle, 0);
         }
 
         internal void RaiseKilled(uint localID)
         {
             lock (avatars)
                 avatars.Remove(localID);
-            if (OnObjectKilled != null) OnObjectKilled(Client.Network.CurrentSim, localID);
+            if (OnObjectKilled != null) OnObjectKilled(client.Network.CurrentSim, localID);
         }
 
         internal void RaiseSitChanged(uint avatarID, uint seat, LLVector3 position)
@@ -95,7 +95,7 @@ namespace libsecondlife
             avatar.SittingOn = seat;
             avatar.ParentID = seat;
             avatar.Position = position;
-            if (OnAvatarSitChanged != null) OnAvatarSitChanged(Client.Network.CurrentSim, avatar, seat, old);
+            if (OnAvatarSitChanged != null) OnAvatarSitChanged(client.Network.CurrentSim, avatar, seat, old);
         }
     }
 

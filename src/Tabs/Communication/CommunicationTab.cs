@@ -137,7 +137,6 @@ namespace RenriVex.Tabs.Communication
         void CommunicationTab_OnClose(LLUUID session)
         {
             ToolStripItem BTN = null;
-            int ind = 0;
 
             foreach (ToolStripItem obj in toolStrip1.Items)
             {
@@ -146,7 +145,6 @@ namespace RenriVex.Tabs.Communication
                     if ((LLUUID)obj.Tag == session)
                     {
                         BTN = obj;
-                        ind = toolStrip1.Items.IndexOf(obj);
                     }
                 }
             }
