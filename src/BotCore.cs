@@ -1383,6 +1383,7 @@ namespace RenriVex
                         {
                             xmlfromurl = xmlfromurl + objReader.ReadLine() + "\n";
                         }
+                        resp.Close();
                         XmlDocument xmlqwe = new XmlDocument();
                         xmlqwe.LoadXml(xmlfromurl);
                         XmlElement root = xmlqwe.DocumentElement;

@@ -28,26 +28,34 @@ namespace RenriVex.Tests
                 Ui.Eventually(delegate { return form.Bot.AvatarList.Count == 3; }, "the avatars seen");
                 Ui.Run(delegate
                 {
-                    // as after a login from the login panel, the bot is in the saved settings
+                    // as after picking a saved bot on the login panel: its Pandora id is used
+                    form.BotConf.PandoraID = "pb41";
+                    form.LoadConfig(form.BotConf);
                     Program.rg.AddBot(form.BotConf);
                     Ui.Field<TabControl>(form.TabBoardPanel, "tabControl1").SelectedTab = (TabPage)form.TabBoardPanel.PandoBotTab.Parent;
+                    Ui.Field<CheckBox>(form.TabBoardPanel.PandoBotTab, "cbPandoraEnabled").Checked = true;
+                });
+                Then("Normal on channel 0: You said: hi bot, how are you? 1+1=2 & #1", delegate { Grid.Say(Near, "hi bot, how are you? 1+1=2 & #1", ChatType.Normal); });
+                PandoraRequest request = Assert.Single(server.Requests);
+                Assert.Equal("pb41", request.BotId);
+                Assert.Equal(nearKey.ToString(), request.CustId);
+                Assert.Equal("hi bot, how are you? 1+1=2 & #1", request.Input);
+
+                Ui.Run(delegate
+                {
                     form.TabBoardPanel.PandoBotTab.tbPandoraBotID.Text = " pb42 ";
                     Ui.Field<Button>(form.TabBoardPanel.PandoBotTab, "btnPandoraBotIDSet").PerformClick();
-                    Ui.Field<CheckBox>(form.TabBoardPanel.PandoBotTab, "cbPandoraEnabled").Checked = true;
                 });
                 Configuration saved = new Configuration();
                 saved.Load();
                 Assert.Equal("pb42", saved.GetBotConfigs().Find(delegate(BotConfig b) { return b.ToString() == BotName; }).PandoraID);
 
-                Then("Normal on channel 0: You said: hi bot, how are you? 1+1=2 & #1", delegate { Grid.Say(Near, "hi bot, how are you? 1+1=2 & #1", ChatType.Normal); });
-                PandoraRequest request = Assert.Single(server.Requests);
-                Assert.Equal("pb42", request.BotId);
-                Assert.Equal(nearKey.ToString(), request.CustId);
-                Assert.Equal("hi bot, how are you? 1+1=2 & #1", request.Input);
-
                 Grid.Say(Far, "hello from afar", ChatType.Normal);
                 Then("Normal on channel 0: You said: again", delegate { Grid.Say(Near, "again", ChatType.Normal); });
-                Assert.Equal(2, server.Requests.Length);
+                Assert.Equal("pb42", server.Requests[1].BotId);
+                // each answer frees its connection, so the third one comes too
+                Then("Normal on channel 0: You said: and again", delegate { Grid.Say(Near, "and again", ChatType.Normal); });
+                Assert.Equal(3, server.Requests.Length);
                 Assert.Equal(0, Count("hello from afar"));
             }
             finally

@@ -56,6 +56,20 @@ namespace RenriVex.Tests
         }
 
         [Fact]
+        public void AnotherNameIsSavedBesideTheFirstWithItsStartLocation()
+        {
+            frmSLBOT form = NewWindow();
+            Ui.Run(delegate { form.LoginPanel.cbStartLocation.Text = "home"; });
+            ClickLogin(form, "Anna Alpha", "pw", false);
+            Ui.CloseWindow("MessageBoxForm");
+            Ui.Eventually(delegate { return form.LoginPanel.Enabled && !form.LoggingIn; }, "the login panel enabled again");
+            ClickLogin(form, "Bert Beta", "pw", false);
+            Ui.CloseWindow("MessageBoxForm");
+            Assert.Equal("home", Saved("Anna").StartLocation);
+            Assert.NotNull(Saved("Bert"));
+        }
+
+        [Fact]
         public void PickingASavedBotFillsThePanel()
         {
             BotConfig bot = new BotConfig("Cid", "Moe", Helpers.MD5("pw"), "Owner Person", "home", "pandora42");

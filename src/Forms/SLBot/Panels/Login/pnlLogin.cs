@@ -77,6 +77,9 @@ namespace RenriVex.Forms.SLBot.Panels.Login
             // "Ann  Lee" or a trailing space gives three parts and is rejected.
             if (cbBotName.Text.Split(' ').Length == 2)
             {
+                // Another name is another bot: a new entry, so the saved one is not overwritten.
+                if (cbBotName.Text.Trim().ToLower() != this.botform.BotConf.ToString().ToLower())
+                    this.botform.BotConf = new BotConfig("", "", this.botform.BotConf.BotOwner, "last");
                 this.botform.BotConf.ParseFullName(cbBotName.Text.Trim());
 
                 // Without Remember Password the stored password is cleared.
@@ -93,6 +96,7 @@ namespace RenriVex.Forms.SLBot.Panels.Login
                 else botform.BotConf.PassWord = "";
 
                 this.botform.BotConf.GridServer = cbGridServer.Text;
+                this.botform.BotConf.StartLocation = cbStartLocation.Text;
                 // Saved before login starts, so the entry is kept even if the login fails.
                 Program.rg.AddBot(this.botform.BotConf);
                 Program.rg.Save();

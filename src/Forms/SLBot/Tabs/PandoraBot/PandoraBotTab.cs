@@ -38,8 +38,9 @@ namespace RenriVex.Forms.SLBot.Tabs.PandoraBot
 
         private void cbPandoraEnabled_CheckedChanged(object sender, EventArgs e)
         {
-            // Uses the ID last applied with Set, not whatever is currently typed in the box.
-            this.Bot.Bot.setPandoraChat(this.cbPandoraEnabled.Checked, this.BotID);
+            // Uses the saved ID (loaded with the bot or last applied with Set), not whatever is
+            // currently typed in the box.
+            this.Bot.Bot.setPandoraChat(this.cbPandoraEnabled.Checked, this.Bot.BotConf.PandoraID);
         }
 
         private void tbPandoraBotID_KeyPress(object sender, KeyPressEventArgs e)
