@@ -50,6 +50,18 @@ namespace RenriVex
         }
 
         /// <summary>
+        /// The entry of the current inventory folder with that name (any case), or null.
+        /// </summary>
+        public libsecondlife.InventoryBase FindInCurrentDirectory(string name)
+        {
+            Bot.Inventory.RequestFolderContents(Bot.curDirectoryID, Bot.Self.AgentID, true, true, libsecondlife.InventorySortOrder.FoldersByName);
+            foreach (libsecondlife.InventoryBase item in Bot.Inventory.Store.GetContents(Bot.curDirectoryID))
+                if (item.Name.ToLower().Trim() == name.ToLower().Trim())
+                    return item;
+            return null;
+        }
+
+        /// <summary>
         /// Lets list controls show the command's name.
         /// </summary>
         public override string ToString()

@@ -133,6 +133,13 @@ namespace RenriVex.Tests
             Reply("(A) Owner Person " + "shouts" + ": hello there");
             OwnerSays("/stoplisten");
             Reply("listening stopped.");
+            // listening again relays each dialog once: /stoplisten dropped the dialog listener too
+            OwnerSays("/listen");
+            Ui.Eventually(delegate { return Count("listening to local chat") == 2; }, "listening again");
+            Grid.ScriptDialog(chair, Owner, "Pick a shape", -5, "Round");
+            Grid.Say(Owner, "after the dialog", ChatType.Shout);
+            Reply("shouts: after the dialog");
+            Assert.Equal(1, Count("Pick a shape"));
             Grid.ScriptQuestion(chair, Owner, ScriptPermission.Debit);
             Grid.ScriptQuestion(chair, Owner, ScriptPermission.TriggerAnimation);
             Expect("grants TriggerAnimation to Chair");
@@ -142,9 +149,14 @@ namespace RenriVex.Tests
         [Fact]
         public void FollowWalksTowardsTheFollowedAvatar()
         {
-            OwnerSays("/follow");
-            Reply("Started following Owner Person.");
-            Grid.MoveAvatar(Owner, new LLVector3(150, 128, 25));
+            Grid.AddAvatar(Region, "Far Friend", new LLVector3(140, 128, 25));
+            Ui.Eventually(delegate { return form.Bot.AvatarList.Count == 3; }, "the friend seen");
+            OwnerSays("/follow Far Friend");
+            Reply("Started following Far Friend.");
+            // the first walk, right after login, goes to where the avatar stands
+            Expect("walks by auto-pilot to");
+            Assert.EndsWith("walks by auto-pilot to <140, 128, 25>", Grid.Log.Find(delegate(string line) { return line.Contains("walks by auto-pilot"); }));
+            Grid.MoveAvatar("Far Friend", new LLVector3(150, 128, 25));
             Expect("walks by auto-pilot to <150, 128, 25>");
             OwnerSays("/follow Nobody Here");
             Reply("Couldnt find Nobody Here nearby.");
@@ -328,6 +340,10 @@ namespace RenriVex.Tests
             OwnerSays("/help nothing");
             Reply("there is no command nothing");
             Assert.DoesNotContain("/helpnote", string.Join("\n", Grid.Log));
+            // the help note holds the list of commands
+            OwnerDoes("/helpnote", "creates Notecard 'Command Note'");
+            string note = Grid.Log.Find(delegate(string line) { return line.Contains("creates Notecard 'Command Note'"); });
+            Assert.True(int.Parse(note.Substring(note.LastIndexOf('(') + 1).Split(' ')[0]) > 1000, note);
         }
 
         [Fact]
@@ -342,6 +358,15 @@ namespace RenriVex.Tests
             Reply("you are currently wearing: shirt");
             OwnerSays("/strangeavi");
             Expect("sets its appearance, height 1.99");
+
+            Grid.AddItem(Grid.RootFolder.UUID, "Blue Pants", AssetType.Clothing, WearableType.Pants);
+            Grid.AddItem(Grid.RootFolder.UUID, "Hat", AssetType.Object, WearableType.Invalid);
+            OwnerDoes("/wear blue pants", "wears Red Shirt, Blue Pants");
+            OwnerDoes("/wear Clothes", "wears the outfit Clothes");
+            OwnerDoes("/wear Hat", "attaches Hat to Default");
+            OwnerDoes("/detach Hat", "detaches Hat");
+            OwnerSays("/wear Nothing");
+            Reply("Could not find: Nothing");
         }
 
         [Fact]
@@ -354,13 +379,18 @@ namespace RenriVex.Tests
             // the folder skeleton comes with the login
             Then("logs out", delegate { form.Bot.Network.Logout(); });
             form = LoginBot();
-            OwnerDoes("/cd Objects", "Changing directory to:");
+            OwnerSays("/cd Objects");
+            Reply("Changing directory to: /Objects");
             OwnerDoes("/rmdir Old", "deletes folder Old");
             Assert.True(HasFolder(Grid.RootFolder.UUID, "Old"));
             Assert.False(HasFolder(objects, "Old"));
             OwnerDoes("/rezinvo Box", "rezzes Box at");
             OwnerSays("/cd Nowhere");
-            Reply("Could not find directory:");
+            Reply("Could not find directory: /Objects/Nowhere");
+            // an absolute path is found from the root folder
+            OwnerSays("/cd /Old");
+            Reply("Changing directory to: /Old");
+            Ui.Eventually(delegate { return form.Bot.curDirectory == "/Old"; }, "the root's Old folder current");
             OwnerSays("/cd ..");
             OwnerDoes("/rmdir Old", "deletes folder Old");
             Assert.False(HasFolder(Grid.RootFolder.UUID, "Old"));

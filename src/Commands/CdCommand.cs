@@ -55,21 +55,32 @@ namespace RenriVex.Commands
                 }
                 else
                 {
-                    string folder = BotCore.combineCmdArg(args);
-                    this.Bot.Inventory.RequestFolderContents(this.Bot.curDirectoryID, this.Bot.Self.AgentID, true, true, InventorySortOrder.SystemFoldersToTop);
-                    newdir = this.Bot.curDirectory + "/" + folder;
-                    // Only contents already in the local store are searched. The first folder
-                    // whose name matches exactly, with case, is used.
-                    List<InventoryBase> Inventory = this.Bot.Inventory.Store.GetContents(this.Bot.curDirectoryID);
-                    foreach (InventoryBase InvItem in Inventory)
+                    // An absolute path is looked up from the root folder, a relative one from the
+                    // current folder, a folder name at a time. Only contents already in the local
+                    // store are searched. The first folder whose name matches exactly, with case,
+                    // is used.
+                    newdirID = args[1].StartsWith("/") ? this.Bot.Inventory.Store.RootFolder.UUID : this.Bot.curDirectoryID;
+                    foreach (string folder in BotCore.combineCmdArg(args).Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
                     {
-                        if ((InvItem is InventoryFolder && InvItem.Name == folder))
+                        LLUUID parentID = newdirID;
+                        newdirID = LLUUID.Zero;
+                        this.Bot.Inventory.RequestFolderContents(parentID, this.Bot.Self.AgentID, true, true, InventorySortOrder.SystemFoldersToTop);
+                        List<InventoryBase> Inventory = this.Bot.Inventory.Store.GetContents(parentID);
+                        foreach (InventoryBase InvItem in Inventory)
                         {
-                            newdirID = InvItem.UUID;
-                            break;
+                            if ((InvItem is InventoryFolder && InvItem.Name == folder))
+                            {
+                                newdirID = InvItem.UUID;
+                                break;
 
+                            }
                         }
                     }
+                }
+                // The path shown and stored starts with "/".
+                if (!newdir.StartsWith("/"))
+                {
+                    newdir = "/" + newdir;
                 }
                 this.Bot.CommandReply(comminf, "Changing directory to: " + newdir);
                 // A zero ID means no match was found, and the current directory stays as it was.
@@ -80,15 +91,7 @@ namespace RenriVex.Commands
                 else
                 {
                     this.Bot.curDirectoryID = newdirID;
-                    // This keeps the stored path starting with "/".
-                    if (newdir.StartsWith("/"))
-                    {
-                        this.Bot.curDirectory = newdir;
-                    }
-                    else
-                    {
-                        this.Bot.curDirectory = "/" + newdir;
-                    }
+                    this.Bot.curDirectory = newdir;
                 }
             }
             else

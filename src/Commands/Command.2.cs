@@ -26,7 +26,7 @@ namespace RenriVex.Commands
         public DetachCommand(BotCore Bot)
         {
             Name = "detach";
-            Description = "detaches an Item (Not Implemented)";
+            Description = "detaches an object with the given name in the inventory. \"usage: /detach [name]\"";
             Category = CommandCategory.Appearance;
             // With Show false the command is marked as not shown.
             Show = false;
@@ -34,7 +34,22 @@ namespace RenriVex.Commands
 
         public override string Execute(CommunicationInfo comminf, string[] args)
         {
-            return "Todo";
+            if (args.Length < 2)
+            {
+                ErrorReply(comminf, ErrorType.WRONGUSAGE);
+                return "detach";
+            }
+            InventoryBase item = FindInCurrentDirectory(BotCore.combineCmdArg(args));
+            if (item is InventoryObject || item is InventoryAttachment)
+            {
+                Bot.Appearance.Detach((InventoryItem)item);
+                Bot.CommandReply(comminf, "Detaching " + item.Name + ".");
+            }
+            else
+            {
+                Bot.CommandReply(comminf, "Could not find: " + BotCore.combineCmdArg(args));
+            }
+            return "detach";
         }
     }
 }

@@ -50,7 +50,7 @@ namespace RenriVex.Commands
                     list += sort;
                 }
 
-                Bot.InventoryTool.CreateNotecard("test", "test", "test");
+                Bot.InventoryTool.CreateNotecard("Command Note", "", list);
             }
             return "help";
         }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace RenriVex.Commands
 {
     /// <summary>
-    /// Removes every chat listener tied to the caller's session or messenger session.
+    /// Removes every chat and dialog listener tied to the caller's session or messenger session.
     /// </summary>
     public class StopListenCommand : Command
     {
@@ -37,6 +37,7 @@ namespace RenriVex.Commands
                     {
                         Bot.SLChatListeners.Remove(allist[i]);
                     }
+                    Bot.SLDialogListeners.RemoveAll(delegate(SLDialogListener lis) { return comminf.sessionkey == lis.sessionkey | comminf.msnsessionkey == lis.msnsessionkey; });
                     Bot.CommandReply(comminf,"listening stopped.");
                 }
                 else

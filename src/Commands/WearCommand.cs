@@ -3,7 +3,8 @@ using libsecondlife;
 namespace RenriVex.Commands
 {
     /// <summary>
-    /// Hidden from command listings; execution only returns the command name and wears nothing.
+    /// Hidden from command listings; wears a folder, a piece of clothing or an object of the
+    /// current inventory folder.
     /// </summary>
     public class WearCommand : Command
     {
@@ -17,6 +18,31 @@ namespace RenriVex.Commands
 
         public override string Execute(CommunicationInfo comminf, string[] args)
         {
+            if (args.Length < 2)
+            {
+                ErrorReply(comminf, ErrorType.WRONGUSAGE);
+                return "wear";
+            }
+            InventoryBase item = FindInCurrentDirectory(BotCore.combineCmdArg(args));
+            if (item is InventoryFolder)
+            {
+                Bot.Appearance.WearOutfit(item.UUID, false);
+            }
+            else if (item is InventoryWearable)
+            {
+                Bot.Appearance.Wearables[(int)((InventoryWearable)item).WearableType] = item.UUID;
+                Bot.Appearance.SendAgentIsNowWearing();
+            }
+            else if (item is InventoryObject || item is InventoryAttachment)
+            {
+                Bot.Appearance.Attach((InventoryItem)item, AttachmentPoint.Default);
+            }
+            else
+            {
+                Bot.CommandReply(comminf, "Could not find: " + BotCore.combineCmdArg(args));
+                return "wear";
+            }
+            Bot.CommandReply(comminf, "Wearing " + item.Name + ".");
             return "wear";
         }
     }

@@ -26,6 +26,11 @@ namespace libsecondlife
         Invalid = 255
     }
 
+    public enum AttachmentPoint : byte
+    {
+        Default = 0
+    }
+
     public enum ChatType
     {
         Whisper, Normal, Shout, StartTyping, StopTyping, Debug

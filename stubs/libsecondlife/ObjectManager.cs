@@ -151,5 +151,19 @@ namespace libsecondlife
             if (client.Network.Connected)
                 StandInGrid.Current.WearOutfit(client.Network, folder);
         }
+
+        /// <summary>Attaches an object of the inventory to the avatar.</summary>
+        public void Attach(InventoryItem item, AttachmentPoint attachPoint)
+        {
+            if (client.Network.Connected)
+                StandInGrid.Current.Record(client.Network, "attaches " + item.Name + " to " + attachPoint);
+        }
+
+        /// <summary>Detaches an attached object; it goes back to the inventory.</summary>
+        public void Detach(InventoryItem item)
+        {
+            if (client.Network.Connected)
+                StandInGrid.Current.Record(client.Network, "detaches " + item.Name);
+        }
     }
 }

@@ -598,7 +598,11 @@ namespace libsecondlife.Utilities
                     Record(net, "sets its appearance, height " + looks.AgentData.Size.Z.ToString("0.00"));
                     break;
                 case PacketType.AgentIsNowWearing:
-                    Record(net, "wears " + ((AgentIsNowWearingPacket)packet).WearableData.Length + " slots");
+                    List<string> wearing = new List<string>();
+                    foreach (AgentIsNowWearingPacket.WearableDataBlock block in ((AgentIsNowWearingPacket)packet).WearableData)
+                        if (block.ItemID != LLUUID.Zero)
+                            wearing.Add(NameOf(block.ItemID));
+                    Record(net, "wears " + String.Join(", ", wearing.ToArray()));
                     break;
                 case PacketType.MuteListRequest:
                     Record(net, "asks for its mute list");
@@ -1132,7 +1136,10 @@ namespace libsecondlife.Utilities
             session.Body.Region = region;
             region.Avatars.Add(session.Body);
             foreach (Body body in region.Avatars)
+            {
                 SendAvatar(session, body);
+                SendUpdate(session, body);
+            }
             foreach (Primitive prim in region.Prims.Values)
                 SendPrim(session, prim);
             foreach (Session other in SessionsIn(region))
@@ -1187,16 +1194,20 @@ namespace libsecondlife.Utilities
             body.Position = position;
             if (body.Session != null)
                 body.Session.Net.Client.Self.SimPosition = position;
+            foreach (Session session in SessionsIn(body.Region))
+                SendUpdate(session, body);
+        }
+
+        /// <summary>An avatar's update (its place in the region) to one bot.</summary>
+        private void SendUpdate(Session session, Body body)
+        {
             ObjectUpdate update = new ObjectUpdate();
             update.Avatar = true;
             update.LocalID = body.LocalID;
-            update.Position = position;
+            update.Position = body.Position;
             update.Rotation = LLQuaternion.Identity;
-            foreach (Session session in SessionsIn(body.Region))
-            {
-                NetworkManager net = session.Net;
-                net.Post(delegate { net.Objects.RaiseUpdate(update); });
-            }
+            NetworkManager net = session.Net;
+            net.Post(delegate { net.Objects.RaiseUpdate(update); });
         }
 
         /// <summary>Seats an avatar on a prim (its position then counts from the seat) or, with 0,
