@@ -162,6 +162,9 @@ namespace RenriVex
         /// <param name="data">The event data.</param>
         private void OnBotEvent(SLBOTEventType what, object data)
         {
+            // The tab board goes on the window before it hears ONLINE, so the replies to what its
+            // tabs ask at login find a window handle.
+            if (what == SLBOTEventType.ONLINE) ChangePanel(TabBoardPanel);
             TabBoardPanel.OnBotEvent(what, data);
             Thread thread;
             if (what == SLBOTEventType.OFFLINE)
@@ -195,7 +198,6 @@ namespace RenriVex
                 this.Text = "Torneno' bot v0.705 [" + BotConf.FirstName + " " + BotConf.LastName + "]";
                 if (OnBotFormEvent != null)
                     OnBotFormEvent(this, BotFormEventType.LOGGEDIN, BotConf.FirstName + " " + BotConf.LastName);
-                ChangePanel(TabBoardPanel);
                 // Looks up the owner only on a live connection. The lookup is silent and passes
                 // "nomsg", so signing in sends no message.
                 if (Bot.Network.Connected) Bot.FindPeople(BotConf.BotOwner, PeopleFindAction.BotOwner | PeopleFindAction.SilentFinding, new CommunicationInfo(CommunicationType.UserInterface), new string[] { "nomsg" });

@@ -53,7 +53,7 @@ namespace RenriVex.Tests
         }
 
         [Fact]
-        public void FriendsShowWithNamesAndOnlineStateAndAnIMReachesTheFriend()
+        public void FriendsShowWithNamesAndOnlineStateMutesShowAndAnIMReachesTheFriend()
         {
             Grid.AddFriend("Friend One", false);
             Grid.AddMute("Muted Person");
@@ -65,6 +65,13 @@ namespace RenriVex.Tests
             Grid.SetFriendOnline("Friend One", true);
             Ui.Eventually(delegate { return list.Items[0].ImageIndex == 1 && list.Items[0].Font.Bold; }, "the friend online");
             Expect("confirms the download");
+            Ui.Run(delegate
+            {
+                Ui.Field<ToolStripButton>(friends, "btnMuteList").PerformClick();
+                ListView mutes = Ui.Field<ListView>(friends, "MuteList");
+                Assert.Equal("Muted Person", mutes.Items[0].Text);
+                Ui.Field<ToolStripButton>(friends, "btnFriends").PerformClick();
+            });
 
             Ui.Run(delegate
             {
@@ -103,7 +110,14 @@ namespace RenriVex.Tests
         public void LocalChatIsSentAndShown()
         {
             LoginOnPage(1);
-            Ui.Run(delegate { Ui.Field<ToolStripButton>(form.TabBoardPanel.CommTab, "tsbLocalChat").PerformClick(); });
+            ToolStripButton local = Ui.Run(delegate { return Ui.Field<ToolStripButton>(form.TabBoardPanel.CommTab, "tsbLocalChat"); });
+            Grid.Say("Other Person", "hey there", ChatType.Normal);
+            Ui.Eventually(delegate { return local.ForeColor == Color.Red; }, "the Local button red while another view is shown");
+            Ui.Run(delegate
+            {
+                local.PerformClick();
+                Assert.Equal(Color.Black, local.ForeColor);
+            });
             Send("hello world");
             Expect("Test Bot: Normal on channel 0: hello world");
             Ui.Run(delegate
@@ -114,7 +128,6 @@ namespace RenriVex.Tests
             });
             Send("psst");
             Expect("Test Bot: Whisper on channel 7: psst");
-            Grid.Say("Other Person", "hey there", ChatType.Normal);
             Ui.Eventually(delegate
             {
                 Control shown = Ui.Field<ToolStripContainer>(form.TabBoardPanel.CommTab, "toolStripContainer1").ContentPanel.Controls[0];
@@ -142,6 +155,7 @@ namespace RenriVex.Tests
             Ui.Post(delegate { Ui.Field<ToolStripMenuItem>(form.TabBoardPanel.InvTab, "deleteFolderToolStripMenuItem").PerformClick(); });
             ClickMessageBoxButton("Yes");
             Expect("Test Bot: deletes folder Clothes");
+            Ui.Eventually(delegate { return !tree.Nodes[0].Nodes.ContainsKey(clothes.ToString()) && list.Items.Count == 0; }, "the deleted folder gone from the tree and the list");
         }
 
         [Fact]

@@ -321,6 +321,8 @@ namespace RenriVex.Tabs.Communication
             // Each entry is "type id name...", entries separated by "|0\n"; for "1 <uuid> Some
             // Name|0\n" this gives type 1 and name "Some Name".
             string[] muteList = text.Split(new string[] { "|0\n" }, StringSplitOptions.RemoveEmptyEntries);
+            // The file holds the whole list, so the view is filled afresh at each login.
+            MuteList.Items.Clear();
             foreach (string s in muteList)
             {
                 string[] mute = s.Split(' ');
@@ -333,8 +335,7 @@ namespace RenriVex.Tabs.Communication
                     int type = int.Parse(mute[0]);
                     LLUUID id = new LLUUID(mute[1]);
                     string name = BotCore.combineString(mute, 2);
-                    // Parsed entries are only written to the console; MuteList is never filled.
-                    Console.WriteLine(type + " " + id.ToString() + " " + name);
+                    MuteList.Items.Add(id.ToString(), name, -1);
                 }
             }
         }

@@ -250,6 +250,7 @@ namespace RenriVex.Tabs.Communication
                 {
                     this.curCommObject = LocalChat;
 
+                    tsbLocalChat.ForeColor = Color.Black;
                     tsbLocalChat.CheckState = CheckState.Indeterminate;
                 }
                 else if (Panel is CommunicationIMPanel)

@@ -497,8 +497,13 @@ namespace RenriVex.Tabs.Inventory
        == DialogResult.Yes)
             {
                 
-                // Removes the folder on the server side only. The trees are not changed here.
+                // Removes the folder on the server side, then its node from both trees and its
+                // contents from the list.
                 Bot.Inventory.RemoveFolder(new LLUUID(treeView1.SelectedNode.Name));
+                foreach (TreeNode node in invcontrol.Nodes.Find(treeView1.SelectedNode.Name, true))
+                    node.Remove();
+                treeView1.SelectedNode.Remove();
+                listView1.Items.Clear();
             }
         }
     }
