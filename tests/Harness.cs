@@ -91,6 +91,28 @@ namespace RenriVex.Tests
             }
         }
 
+        /// <summary>Answers the open message box with one of its buttons.</summary>
+        public static void ClickMessageBoxButton(string text)
+        {
+            Eventually(delegate
+            {
+                foreach (Form box in GetOpenForms())
+                {
+                    if (box.GetType().Name != "MessageBoxForm")
+                        continue;
+                    foreach (Button button in Field<Button[]>(box, "buttons"))
+                    {
+                        if (button != null && button.Text.Replace("&", "") == text)
+                        {
+                            button.PerformClick();
+                            return true;
+                        }
+                    }
+                }
+                return false;
+            }, "a message box with " + text);
+        }
+
         public static IEnumerable<Form> GetOpenForms()
         {
             foreach (Form form in Application.OpenForms)

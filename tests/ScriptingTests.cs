@@ -113,6 +113,36 @@ namespace RenriVex.Tests
         }
 
         [Fact]
+        public void AFailedApplyDropsTheScriptFromTheViewMenu()
+        {
+            LoadScript("event load { fly }");
+            ScriptEditor editor = Ui.Field<ScriptEditor>(Scripts, "scriptEditor");
+            Ui.Post(delegate
+            {
+                editor.tbScript.Text = "evnt load { fly }";
+                editor.mnuApply.PerformClick();
+            });
+            Assert.Contains("UnknownSectionType error", Ui.CloseWindow("MessageBoxForm"));
+            Ui.Eventually(delegate { return editor.mnuView.DropDownItems.Count == 0; }, "an empty View menu");
+        }
+
+        [Fact]
+        public void ClosingTheEditorWithUnappliedEditsAsksWhetherToDropThem()
+        {
+            LoadScript("event load { fly }");
+            ScriptEditor editor = Ui.Field<ScriptEditor>(Scripts, "scriptEditor");
+            Scripts.ShowEditor();
+            Ui.Eventually(delegate { return editor.Visible; }, "the editor shown");
+            Ui.Run(delegate { editor.tbScript.Text = "event load { land }"; });
+            Ui.Post(editor.Close);
+            Ui.ClickMessageBoxButton("No");
+            Assert.True(Ui.Run(delegate { return editor.Visible; }));
+            Ui.Post(editor.Close);
+            Ui.ClickMessageBoxButton("Yes");
+            Ui.Eventually(delegate { return !editor.Visible; }, "the editor closed");
+        }
+
+        [Fact]
         public void AnUnknownSectionKeywordIsALoadError()
         {
             Assert.Equal(ScriptStatus.UnknownSectionType, new Script().LoadScript(Encoding.ASCII.GetBytes("macro greet { shout hello }")));

@@ -140,7 +140,7 @@ namespace RenriVex.Tests
 
             Then("wears the outfit Clothes", delegate { Ui.Run(delegate { Ui.Field<ToolStripMenuItem>(form.TabBoardPanel.InvTab, "wearFolderToolStripMenuItem").PerformClick(); }); });
             Ui.Post(delegate { Ui.Field<ToolStripMenuItem>(form.TabBoardPanel.InvTab, "deleteFolderToolStripMenuItem").PerformClick(); });
-            ClickMessageBoxButton("Yes");
+            Ui.ClickMessageBoxButton("Yes");
             Expect("Test Bot: deletes folder Clothes");
         }
 
@@ -149,28 +149,6 @@ namespace RenriVex.Tests
         {
             frmSLBOT fresh = Ui.Run(delegate { return Program.NewBot(); });
             Ui.Run(delegate { fresh.TabBoardPanel.InvTab.ProcessReceivedFolder(Grid.RootFolder); });
-        }
-
-        /// <summary>Answers the open message box with one of its buttons.</summary>
-        private static void ClickMessageBoxButton(string text)
-        {
-            Ui.Eventually(delegate
-            {
-                foreach (Form box in Ui.GetOpenForms())
-                {
-                    if (box.GetType().Name != "MessageBoxForm")
-                        continue;
-                    foreach (Button button in Ui.Field<Button[]>(box, "buttons"))
-                    {
-                        if (button != null && button.Text.Replace("&", "") == text)
-                        {
-                            button.PerformClick();
-                            return true;
-                        }
-                    }
-                }
-                return false;
-            }, "a message box with " + text);
         }
 
         [Fact]

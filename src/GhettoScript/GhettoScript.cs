@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using System.Text.RegularExpressions;
-using RenriVex.Main.VisualMessages;
 
 namespace GhettoScript
 {

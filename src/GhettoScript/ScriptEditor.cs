@@ -36,11 +36,17 @@ namespace GhettoScript
         }
 
         /// <summary>
-        /// True when the text box holds edits not yet applied.
+        /// With edits not yet applied, asks whether to drop them; true only when the user keeps
+        /// editing.
         /// </summary>
         public bool CheckSaveProgress()
         {
-            return tbScript.Text != loadedText;
+            if (tbScript.Text == loadedText)
+                return false;
+            if (MessageBox.Show(this, "Drop the edits not yet applied?", "Script editor", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+                return true;
+            tbScript.Text = loadedText;
+            return false;
         }
 
         public void FinishLoading(string name, string text)

@@ -89,7 +89,8 @@ namespace GhettoScript
                         scripts.Remove(scriptName);
                     }
                     System.IO.File.WriteAllText(scriptName, scriptContents);
-                    LoadScript(scriptName);
+                    if (LoadScript(scriptName) != ScriptStatus.ScriptLoaded)
+                        scriptEditor.FinishUnloading(scriptName);
                 }
             });
             scriptEditor.OnScriptUnload += new OnScriptLoadDelegate(delegate(string scriptName) {
