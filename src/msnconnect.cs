@@ -128,7 +128,7 @@ namespace RenriVex
                     }
                     else if (incmds[0].StartsWith("MSG"))
                     {
-                        // Token 3 of the header line gives the payload length in characters. The
+                        // Token 3 of the header line gives the payload length in UTF-8 bytes. The
                         // payload is read straight from the stream, because ReadLine would split
                         // it at its own line breaks.
                         string abuff2 = abuff;
@@ -438,7 +438,7 @@ namespace RenriVex
                 {
                     while (true)
                 {
-                if (tcp.Connected)
+                if (tcp.Connected && msnconnect.SBSessions != null)
                 {
                     try
                     {
@@ -586,9 +586,8 @@ namespace RenriVex
                 lock (sw)
                 {
                     string Headers = "MIME-Version: 1.0" + "\r\n" + "Content-Type: text/plain; charset=UTF-8" + "\r\n" + "X-MMS-IM-Format: FN=Arial; EF=I; CO=0; CS=0; PF=22" + "\r\n\r\n";
-                    // The length field counts the headers plus the message in characters. It
-                    // matches the byte count only for single-byte text.
-                    sw.Write("MSG " + transaction_id + " U " + (Headers.Length + msg.Length) + "\r\n" + Headers + msg);
+                    // The length field counts the headers plus the message in UTF-8 bytes.
+                    sw.Write("MSG " + transaction_id + " U " + (Headers.Length + Encoding.UTF8.GetByteCount(msg)) + "\r\n" + Headers + msg);
                     sw.Flush();
                 }
             }
@@ -641,20 +640,23 @@ namespace RenriVex
         }
 
         /// <summary>
-        /// Reads exactly count characters, unless the stream ends first, in which case it returns
-        /// what was read. A zero or negative count returns an empty string. Reads happen in chunks
-        /// of at most 4096.
+        /// Reads characters making up exactly count UTF-8 bytes, unless the stream ends first, in
+        /// which case it returns what was read. A zero or negative count returns an empty string.
+        /// Reads happen in chunks of at most 4096, and of no more characters than the bytes left
+        /// must hold (a character takes at most three), so a chunk never reads past the payload.
         /// </summary>
         private static string ReadChars(StreamReader reader, int count)
         {
             StringBuilder result = new StringBuilder();
             char[] chars = new char[Math.Min(Math.Max(count, 0), 4096)];
-            while (result.Length < count)
+            int bytes = 0;
+            while (bytes < count)
             {
-                int read = reader.ReadBlock(chars, 0, Math.Min(chars.Length, count - result.Length));
+                int read = reader.ReadBlock(chars, 0, Math.Min(chars.Length, (count - bytes + 2) / 3));
                 if (read <= 0)
                     break;
                 result.Append(chars, 0, read);
+                bytes = Encoding.UTF8.GetByteCount(result.ToString());
             }
             return result.ToString();
         }
@@ -769,7 +771,16 @@ namespace RenriVex
                 if (procedures_state != (int)version_mng.MSNP_SWI_REDIR)
                 {
                     procedures_state = (int)version_mng.MSNP_RUNNING;
-                    abuff += sr.ReadLine();
+                    try
+                    {
+                        abuff += sr.ReadLine();
+                    }
+                    catch (IOException)
+                    {
+                        // Dispose aborts this thread while it waits here, and Mono reports that as
+                        // an IOException. The thread ends quietly.
+                        return;
+                    }
 
                     if (abuff != "")
                     {

@@ -27,7 +27,6 @@ namespace RenriVex.Tests
             Primitive chair = Grid.AddPrim(Region, "Chair", new LLVector3(131, 128, 25), new LLVector3(1, 1, 1), LLUUID.Random());
             MsnServer server = new MsnServer(18630);
             server.Start();
-            bool stopped = false;
             frmSLBOT form = null;
             try
             {
@@ -45,6 +44,9 @@ namespace RenriVex.Tests
 
                 server.SendFromContact("/version");
                 BotSends(server, "im running on version 0.705");
+                // MSG lengths count UTF-8 bytes, both ways
+                server.SendFromContact("/help café");
+                BotSends(server, "there is no command café. use \"/help\" to see the commands.");
                 server.SendFromContact("/listen");
                 BotSends(server, "listening to local chat and dialogs.");
                 Grid.Say(Speaker, "hello over there", ChatType.Normal);
@@ -58,9 +60,7 @@ namespace RenriVex.Tests
                 OwnerSays("/listen");
                 Reply("listening to local chat");
 
-                // the contact leaves first (BYE), then the logout disposes the bridge
-                server.Stop();
-                stopped = true;
+                // the logout disposes the bridge with the server still up, and the program runs on
                 Ui.Run(delegate { form.Bot.TurnOffBot(); });
                 Ui.Eventually(delegate { return form.Bot.MSNConnection == null; }, "the bridge disposed at logout");
 
@@ -79,8 +79,7 @@ namespace RenriVex.Tests
             }
             finally
             {
-                if (!stopped)
-                    server.Stop();
+                server.Stop();
                 if (form != null && form.Bot.MSNConnection != null)
                     form.Bot.MSNConnection.Dispose();
             }
