@@ -39,7 +39,8 @@ namespace RenriVex.Commands
                 ErrorReply(comminf, ErrorType.WRONGUSAGE);
                 return "detach";
             }
-            InventoryBase item = FindInCurrentDirectory(BotCore.combineCmdArg(args));
+            string name = BotCore.combineCmdArg(args);
+            InventoryBase item = FindInCurrentDirectory(name);
             if (item is InventoryObject || item is InventoryAttachment)
             {
                 Bot.Appearance.Detach((InventoryItem)item);
@@ -47,7 +48,7 @@ namespace RenriVex.Commands
             }
             else
             {
-                Bot.CommandReply(comminf, "Could not find: " + BotCore.combineCmdArg(args));
+                Bot.CommandReply(comminf, "Could not find: " + name);
             }
             return "detach";
         }

@@ -23,7 +23,8 @@ namespace RenriVex.Commands
                 ErrorReply(comminf, ErrorType.WRONGUSAGE);
                 return "wear";
             }
-            InventoryBase item = FindInCurrentDirectory(BotCore.combineCmdArg(args));
+            string name = BotCore.combineCmdArg(args);
+            InventoryBase item = FindInCurrentDirectory(name);
             if (item is InventoryFolder)
             {
                 Bot.Appearance.WearOutfit(item.UUID, false);
@@ -39,7 +40,7 @@ namespace RenriVex.Commands
             }
             else
             {
-                Bot.CommandReply(comminf, "Could not find: " + BotCore.combineCmdArg(args));
+                Bot.CommandReply(comminf, "Could not find: " + name);
                 return "wear";
             }
             Bot.CommandReply(comminf, "Wearing " + item.Name + ".");
