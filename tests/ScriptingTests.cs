@@ -127,6 +127,29 @@ namespace RenriVex.Tests
         }
 
         [Fact]
+        public void OpeningALoadedScriptAgainThatNoLongerParsesLeavesTheOthersInTheViewMenu()
+        {
+            LoadScript("event load { fly }");
+            string keep = Path.GetTempFileName();
+            File.WriteAllText(keep, "alias hop { fly }");
+            ScriptEditor editor = Ui.Field<ScriptEditor>(Scripts, "scriptEditor");
+            try
+            {
+                Ui.Run(delegate { Scripts.LoadScript(keep); });
+                File.WriteAllText(path, "evnt load { shout broken }");
+                Ui.Post(delegate { Scripts.LoadScript(path); });
+                Assert.Contains("UnknownSectionType error", Ui.CloseWindow("MessageBoxForm"));
+                Ui.Eventually(delegate { return editor.mnuView.DropDownItems.Count == 1; }, "one script in the View menu");
+                Ui.Run(delegate { editor.mnuView.DropDownItems[0].PerformClick(); });
+                Assert.Equal("alias hop { fly }", Ui.Run(delegate { return editor.tbScript.Text; }));
+            }
+            finally
+            {
+                File.Delete(keep);
+            }
+        }
+
+        [Fact]
         public void ClosingTheEditorWithUnappliedEditsAsksWhetherToDropThem()
         {
             LoadScript("event load { fly }");

@@ -89,8 +89,7 @@ namespace GhettoScript
                         scripts.Remove(scriptName);
                     }
                     System.IO.File.WriteAllText(scriptName, scriptContents);
-                    if (LoadScript(scriptName) != ScriptStatus.ScriptLoaded)
-                        scriptEditor.FinishUnloading(scriptName);
+                    LoadScript(scriptName);
                 }
             });
             scriptEditor.OnScriptUnload += new OnScriptLoadDelegate(delegate(string scriptName) {
@@ -220,10 +219,18 @@ namespace GhettoScript
 
         /// <summary>
         /// The file path is the script key, so loading the same path again replaces the earlier
-        /// script. The old entry is removed before the file is read, so a missing or unreadable
-        /// file leaves that script unloaded.
+        /// script. The old entry is removed before the file is read, so a file that is missing,
+        /// unreadable or does not parse leaves that script unloaded, in the editor too.
         /// </summary>
         public ScriptStatus LoadScript(string scriptFile)
+        {
+            ScriptStatus status = LoadScriptFile(scriptFile);
+            if (status != ScriptStatus.ScriptLoaded)
+                scriptEditor.FinishUnloading(scriptFile);
+            return status;
+        }
+
+        private ScriptStatus LoadScriptFile(string scriptFile)
         {
             #region Reloading Script Check
             // semaphore
