@@ -222,6 +222,9 @@ namespace RenriVex
                             case GroupFindAction.Leave:
                                 Groups.LeaveGroup(g.GroupID);
                                 break;
+                            case GroupFindAction.Invite:
+                                FindPeople(rw.parameters[0] + " " + rw.parameters[1], PeopleFindAction.GroupInvite, new CommunicationInfo(CommunicationType.UserInterface), new string[] { g.GroupID.ToString() });
+                                break;
                         }
                     }
                 }
@@ -230,10 +233,10 @@ namespace RenriVex
 
         void Grid_OnGridRegion(GridRegion region)
         {
-            // this stupid spin loop is needed as the name is empty until you request it a few times from the simulator
-            while (region.Name == null || region.Name == "")
+            // the name is empty until you request it a few times from the simulator: such a reply is skipped
+            if (region.Name == null || region.Name == "")
             {
-                System.Threading.Thread.Sleep(100);
+                return;
             }
             if (region.Name.ToLower() == currentDirSearchRegionName.ToLower())
             {
@@ -443,7 +446,7 @@ namespace RenriVex
 
         public void FindGroupNameInvite(string Name, string Firstname, string Lastname)
         {
-            FindGroupNameAction(Name, GroupFindAction.Join, new string[2] { Firstname, Lastname });
+            FindGroupNameAction(Name, GroupFindAction.Invite, new string[2] { Firstname, Lastname });
         }
         public void FindGroupNameAction(string Name, GroupFindAction action)
         {
@@ -454,6 +457,7 @@ namespace RenriVex
             findgroupwaiter f = new findgroupwaiter();
             f.name = Name;
             f.action = action;
+            f.parameters = parameters;
             f.key = Directory.StartGroupSearch(DirectoryManager.DirFindFlags.Groups, Name, 0); // search name
 
             lock (FindGroupRequestsWaiting)
@@ -984,108 +988,111 @@ namespace RenriVex
         {
             DirPeopleReplyPacket reply = (DirPeopleReplyPacket)packet;
 
-            foreach (findpeoplewaiter w in FindPeopleRequestsWaiting)
+            lock (FindPeopleRequestsWaiting)
             {
-                if (reply.QueryData.QueryID == w.key)
+                foreach (findpeoplewaiter w in FindPeopleRequestsWaiting)
                 {
-                    DirPeopleReplyPacket.QueryRepliesBlock found = null;
-                    foreach (DirPeopleReplyPacket.QueryRepliesBlock r in reply.QueryReplies)
+                    if (reply.QueryData.QueryID == w.key)
                     {
-                        if ((Helpers.FieldToUTF8String(r.FirstName) + " " + Helpers.FieldToUTF8String(r.LastName)).ToLower().Trim() == w.name.ToLower().Trim())
+                        DirPeopleReplyPacket.QueryRepliesBlock found = null;
+                        foreach (DirPeopleReplyPacket.QueryRepliesBlock r in reply.QueryReplies)
                         {
-                            found = r;
+                            if ((Helpers.FieldToUTF8String(r.FirstName) + " " + Helpers.FieldToUTF8String(r.LastName)).ToLower().Trim() == w.name.ToLower().Trim())
+                            {
+                                found = r;
+                            }
                         }
-                    }
-                    if (found != null)
-                    {
-                        string nam = Helpers.FieldToUTF8String(found.FirstName) + " " + Helpers.FieldToUTF8String(found.LastName);
-                        switch (w.action)
+                        if (found != null)
                         {
-                            case PeopleFindAction.BotOwner:
-                                BotOwnerKey = found.AgentID;
-                                break;
-                            case PeopleFindAction.Clone:
-                                if(w.parameters[0] == "force"){
-                                    Appearance.SetAppearanceParams(found.AgentID); // found.AgentID
-                                }else{
-                                    this.clonesender = found.AgentID; // found.AgentID
-                                    this.clonerecipient = w.comminf.userkey; // w.comminf.userkey
-                                    Self.InstantMessage(this.clonesender, "Hello " + nam + ", The owner of " + Self.FirstName+ " " + Self.LastName + " wants me to clone you, if you allow this please reply me with:\nI Accept Clone or iac\n\nif you disallow me to clone you, reply:\nI Decline Clone or idc\nNOTE: Cloning is only temporary it wont save your avatar and wont work on prim attachments.");
-                                }
-                                break;
-                            case PeopleFindAction.GroupInvite:
-                                List<LLUUID> roles = new List<LLUUID>();
-                                roles.Add(LLUUID.Zero);
-                                Groups.Invite((LLUUID)w.parameters[0], roles, found.AgentID);
-                                break;
-                            case PeopleFindAction.InviteFriend:
-                                Self.InstantMessage("", found.AgentID, "", libsecondlife.LLUUID.Random(), InstantMessageDialog.FriendshipOffered, InstantMessageOnline.Online, Self.SimPosition, Network.CurrentSim.ID, new byte[0]);
-                                CommandReply(w.comminf, "Inviting " + nam + " as friend.");
-                                break;
-                            case PeopleFindAction.Name2Key:
-                                CommandReply(w.comminf, "The key for " + nam + " = " + found.AgentID.ToString());
-                                break;
-                            case PeopleFindAction.Pay:
-                                Self.GiveMoney(found.AgentID, Convert.ToInt32(w.parameters[0]), "", MoneyTransactionType.Gift, TransactionFlags.None);
-                                break;
-                            case PeopleFindAction.RepeatAnims:
-                                Animations.StartRepeating(found.AgentID);
-                                CommandReply(w.comminf, "Starting to repeat animations of " + nam);
-                                break;
-                            case PeopleFindAction.Search:
-                                break;
-                            case PeopleFindAction.Teleport:
-                                StartLurePacket p = new StartLurePacket();
-                                p.AgentData.AgentID = Self.AgentID;
-                                p.AgentData.SessionID = Self.SessionID;
-                                p.Info.LureType = 0;
-                                p.Info.Message = Helpers.StringToField("I would like to offer you a teleport to my location.");
-                                p.TargetData = new StartLurePacket.TargetDataBlock[1];
-                                p.TargetData[0] = new StartLurePacket.TargetDataBlock();
-                                p.TargetData[0].TargetID = found.AgentID;
-                                Network.SendPacket(p);
-                                CommandReply(w.comminf, "Sending a teleport offer to " + nam);
-                                break;
-                        }
-                    }
-                    else
-                    {
-                        switch (w.action)
-                        {
-                            case PeopleFindAction.BotOwner:
-                                if (w.parameters != null)
-                                {
-                                    if (w.parameters[0] == "nomsg")
-                                    {
-                                        break;
+                            string nam = Helpers.FieldToUTF8String(found.FirstName) + " " + Helpers.FieldToUTF8String(found.LastName);
+                            switch (w.action)
+                            {
+                                case PeopleFindAction.BotOwner:
+                                    BotOwnerKey = found.AgentID;
+                                    break;
+                                case PeopleFindAction.Clone:
+                                    if(w.parameters[0] == "force"){
+                                        Appearance.SetAppearanceParams(found.AgentID); // found.AgentID
+                                    }else{
+                                        this.clonesender = found.AgentID; // found.AgentID
+                                        this.clonerecipient = w.comminf.userkey; // w.comminf.userkey
+                                        Self.InstantMessage(this.clonesender, "Hello " + nam + ", The owner of " + Self.FirstName+ " " + Self.LastName + " wants me to clone you, if you allow this please reply me with:\nI Accept Clone or iac\n\nif you disallow me to clone you, reply:\nI Decline Clone or idc\nNOTE: Cloning is only temporary it wont save your avatar and wont work on prim attachments.");
                                     }
-                                }
-                                BotEvent(SLBOTEventType.DIALOGBOX, "[" + Self.FirstName + " " + Self.LastName + "]Master " + w.name + " not found.");
-                                break;
-                            case PeopleFindAction.Name2Key:
-                                CommandReply(w.comminf, "The key for " + w.name + " couldnt be found. Please check if you typed the username well.");
-                                break;
-                            case PeopleFindAction.Pay:
-                                BotEvent(SLBOTEventType.DIALOGBOX, "No " + w.name + " found.");
-                                break;
-                            case PeopleFindAction.Search:
-                            default:
-                                CommandReply(w.comminf, "Couldnt find " + w.name + ".");
-                                break;
+                                    break;
+                                case PeopleFindAction.GroupInvite:
+                                    List<LLUUID> roles = new List<LLUUID>();
+                                    roles.Add(LLUUID.Zero);
+                                    Groups.Invite((LLUUID)w.parameters[0], roles, found.AgentID);
+                                    break;
+                                case PeopleFindAction.InviteFriend:
+                                    Self.InstantMessage("", found.AgentID, "", libsecondlife.LLUUID.Random(), InstantMessageDialog.FriendshipOffered, InstantMessageOnline.Online, Self.SimPosition, Network.CurrentSim.ID, new byte[0]);
+                                    CommandReply(w.comminf, "Inviting " + nam + " as friend.");
+                                    break;
+                                case PeopleFindAction.Name2Key:
+                                    CommandReply(w.comminf, "The key for " + nam + " = " + found.AgentID.ToString());
+                                    break;
+                                case PeopleFindAction.Pay:
+                                    Self.GiveMoney(found.AgentID, Convert.ToInt32(w.parameters[0]), "", MoneyTransactionType.Gift, TransactionFlags.None);
+                                    break;
+                                case PeopleFindAction.RepeatAnims:
+                                    Animations.StartRepeating(found.AgentID);
+                                    CommandReply(w.comminf, "Starting to repeat animations of " + nam);
+                                    break;
+                                case PeopleFindAction.Search:
+                                    break;
+                                case PeopleFindAction.Teleport:
+                                    StartLurePacket p = new StartLurePacket();
+                                    p.AgentData.AgentID = Self.AgentID;
+                                    p.AgentData.SessionID = Self.SessionID;
+                                    p.Info.LureType = 0;
+                                    p.Info.Message = Helpers.StringToField("I would like to offer you a teleport to my location.");
+                                    p.TargetData = new StartLurePacket.TargetDataBlock[1];
+                                    p.TargetData[0] = new StartLurePacket.TargetDataBlock();
+                                    p.TargetData[0].TargetID = found.AgentID;
+                                    Network.SendPacket(p);
+                                    CommandReply(w.comminf, "Sending a teleport offer to " + nam);
+                                    break;
+                            }
+                        }
+                        else
+                        {
+                            switch (w.action)
+                            {
+                                case PeopleFindAction.BotOwner:
+                                    if (w.parameters != null)
+                                    {
+                                        if (w.parameters[0] == "nomsg")
+                                        {
+                                            break;
+                                        }
+                                    }
+                                    BotEvent(SLBOTEventType.DIALOGBOX, "[" + Self.FirstName + " " + Self.LastName + "]Master " + w.name + " not found.");
+                                    break;
+                                case PeopleFindAction.Name2Key:
+                                    CommandReply(w.comminf, "The key for " + w.name + " couldnt be found. Please check if you typed the username well.");
+                                    break;
+                                case PeopleFindAction.Pay:
+                                    BotEvent(SLBOTEventType.DIALOGBOX, "No " + w.name + " found.");
+                                    break;
+                                case PeopleFindAction.Search:
+                                default:
+                                    CommandReply(w.comminf, "Couldnt find " + w.name + ".");
+                                    break;
+                            }
                         }
                     }
                 }
-            }
 
-            int i = 0;
-            while (i < FindPeopleRequestsWaiting.Count)
-            {
-                if (reply.QueryData.QueryID == FindPeopleRequestsWaiting[i].key)
+                int i = 0;
+                while (i < FindPeopleRequestsWaiting.Count)
                 {
-                    FindPeopleRequestsWaiting.RemoveAt(i);
-                    i = 0;
+                    if (reply.QueryData.QueryID == FindPeopleRequestsWaiting[i].key)
+                    {
+                        FindPeopleRequestsWaiting.RemoveAt(i);
+                        i = 0;
+                    }
+                    i++;
                 }
-                i++;
             }
         }
 

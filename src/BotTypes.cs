@@ -68,7 +68,8 @@ namespace RenriVex
     public enum GroupFindAction
     {
         Join,
-        Leave
+        Leave,
+        Invite
     }
 
     /// <summary>

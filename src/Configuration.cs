@@ -86,10 +86,11 @@ namespace RenriVex
                                 firstname = "";
                                 lastname = "";
                                 owner = "";
-                                sl = "";
+                                sl = "last";
                                 grid = "Main";
                                 password = "";
                                 pandoraID = "";
+                                communicationenabled = false;
                             }
                         }
                         else if (httpsection)

@@ -23,5 +23,6 @@ namespace Professionalbot
         public LLUUID key;
         public string name;
         public GroupFindAction action;
+        public string[] parameters;
     }
 }

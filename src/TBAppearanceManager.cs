@@ -115,43 +115,43 @@ namespace RenriVex
         /// </summary>
         public void SetAppearanceParams(LLUUID Agentkey)
         {
-            if (AppearancePackets.ContainsKey(Agentkey))
-            {
-                AgentSetAppearancePacket realpacket = new AgentSetAppearancePacket();
-
-                realpacket.AgentData.AgentID = Client.Self.AgentID;
-                realpacket.AgentData.SessionID = Client.Self.SessionID;
-
-                // serial is shared with HardcodedAppearance and rises by one with each packet sent
-                // from either method, starting at 30000.
-                realpacket.AgentData.SerialNum = serial++;
-
-                // The array has 218 slots, but only the first VisualParams.Params.Count are filled
-                // below. Any slots past that count stay null.
-                realpacket.VisualParam = new AgentSetAppearancePacket.VisualParamBlock[218];
-
-                // The stored packet's texture bytes are reused as they are, so this agent takes
-                // the other avatar's textures along with its parameters.
-                realpacket.ObjectData.TextureEntry = AppearancePackets[Agentkey].ObjectData.TextureEntry;
-
-
-                // The stored packet must carry at least VisualParams.Params.Count entries, and the
-                // count must not exceed 218, or indexing throws.
-                for (int j = 0; j < VisualParams.Params.Count; j++)
+            lock (AppearancePackets)
+                if (AppearancePackets.ContainsKey(Agentkey))
                 {
-                    realpacket.VisualParam[j] = new AgentSetAppearancePacket.VisualParamBlock();
-                    realpacket.VisualParam[j].ParamValue = AppearancePackets[Agentkey].VisualParam[j].ParamValue;
+                    AgentSetAppearancePacket realpacket = new AgentSetAppearancePacket();
+
+                    realpacket.AgentData.AgentID = Client.Self.AgentID;
+                    realpacket.AgentData.SessionID = Client.Self.SessionID;
+
+                    // serial is shared with HardcodedAppearance and rises by one with each packet sent
+                    // from either method, starting at 30000.
+                    realpacket.AgentData.SerialNum = serial++;
+
+                    // The array has 218 slots, but only the first VisualParams.Params.Count are filled
+                    // below. Any slots past that count stay null.
+                    realpacket.VisualParam = new AgentSetAppearancePacket.VisualParamBlock[218];
+
+                    // The stored packet's texture bytes are reused as they are, so this agent takes
+                    // the other avatar's textures along with its parameters.
+                    realpacket.ObjectData.TextureEntry = AppearancePackets[Agentkey].ObjectData.TextureEntry;
+
+
+                    // The stored packet must carry at least VisualParams.Params.Count entries, and the
+                    // count must not exceed 218, or indexing throws.
+                    for (int j = 0; j < VisualParams.Params.Count; j++)
+                    {
+                        realpacket.VisualParam[j] = new AgentSetAppearancePacket.VisualParamBlock();
+                        realpacket.VisualParam[j].ParamValue = AppearancePackets[Agentkey].VisualParam[j].ParamValue;
+                    }
+
+
+                    // Slot 33 is read as the height parameter, its raw byte 0 to 255.
+                    float height = realpacket.VisualParam[33].ParamValue;
+                   // Width and depth are fixed at 0.45 and 0.6. Height grows linearly from 1.50856: a
+                   // raw value of 255 gives 1.50856 + 0.5169461 = 2.0255061.
+                   realpacket.AgentData.Size =new LLVector3(0.45f,0.6f,1.50856f + (((float)height/255) * 0.5169461f));
+                   Client.Network.SendPacket(realpacket);
                 }
-
-
-                // Slot 33 is read as the height parameter and mapped into that parameter's
-                // min-to-max range.
-                float height = Helpers.ByteToFloat(realpacket.VisualParam[33].ParamValue, VisualParams.Params[33].MinValue, VisualParams.Params[33].MaxValue);
-               // Width and depth are fixed at 0.45 and 0.6. Height grows linearly from 1.50856: a
-               // mapped value of 255 gives 1.50856 + 0.5169461 = 2.0255061.
-               realpacket.AgentData.Size =new LLVector3(0.45f,0.6f,1.50856f + (((float)height/255) * 0.5169461f));
-               Client.Network.SendPacket(realpacket);
-            }
 
         }
 
@@ -422,8 +422,7 @@ namespace RenriVex
         void NetworkManager_OnAvatarAppearance(Packet packet, Simulator simulator)
         {
             AvatarAppearancePacket reply = (AvatarAppearancePacket)packet;
-            // The write is locked, but SetAppearanceParams reads this dictionary without taking
-            // the lock.
+            // The write is locked, as SetAppearanceParams's read is.
             lock (AppearancePackets)
                 AppearancePackets[reply.Sender.ID] = reply;
         }

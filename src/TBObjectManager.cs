@@ -121,11 +121,14 @@ namespace RenriVex
         {
             if ((avatar.LocalID == Client.SitAfterUserID & Client.SitAfterUserID != 0))
             {
-                if (Client.SimPrims.ContainsKey(Client.Network.CurrentSim))
+                lock (Client.SimPrims)
                 {
-                    if (Client.SimPrims[Client.Network.CurrentSim].ContainsKey(Client.SitAfterPlace))
+                    if (Client.SimPrims.ContainsKey(Client.Network.CurrentSim))
                     {
-                        Client.AvSit(Client.SimPrims[Client.Network.CurrentSim][Client.SitAfterPlace].ID, LLVector3.Zero);
+                        if (Client.SimPrims[Client.Network.CurrentSim].ContainsKey(Client.SitAfterPlace))
+                        {
+                            Client.AvSit(Client.SimPrims[Client.Network.CurrentSim][Client.SitAfterPlace].ID, LLVector3.Zero);
+                        }
                     }
                 }
             }
@@ -158,11 +161,14 @@ namespace RenriVex
         {
             if ((objectID == Client.SitAfterUserID & Client.SitAfterUserID != 0))
             {
-                if (Client.SimPrims.ContainsKey(Client.Network.CurrentSim))
+                lock (Client.SimPrims)
                 {
-                    if (Client.SimPrims[Client.Network.CurrentSim].ContainsKey(Client.SitAfterPlace))
+                    if (Client.SimPrims.ContainsKey(Client.Network.CurrentSim))
                     {
-                        Client.AvSit(Client.SimPrims[Client.Network.CurrentSim][Client.SitAfterPlace].ID, LLVector3.Zero);
+                        if (Client.SimPrims[Client.Network.CurrentSim].ContainsKey(Client.SitAfterPlace))
+                        {
+                            Client.AvSit(Client.SimPrims[Client.Network.CurrentSim][Client.SitAfterPlace].ID, LLVector3.Zero);
+                        }
                     }
                 }
             }

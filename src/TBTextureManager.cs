@@ -50,6 +50,7 @@ namespace RenriVex
             if (Bot.Network.Connected && RequestQueue.Count > 0) //just to save cpu usage
             {
                 //Requests all Queued Textures
+                lock (RequestedTextures)
                 lock (RequestQueue)
                 {
                     List<LLUUID> RequestList;
@@ -133,18 +134,22 @@ namespace RenriVex
 
             // While the image is pending this returns 0 and stores nothing in OpenGlTextures, so a
             // later call tries again.
-            if (Textures.ContainsKey(id))
+            lock (Textures)
             {
-                // Texture is available in memory
-                glTexture = TextureHelper.LoadBitmapToOpenGl(new System.Drawing.Bitmap(Textures[id]));
-                // Add throws on a duplicate key. The only caller reaches this after its
-                // ContainsKey check failed under the OpenGlTextures lock.
-                OpenGlTextures.Add(id, glTexture);
-            }
-            else
-            {
-                // Texture is unavailable in memory, send a texture request
-                AddRequest(id);
+                if (Textures.ContainsKey(id))
+                {
+                    // Texture is available in memory
+                    using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(Textures[id]))
+                        glTexture = TextureHelper.LoadBitmapToOpenGl(bitmap);
+                    // Add throws on a duplicate key. The only caller reaches this after its
+                    // ContainsKey check failed under the OpenGlTextures lock.
+                    OpenGlTextures.Add(id, glTexture);
+                }
+                else
+                {
+                    // Texture is unavailable in memory, send a texture request
+                    AddRequest(id);
+                }
             }
 
             return glTexture;
@@ -155,9 +160,12 @@ namespace RenriVex
         {
             // An ID is skipped while it is queued or in flight. If its decode failed it is in
             // neither list nor in Textures, so a later call queues it again.
-            if(!RequestedTextures.Contains(ID) && !RequestQueue.Contains(ID))
+            lock (RequestQueue)
             {
-                RequestQueue.Add(ID);
+                if(!RequestedTextures.Contains(ID) && !RequestQueue.Contains(ID))
+                {
+                    RequestQueue.Add(ID);
+                }
             }
         }
         //Image Callback, sends decoded image to "Textures" Dictionary.

@@ -101,7 +101,9 @@ namespace RenriVex.Tests
         public void CloneAsksConsentAndFollowsTheAnswer()
         {
             Grid.AddResident("Model Person");
-            Grid.SendAppearance("Model Person", new byte[218], new byte[4]);
+            byte[] shape = new byte[218];
+            shape[33] = 255; // the tallest
+            Grid.SendAppearance("Model Person", shape, new byte[4]);
             OwnerSays("/clone Model Person");
             Expect("MessageFromAgent to Model Person: Hello Model Person");
             Grid.SendIM("Model Person", BotName, "idc", InstantMessageDialog.MessageFromAgent);
@@ -111,7 +113,7 @@ namespace RenriVex.Tests
             Ui.Eventually(delegate { return Count("Hello Model Person") == 2; }, "a second request");
             Grid.SendIM("Model Person", BotName, "I Accept Clone", InstantMessageDialog.MessageFromAgent);
             Reply("Model Person accepted the clone request");
-            Expect("sets its appearance");
+            Expect("sets its appearance, height 2.03");
             OwnerSays("/clone Model Person force");
             Ui.Eventually(delegate { return Count("sets its appearance") == 2; }, "a forced clone");
         }
@@ -299,6 +301,8 @@ namespace RenriVex.Tests
             Ui.Eventually(delegate { return form.Bot.GroupList.ContainsKey(group); }, "the group list");
             OwnerSays("/leavegroup Builders Club");
             Expect("leaves group Builders Club");
+            form.Bot.FindGroupNameInvite("Builders Club", "Owner", "Person");
+            Expect("invites Owner Person to group Builders Club");
             OwnerSays("/joingroup");
             Reply("wrong usage. use it like: \"/joingroup groupname\"");
         }
@@ -333,6 +337,10 @@ namespace RenriVex.Tests
             Expect("Owner Person ||| 2 ||| <-2, 0, 0>");
             OwnerSays("/regioninfo");
             Reply("Default Region (1000, 1000)");
+            // a region whose name the map has not sent yet leaves the bot answering
+            Grid.AddRegion("", 1001, 1000);
+            OwnerSays("/regioninfo ");
+            Reply(" (1001, 1000)");
             OwnerSays("/help");
             Reply("commands:");
             OwnerSays("/help sitkey");
@@ -344,6 +352,7 @@ namespace RenriVex.Tests
             OwnerDoes("/helpnote", "creates Notecard 'Command Note'");
             string note = Grid.Log.Find(delegate(string line) { return line.Contains("creates Notecard 'Command Note'"); });
             Assert.True(int.Parse(note.Substring(note.LastIndexOf('(') + 1).Split(' ')[0]) > 1000, note);
+            Assert.Contains("Text length 6\nna\u00efve}", System.Text.Encoding.UTF8.GetString(libsecondlife.InventoryTools.CreateNotecardAsset("na\u00efve")));
         }
 
         [Fact]

@@ -37,9 +37,8 @@ namespace libsecondlife
             value += "{\n";
             value += "count 0\n";
             value += "}\n";
-            // The length counts UTF-16 chars of body, not UTF-8 bytes. For "hé" it writes 2, while
-            // the encoded body is 3 bytes.
-            value += "Text length " + body.Length + "\n";
+            // The length counts the UTF-8 bytes of body, as it is encoded below: 3 for "hé".
+            value += "Text length " + Encoding.UTF8.GetByteCount(body) + "\n";
             value += body;
             value += "}\n";
             byte[] stringBytes = Encoding.UTF8.GetBytes(value);

@@ -117,6 +117,12 @@ namespace libsecondlife
                 VisualParam param = new VisualParam();
                 param.MinValue = 0;
                 param.MaxValue = 255;
+                if (i == 33)
+                {
+                    // the height
+                    param.MinValue = -2.3f;
+                    param.MaxValue = 2f;
+                }
                 list.Add(param);
             }
             return list;
