@@ -83,6 +83,32 @@ namespace RenriVex.Tests
         }
 
         [Fact]
+        public void ABareConditionIsFalseForZeroAndUnsetVariables()
+        {
+            LoadScript("alias test { set %z 0; if (%z) { shout zero }; if (%none) { shout none }; if (%z == 0) { shout done } }");
+            Then("Shout on channel 0: done", delegate { CallAlias("test"); });
+            Assert.Equal(1, Count("Shout on channel 0: "));
+        }
+
+        [Fact]
+        public void ALineOfAnUnsetVariableIsSkipped()
+        {
+            LoadScript("alias test { %none; shout after }");
+            Then("Shout on channel 0: after", delegate { CallAlias("test"); });
+        }
+
+        [Fact]
+        public void AnEventsIdentifiersOverrideTheSharedOnes()
+        {
+            LoadScript("event greet { shout hello $who }");
+            Scripts.RegisterIdentifier("$who", "everyone");
+            Then("Shout on channel 0: hello Bob", delegate
+            {
+                Ui.Run(delegate { Scripts.CallEvent(null, "greet", new System.Collections.Generic.Dictionary<string, string> { { "$who", "Bob" } }); });
+            });
+        }
+
+        [Fact]
         public void TimersFireTheirCountAndStopWhenRemoved()
         {
             LoadScript("event load { timer twice 2 100 fly; timer always 0 100 land }\nalias stop { timer -r always }");

@@ -9,7 +9,7 @@ namespace RenriVex.Commands
         {
             Name = "joingroup";
             Description = "makes you join a group. usage: /joingroup groupname";
-            Category = Command.CommandCategory.Movement;
+            Category = Command.CommandCategory.Group;
         }
         
         public override string Execute(CommunicationInfo comminf, string[] args)

@@ -28,10 +28,10 @@ namespace RenriVex.Commands
 			}
             net = net.Trim();
             GridRegion h;
-            // The result of the lookup is ignored; h is printed whether or not the region was
-            // found.
-            Bot.Grid.GetGridRegion(net, GridLayerType.Objects, out h);
-            Bot.CommandReply(comminf, h.ToString().Trim('\r'));
+            if (Bot.Grid.GetGridRegion(net, GridLayerType.Objects, out h))
+                Bot.CommandReply(comminf, h.ToString().Trim('\r'));
+            else
+                Bot.CommandReply(comminf, "Could not find region: " + net);
             return "regioninfo";
         }
     }

@@ -95,7 +95,10 @@ namespace GhettoScript
 
         private void removeTimer(string timerName)
         {
-            timers.Remove(timerName);
+            lock (timers)
+            {
+                timers.Remove(timerName);
+            }
         }
 
         /// <summary>
@@ -194,7 +197,7 @@ namespace GhettoScript
 
         public ScriptEvent GetEvent(string eventName)
         {
-            lock (aliases)
+            lock (events)
             {
                 if (events.ContainsKey(eventName))
                     return events[eventName];
@@ -209,15 +212,16 @@ namespace GhettoScript
         /// </summary>
         public bool CallAlias(object sender, string aliasName, string[] args, Dictionary<string,string> identifiers)
         {
+            ScriptAlias alias;
             lock (aliases)
             {
-                if (!aliases.ContainsKey(aliasName))
+                if (!aliases.TryGetValue(aliasName, out alias))
                     return false;
             }
 
             for (int i = 0; i < args.Length; i++)
                 identifiers["$" + (i + 1)] = args[i];
-            this.ExecuteCommands(sender, aliases[aliasName].Lines, identifiers);
+            this.ExecuteCommands(sender, alias.Lines, identifiers);
            
             return true;
         }
@@ -229,13 +233,14 @@ namespace GhettoScript
         {
             string[] space = new string[] { " " };
 
+            ScriptEvent scriptEvent;
             lock (events)
             {
-                if (!events.ContainsKey(eventName))
+                if (!events.TryGetValue(eventName, out scriptEvent))
                     return false;
             }
 
-            this.ExecuteCommands(sender, events[eventName].Lines, identifiers);
+            this.ExecuteCommands(sender, scriptEvent.Lines, identifiers);
             return true;
         }
 
@@ -254,9 +259,8 @@ namespace GhettoScript
 
                 try
                 {
-                    StreamReader scriptReader = new StreamReader(scriptFile);
-                    buffer = scriptReader.ReadToEnd();
-                    scriptReader.Close();
+                    using (StreamReader scriptReader = new StreamReader(scriptFile))
+                        buffer = scriptReader.ReadToEnd();
                 }
                 catch
                 {
@@ -360,7 +364,6 @@ namespace GhettoScript
                             // A copy is stored because sectionLines is cleared and reused for the
                             // next section.
                             newAliases.Add(CurrentAlias, new ScriptAlias(new List<string>(sectionLines), is_global));
-                            is_global = true;
                         }
                         else if (CurrentSectionType == ScriptSectionType.Event)
                         {
@@ -380,6 +383,10 @@ namespace GhettoScript
                         sectionLines.Add(scriptLines[i]);
                 }
             }
+
+            // A section still open at the end of the text is unfinished.
+            if (CurrentSectionType != null)
+                return ScriptStatus.InvalidDefinition;
 
             this.aliases = newAliases;
             this.events = newEvents;
@@ -635,6 +642,8 @@ namespace GhettoScript
                     // %who = "a b" turns "say %who" into "say" with ["a", "b"].
                     words = ParseString(line, nonglobalIdentifiers, localIdentifiers).Split(space, StringSplitOptions.RemoveEmptyEntries);
                     Console.WriteLine("[" + level + "] Parsing: " + line);
+                    if (words.Length == 0)
+                        continue;
 					
 					int i = 0;
                     string command = words[i];
@@ -838,9 +847,11 @@ namespace GhettoScript
                 }
             }
 
+            // A bare value is substituted first; it is false when it is a number equal to 0, empty
+            // or "$false".
             float x;
-            string st = words.Trim();
-            if ((float.TryParse(st, out x) && x > 0) || (st != "" && st != "$false"))
+            string st = ParseString(words.Trim(), identifiers, localIdentifiers);
+            if (float.TryParse(st, out x) ? x != 0 : (st != "" && st != "$false"))
                 return true;
             else
                 return false;

@@ -143,9 +143,14 @@ namespace GhettoScript
                 return new KeyValuePair<ScriptResult,object>(ScriptResult.NotDefined, null);
             foreach (string iAlias in aliasScripts)
             {
-                // This lookup runs outside the lock, so a script unloaded between FindAlias and
-                // here throws.
-                scripts[iAlias].CallAlias(sender, aliasName, args, CloneIdentifiers());
+                // A script unloaded since FindAlias is skipped.
+                Script script;
+                lock (scripts)
+                {
+                    if (!scripts.TryGetValue(iAlias, out script))
+                        continue;
+                }
+                script.CallAlias(sender, aliasName, args, CloneIdentifiers());
             }
             return new KeyValuePair<ScriptResult,object>(ScriptResult.ReturnNormal, null );
         }
@@ -174,8 +179,7 @@ namespace GhettoScript
 
         /// <summary>
         /// Returns false only when no script handles the event. The given identifiers are merged
-        /// over the shared ones; a key present in both throws ArgumentException from
-        /// Dictionary.Add.
+        /// over the shared ones; for a key present in both, the given value is used.
         /// </summary>
         public bool CallEvent(object sender, string eventName, Dictionary<string, string> identifiers)
         {
@@ -184,7 +188,13 @@ namespace GhettoScript
                 return false;
             foreach (string iEvent in eventScripts)
             {
-                scripts[iEvent].CallEvent(sender, eventName, CloneIdentifiers(identifiers));
+                Script script;
+                lock (scripts)
+                {
+                    if (!scripts.TryGetValue(iEvent, out script))
+                        continue;
+                }
+                script.CallEvent(sender, eventName, CloneIdentifiers(identifiers));
             }
             return true;
         }
@@ -255,11 +265,9 @@ namespace GhettoScript
             string rawText;
             try
             {
-                System.IO.StreamReader inFile = new System.IO.StreamReader(scriptFile);
-                rawText = inFile.ReadToEnd();
-
-                // Close the script file
-                inFile.Close();
+                // The script file is closed even when the read fails
+                using (System.IO.StreamReader inFile = new System.IO.StreamReader(scriptFile))
+                    rawText = inFile.ReadToEnd();
             }
             catch
             {
@@ -279,14 +287,17 @@ namespace GhettoScript
             else
             {
                 // Add the script to the list
-                scripts.Add(scriptFile, script);
-                scripts[scriptFile].OnCommandRequest += new CommandRequestDelegate(ScriptsScriptRequest);
+                lock (scripts)
+                {
+                    scripts.Add(scriptFile, script);
+                }
+                script.OnCommandRequest += new CommandRequestDelegate(ScriptsScriptRequest);
                 scriptEditor.FinishLoading(scriptFile, rawText);
                 scriptEditor.UpdateViewMenu();
                 // Throws NullReferenceException if nothing subscribes to OnScriptLoaded.
                 OnScriptLoaded(scriptFile, (int)script.AliasCount, (int)script.EventCount);
                 // Every script gets a "load" event with empty identifiers as soon as it is stored.
-                scripts[scriptFile].CallEvent(parentForm, "load", new Dictionary<string, string>());
+                script.CallEvent(parentForm, "load", new Dictionary<string, string>());
             }
             return status;
             #endregion        
@@ -326,7 +337,7 @@ namespace GhettoScript
                 }
                 foreach (KeyValuePair<string, string> identifier in mergeArray)
                 {
-                    clone.Add(identifier.Key, identifier.Value);
+                    clone[identifier.Key] = identifier.Value;
                 }
                 return clone;
             }

@@ -78,13 +78,15 @@ namespace GhettoScript
         /// </summary>
         private void Tick()
         {
-            repeats -= 1;
-            onElapsed(command);
+            int left = Interlocked.Decrement(ref repeats);
+            if (onElapsed != null)
+                onElapsed(command);
 
-            if (repeats == 0)
+            if (left == 0)
             {
                 timer.Dispose();
-                onDisposed(name);
+                if (onDisposed != null)
+                    onDisposed(name);
             }
 
         }
