@@ -364,6 +364,7 @@ namespace GhettoScript
                             // A copy is stored because sectionLines is cleared and reused for the
                             // next section.
                             newAliases.Add(CurrentAlias, new ScriptAlias(new List<string>(sectionLines), is_global));
+                            is_global = false;
                         }
                         else if (CurrentSectionType == ScriptSectionType.Event)
                         {
