@@ -260,7 +260,8 @@ namespace RenriVex
                         MSNBOX_name = incmds[0].Split(' ')[1];
                         MSNBOX_auth = incmds[0].Split(' ')[4];
                         SBSession ar = new SBSession(incmds[0].Split(' ', ':')[2], Convert.ToInt32(incmds[0].Split(' ', ':')[3]), MSNBOX_name, MSNBOX_auth, this);
-                        SBSessions.Add(ar);
+                        lock (SBSessions)
+                            SBSessions.Add(ar);
                     }
                     else if (incmds[0].StartsWith("ADC"))
                     {
@@ -320,8 +321,8 @@ namespace RenriVex
 
         /// <summary>
         /// Gets a passport ticket. First it asks the nexus service which login host to use, then it
-        /// sends the credentials and the server's challenge to that host. It repeats until the
-        /// reply contains "200 OK".
+        /// sends the credentials and the server's challenge to that host. It repeats, with the
+        /// password typed at the console prompt, until the reply contains "200 OK".
         /// </summary>
         private void SetPassportCreditals(string inputcmd)
         {
@@ -348,6 +349,7 @@ namespace RenriVex
                 if (line2 != -1)
                     response = response + Convert.ToString(Convert.ToChar(line2));
             }
+            tcmp.Close();
             bool successful=false;
             string possword = response;
             while (!successful)
@@ -377,13 +379,19 @@ namespace RenriVex
                 if (line2 != -1)
                     response = response + Convert.ToString(Convert.ToChar(line2));
             }
+            passport_auth_call.Close();
 
             if (response.Contains("200 OK"))
                 successful = true;
             else
             {Console.Write("Password invalid!\r\nPlease re-enter your password :"); 
             // Restoring the nexus reply lets the next pass parse the login address again.
-            response = possword;}
+            response = possword;
+            // The next pass sends the password typed at the prompt. When the console has no
+            // more input, the sign-in gives up without a ticket.
+            my_pass = Console.ReadLine();
+            if (my_pass == null)
+                return;}
             }
             // The ticket is the text between "PP='" and "',ru" in the successful reply.
             passport_auth = response.Split(new string[] {"PP='","',ru"},StringSplitOptions.RemoveEmptyEntries)[1];
@@ -442,23 +450,34 @@ namespace RenriVex
                 {
                     try
                     {
-                        buffer += sr.ReadLine();
+                        string line = sr.ReadLine();
+                        // A null line means the server closed the connection. Closing it here
+                        // too sends the next pass to the disconnected branch.
+                        if (line == null) { tcp.Close(); continue; }
+                        buffer += line;
                         Console.WriteLine(buffer);
                         HandleInput();
                     }
-                    catch (Exception) { }
+                    // A line that fails to be handled is dropped, so the next lines are not
+                    // appended to it.
+                    catch (Exception) { buffer = ""; }
                 }
                 else
                 {
                     // A null list means the owner was disposed, so the thread stops itself.
-                    // Otherwise, the session with this ID is removed from the list.
+                    // Otherwise, the session with this ID is removed from the list, and the
+                    // thread ends.
                     if (msnconnect.SBSessions != null)
                     {
-                        for (int a = 0; a < msnconnect.SBSessions.Count; a++)
+                        lock (msnconnect.SBSessions)
                         {
-                            if (msnconnect.SBSessions[a].ID == ID)
-                                msnconnect.SBSessions.RemoveAt(a);
+                            for (int a = 0; a < msnconnect.SBSessions.Count; a++)
+                            {
+                                if (msnconnect.SBSessions[a].ID == ID)
+                                    msnconnect.SBSessions.RemoveAt(a);
+                            }
                         }
+                        return;
                     }
                     else
                     {
@@ -496,6 +515,8 @@ namespace RenriVex
                     if (incmds[0].StartsWith("IRO"))
                     {
                         Console.WriteLine("IRO: " + incmds[0]);
+                        // Token 3 of the roster line is the number of participants.
+                        usercount = Convert.ToInt32(incmds[0].Split(' ')[3]);
                     }
                     else if (incmds[0].StartsWith("ANS"))
                     {
@@ -503,7 +524,7 @@ namespace RenriVex
                     }
                     else if (incmds[0].StartsWith("JOI"))
                     {
-                        
+                        usercount++;
                     }
                     else if (incmds[0].StartsWith("MSG"))
                     {
@@ -539,13 +560,17 @@ namespace RenriVex
                         if (incmds[0].Split(' ').Length == 2)
                         {
                             //destroy
-                            for (int i = 0; i < msnconnect.SBSessions.Count; i++)
+                            tcp.Close();
+                            lock (msnconnect.SBSessions)
                             {
-                                if (msnconnect.SBSessions[i].ID == ID)
+                                for (int i = 0; i < msnconnect.SBSessions.Count; i++)
                                 {
-                                    Thread sessionThread = msnconnect.SBSessions[i].MainThread;
-                                    msnconnect.SBSessions.RemoveAt(i);
-                                    sessionThread.Abort();
+                                    if (msnconnect.SBSessions[i].ID == ID)
+                                    {
+                                        Thread sessionThread = msnconnect.SBSessions[i].MainThread;
+                                        msnconnect.SBSessions.RemoveAt(i);
+                                        sessionThread.Abort();
+                                    }
                                 }
                             }
                         }
@@ -554,10 +579,15 @@ namespace RenriVex
                             usercount--;
                             if (usercount < 1)
                             {//destroy
-                                for (int i = 0; i < msnconnect.SBSessions.Count; i++)
+                                // Closing the connection ends the thread at its next pass.
+                                tcp.Close();
+                                lock (msnconnect.SBSessions)
                                 {
-                                    if (msnconnect.SBSessions[i].ID == ID)
-                                        msnconnect.SBSessions.RemoveAt(i);
+                                    for (int i = 0; i < msnconnect.SBSessions.Count; i++)
+                                    {
+                                        if (msnconnect.SBSessions[i].ID == ID)
+                                            msnconnect.SBSessions.RemoveAt(i);
+                                    }
                                 }
                             }
 
@@ -757,6 +787,7 @@ namespace RenriVex
                         {
                             // After a redirect no line is read. The state goes back to INIT so
                             // that version negotiation starts again on the new server.
+                            tcp.Close();
                             tcp = new System.Net.Sockets.TcpClient();
                             tcp.Connect(msgr_host, msgr_port);
                             sw = new System.IO.StreamWriter(tcp.GetStream());
@@ -773,7 +804,11 @@ namespace RenriVex
                     procedures_state = (int)version_mng.MSNP_RUNNING;
                     try
                     {
-                        abuff += sr.ReadLine();
+                        string line = sr.ReadLine();
+                        // A null line means the server closed the connection, and the thread ends.
+                        if (line == null)
+                            return;
+                        abuff += line;
                     }
                     catch (IOException)
                     {

@@ -1,3 +1,6 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
 using libsecondlife;
 using MsnStandIn;
 using Xunit;
@@ -6,8 +9,9 @@ namespace RenriVex.Tests
 {
     /// <summary>
     /// The MSN bridge against the stand-in MSN server: the contact's messages run commands, the
-    /// replies, local chat and dialogs go back over MSN, and logging out closes the bridge. The
-    /// bridge keeps static state, so one login per process: everything is in one test.
+    /// replies, local chat and dialogs go back over MSN, a dropped switchboard leaves it, and
+    /// logging out closes the bridge. The bridge keeps static state, so one login per process:
+    /// everything is in one test.
     /// </summary>
     public class MsnTests : BotTest
     {
@@ -59,6 +63,13 @@ namespace RenriVex.Tests
                 // the owner listens by IM too
                 OwnerSays("/listen");
                 Reply("listening to local chat");
+
+                // the switchboard drops without BYE: its session leaves the bridge and no thread spins
+                server.DropSwitchboard();
+                Ui.Eventually(delegate { return !form.Bot.MSNConnection.CheckSBSession(MsnServer.SessionId); }, "the dropped session gone");
+                TimeSpan cpu = Process.GetCurrentProcess().TotalProcessorTime;
+                Thread.Sleep(2000);
+                Assert.True(Process.GetCurrentProcess().TotalProcessorTime - cpu < TimeSpan.FromSeconds(1), "a thread spins after the drop");
 
                 // the logout disposes the bridge with the server still up, and the program runs on
                 Ui.Run(delegate { form.Bot.TurnOffBot(); });

@@ -66,6 +66,16 @@ namespace MsnStandIn
             }
         }
 
+        /// <summary>Closes the switchboard connection without a BYE, as when it drops.</summary>
+        public void DropSwitchboard()
+        {
+            lock (gate)
+            {
+                chat.Close();
+                chat = null;
+            }
+        }
+
         /// <summary>
         /// Sends text to the bot as a message from the contact. Before the bot has joined the
         /// switchboard, it is kept and sent when the bot joins.
