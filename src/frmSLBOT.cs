@@ -66,6 +66,9 @@ namespace RenriVex
 
         protected override void Dispose(bool disposing)
         {
+            // The config store outlives the window, so it must stop calling the closed window.
+            if (disposing)
+                Program.rg.OnBotAdded -= new Configuration.BotAddedHandler(Botname_OnBotAdded);
             if (disposing && (components != null))
             {
                 components.Dispose();
@@ -78,9 +81,9 @@ namespace RenriVex
         public void LoadConfig(BotConfig conf)
         {
             // Update the login panel
-            if (!String.IsNullOrEmpty(BotConf.PassWord))
+            if (!String.IsNullOrEmpty(conf.PassWord))
             {
-                LoginPanel.tbPassword.Text = BotConf.PassWord;
+                LoginPanel.tbPassword.Text = conf.PassWord;
                 // Tag is true only when the password came from saved settings, and null otherwise.
                 LoginPanel.tbPassword.Tag = true;
                 LoginPanel.cbRememberPass.Checked = true;
@@ -91,13 +94,13 @@ namespace RenriVex
                 LoginPanel.tbPassword.Tag = null;
                 LoginPanel.cbRememberPass.Checked = false;
             }
-            TabBoardPanel.PandoBotTab.tbPandoraBotID.Text = BotConf.PandoraID;
-            LoginPanel.cbStartLocation.Text = BotConf.StartLocation;
-            LoginPanel.cbGridServer.Text = BotConf.GridServer;
+            TabBoardPanel.PandoBotTab.tbPandoraBotID.Text = conf.PandoraID;
+            LoginPanel.cbStartLocation.Text = conf.StartLocation;
+            LoginPanel.cbGridServer.Text = conf.GridServer;
             // Calls the grid server handler directly so whatever depends on the grid server
             // follows the loaded value.
             LoginPanel.cbGridServer_SelectedValueChanged(this, null);
-            SetBotOwner(BotConf.BotOwner);
+            SetBotOwner(conf.BotOwner);
         }
 #endregion
 
@@ -174,7 +177,7 @@ namespace RenriVex
                     MessageBox.Show("Login failed for an unknown reason. Please check your configuration, name and password.");
                     LoggingIn = false;
                 }
-                if ((string)data == "notbot")
+                else if ((string)data == "notbot")
                 {
                     MessageBox.Show("This account is not allowed to use Torneno' bot.");
                     LoggingIn = false;

@@ -89,6 +89,31 @@ namespace RenriVex.Tests
         }
 
         [Fact]
+        public void ATypedGridIsWhereTheLoginGoes()
+        {
+            frmSLBOT form = NewWindow();
+            Ui.Run(delegate { form.LoginPanel.cbGridServer.Text = "http://127.0.0.1:9000"; });
+            ClickLogin(form, "Gil Grid", "pw", false);
+            Ui.CloseWindow("MessageBoxForm");
+            Ui.Run(delegate { Assert.Equal("http://127.0.0.1:9000/cgi-bin/login.cgi", form.Bot.Settings.LOGIN_SERVER); });
+        }
+
+        [Fact]
+        public void LoadConfigShowsTheGivenBot()
+        {
+            BotConfig bot = new BotConfig("Dee", "Dot", Helpers.MD5("pw"), "Other Owner", "home", "pandora7");
+            frmSLBOT form = NewWindow();
+            Ui.Run(delegate
+            {
+                form.LoadConfig(bot);
+                Assert.Equal(Helpers.MD5("pw"), form.LoginPanel.tbPassword.Text);
+                Assert.Equal("home", form.LoginPanel.cbStartLocation.Text);
+                Assert.Equal("pandora7", form.TabBoardPanel.PandoBotTab.tbPandoraBotID.Text);
+                Assert.Equal("Other Owner", form.TabBoardPanel.tbBotOwner.Text);
+            });
+        }
+
+        [Fact]
         public void LoginBehindTheLicenceShowsTheTabBoard()
         {
             frmSLBOT form = LoginBot();

@@ -166,6 +166,24 @@ namespace RenriVex.Tests
         }
 
         [Fact]
+        public void TheFolderMenuBeforeAnyFolderIsSelectedDoesNothing()
+        {
+            LoginOnPage(2);
+            Ui.Run(delegate
+            {
+                Ui.Field<ToolStripMenuItem>(form.TabBoardPanel.InvTab, "wearFolderToolStripMenuItem").PerformClick();
+                Ui.Field<ToolStripMenuItem>(form.TabBoardPanel.InvTab, "deleteFolderToolStripMenuItem").PerformClick();
+            });
+        }
+
+        [Fact]
+        public void AnEmptyMuteListIsConfirmed()
+        {
+            LoginOnPage(1);
+            Expect("confirms the download");
+        }
+
+        [Fact]
         public void SetMasterLooksTheOwnerUp()
         {
             LLUUID other = Grid.AddResident("Other Owner");
@@ -200,6 +218,18 @@ namespace RenriVex.Tests
                 });
             });
             Ui.Run(delegate { Assert.Equal(90, form.Bot.BotRotation); });
+        }
+
+        [Fact]
+        public void TheMovementTabShowsTheForwardButton()
+        {
+            frmSLBOT fresh = Ui.Run(delegate { return Program.NewBot(); });
+            Ui.Run(delegate
+            {
+                MoveControl forward = Ui.Field<MoveControl>(fresh.TabBoardPanel.MoveTab, "MCForward");
+                Assert.Same(fresh.TabBoardPanel.MoveTab, forward.Parent);
+                Assert.IsType<Button>(forward.Controls[0]);
+            });
         }
     }
 }

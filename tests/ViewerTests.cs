@@ -24,7 +24,8 @@ namespace RenriVex.Tests
                 Grid.AddTexture(texture, J2k.Encode(red));
             }
             Grid.AddPrim("Default Region", "Box", new LLVector3(130, 128, 25), new LLVector3(2, 2, 2), texture);
-            Grid.AddPrim("Default Region", "Plank", new LLVector3(126, 128, 25), new LLVector3(4, 0.5f, 0.1f), LLUUID.Random());
+            // the plank's faces all take its default texture, so none has an entry of its own
+            Grid.AddPrim("Default Region", "Plank", new LLVector3(126, 128, 25), new LLVector3(4, 0.5f, 0.1f), LLUUID.Random()).Textures.FaceTextures[0] = null;
             Grid.AddAvatar("Default Region", Owner, new LLVector3(128, 130, 25));
             Program.dViewer = true;
             try

@@ -285,9 +285,12 @@ namespace RenriVex.Tabs.Communication
 
         private void SendXferPacketHandler(Packet packet, Simulator sim)
         {
-            // Unlike the other handlers this BeginInvoke has no try/catch, so a packet arriving
-            // before the handle exists throws back into the network callback.
-            BeginInvoke(new NetworkManager.PacketCallback(SendXferPacketCallback), packet, sim);
+            try
+            {
+                BeginInvoke(new NetworkManager.PacketCallback(SendXferPacketCallback), packet, sim);
+            }
+            catch
+            { }
         }
 
         private void SendXferPacketCallback(Packet packet, Simulator sim)
@@ -310,25 +313,23 @@ namespace RenriVex.Tabs.Communication
         }
 
         /// <summary>
-        /// Assumes the text has at least two NUL-separated parts and takes the second; with fewer
-        /// the indexer throws IndexOutOfRangeException.
+        /// The first packet of the file holds its length before the entries, a later packet only
+        /// entries, and an empty list no text at all; the entries are the last NUL-separated part.
         /// </summary>
         private void ParseMuteList(byte[] data)
         {
             string text = Helpers.FieldToUTF8String(data);
-            text = text.Split(new char[] { '\0' }, StringSplitOptions.RemoveEmptyEntries)[1];
+            string[] parts = text.Split(new char[] { '\0' }, StringSplitOptions.RemoveEmptyEntries);
+            text = parts.Length > 0 ? parts[parts.Length - 1] : "";
             text = text.Trim(new char[] { '\0' });
             // Each entry is "type id name...", entries separated by "|0\n"; for "1 <uuid> Some
             // Name|0\n" this gives type 1 and name "Some Name".
             string[] muteList = text.Split(new string[] { "|0\n" }, StringSplitOptions.RemoveEmptyEntries);
-            // The file holds the whole list, so the view is filled afresh at each login.
-            MuteList.Items.Clear();
             foreach (string s in muteList)
             {
                 string[] mute = s.Split(' ');
-                // Only entries with more than three space-separated fields are read, so a
-                // single-word name is skipped.
-                if (mute.Length > 3)
+                // Entries with type, id and a name of one word or more are read.
+                if (mute.Length >= 3)
                 {
                     // int.Parse throws FormatException on a non-numeric first field, which stops
                     // the whole parse.
@@ -347,7 +348,12 @@ namespace RenriVex.Tabs.Communication
         ulong XferID = 0;
         private void MuteListUpdatePacket(Packet packet, Simulator sim)
         {
-            BeginInvoke(new NetworkManager.PacketCallback(MuteListUpdateCallback), packet, sim);
+            try
+            {
+                BeginInvoke(new NetworkManager.PacketCallback(MuteListUpdateCallback), packet, sim);
+            }
+            catch
+            { }
         }
 
         private void MuteListUpdateCallback(Packet packet, Simulator sim)
@@ -367,6 +373,9 @@ namespace RenriVex.Tabs.Communication
             request.XferID.VFileType = -1;
 
             CommTab.BotFrm.Bot.Network.SendPacket(request);
+            // The file holds the whole list, so the view is emptied here, once a transfer, and
+            // each of its packets adds its entries.
+            MuteList.Items.Clear();
         }
 
         void Friends_OnFriendOffline(FriendInfo e)

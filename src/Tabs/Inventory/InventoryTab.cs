@@ -281,6 +281,8 @@ namespace RenriVex.Tabs.Inventory
                         {
 
                             addchildnode = tvNode.Nodes.Add(ifol.UUID.ToString(), ifol.Name);
+                            addchildnode.ImageIndex = getimagekey(ifol);
+                            addchildnode.SelectedImageIndex = addchildnode.ImageIndex;
                             // The placeholder makes an unloaded folder expandable. Expanding it is
                             // what triggers the load.
                             addchildnode.Nodes.Add("loadtext", "loading contents");
@@ -482,7 +484,8 @@ namespace RenriVex.Tabs.Inventory
 
         private void wearFolderToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
-            // The visible node's Name is the folder UUID string. A node must be selected.
+            // The visible node's Name is the folder UUID string; with no node selected nothing is worn.
+            if (treeView1.SelectedNode == null) return;
             Bot.Appearance.WearOutfit(new LLUUID(treeView1.SelectedNode.Name), false);
         }
 
@@ -493,6 +496,7 @@ namespace RenriVex.Tabs.Inventory
         private LLUUID[] WearableKeys = new LLUUID[] { };
         private void deleteFolderToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
+            if (treeView1.SelectedNode == null) return;
             if (MessageBox.Show("are you sure you want to remove the folder " + treeView1.SelectedNode.Text + " and its contents?", "Delete " + treeView1.SelectedNode.Text + "?", MessageBoxButtons.YesNo)
        == DialogResult.Yes)
             {

@@ -210,8 +210,7 @@ namespace RenriVex.Tabs.LocalObjects
         
 
         /// <summary>
-        /// Faces past the end of FaceTextures, or with a null entry, fall back to face 0; this
-        /// assumes FaceTextures holds at least one entry, otherwise index 0 throws.
+        /// Faces past the end of FaceTextures, or with a null entry, use the prim's default texture.
         /// </summary>
         private void applyTextures(uint face, LLObject.TextureEntry te)
         {
@@ -226,14 +225,14 @@ namespace RenriVex.Tabs.LocalObjects
                 }
                 else
                 {
-                    col = te.FaceTextures[0].RGBA;
-                    textureidd = Bot.Bot.Textures.GetOglTexture(te.FaceTextures[0].TextureID);
+                    col = te.DefaultTexture.RGBA;
+                    textureidd = Bot.Bot.Textures.GetOglTexture(te.DefaultTexture.TextureID);
                 }
             }
             else
             {
-                col = te.FaceTextures[0].RGBA;
-                textureidd = Bot.Bot.Textures.GetOglTexture(te.FaceTextures[0].TextureID);
+                col = te.DefaultTexture.RGBA;
+                textureidd = Bot.Bot.Textures.GetOglTexture(te.DefaultTexture.TextureID);
             }
             // Binds the texture and sets the tint for whatever is drawn next, so it must be called
             // before the vertices of that face.

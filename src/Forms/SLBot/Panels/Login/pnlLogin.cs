@@ -96,6 +96,8 @@ namespace RenriVex.Forms.SLBot.Panels.Login
                 else botform.BotConf.PassWord = "";
 
                 this.botform.BotConf.GridServer = cbGridServer.Text;
+                // A typed grid fires no selection change, so the login server follows the box here.
+                cbGridServer_SelectedValueChanged(this, null);
                 this.botform.BotConf.StartLocation = cbStartLocation.Text;
                 // Saved before login starts, so the entry is kept even if the login fails.
                 Program.rg.AddBot(this.botform.BotConf);
@@ -105,7 +107,7 @@ namespace RenriVex.Forms.SLBot.Panels.Login
                 botform.LoggingIn = true;
                 this.Enabled = false;
                 botform.Bot.Networking.Login(botform.BotConf.FirstName, botform.BotConf.LastName, tbPassword.Text, cbStartLocation.Text);
-                this.Text = "Torneno' bot Login Window v0.705 [" + botform.BotConf.FirstName + " " + botform.BotConf.LastName + "] (Logging in...)";
+                botform.Text = "Torneno' bot Login Window v0.705 [" + botform.BotConf.FirstName + " " + botform.BotConf.LastName + "] (Logging in...)";
                 botform.FireBotFormEvent(BotFormEventType.NAME_CHANGED, botform.BotConf.FirstName + " " + botform.BotConf.LastName);
                 
             }

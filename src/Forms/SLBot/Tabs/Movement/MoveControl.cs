@@ -57,7 +57,7 @@ namespace RenriVex.Forms.SLBot.Tabs.Movement
         #endregion
 
         /// <summary>
-        /// Must run after InitializeComponent, which creates the components container used here.
+        /// Adds the child controls that ControlType asks for.
         /// </summary>
         private void InitComponents()
         {
@@ -65,9 +65,7 @@ namespace RenriVex.Forms.SLBot.Tabs.Movement
             {
                 case MoveControlTypes.Push:
                     Button btnMoveForward = new Button();
-                    // The button goes into components, not Controls, so it is disposed with the
-                    // control but never shown.
-                    components.Add(btnMoveForward);
+                    Controls.Add(btnMoveForward);
                     break;
                 case MoveControlTypes.Switch:
                     // Switch builds no children.

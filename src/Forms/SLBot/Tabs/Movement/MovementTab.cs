@@ -67,6 +67,7 @@ namespace RenriVex.Forms.SLBot.Tabs.Movement
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.RCdirection);
+            this.Controls.Add(this.MCForward);
             this.Name = "MovementTab";
             this.Size = new System.Drawing.Size(428, 382);
             ((System.ComponentModel.ISupportInitialize)(this.RCdirection)).EndInit();

@@ -35,6 +35,8 @@ namespace RenriVex.Forms.SLBot.Tabs.Movement
         {
             use = false;
             Point middle = new Point(this.Width / 2, this.Height / 2);
+            // The centre itself has no heading.
+            if (e.X == middle.X && e.Y == middle.Y) return;
             rotationpos = new Point(e.X, e.Y);
             // hypotenuse is the horizontal offset, positive left of centre, and prop is the
             // vertical offset, positive above centre.
@@ -91,7 +93,7 @@ namespace RenriVex.Forms.SLBot.Tabs.Movement
             graphics.Clear(this.BackColor);
             // The disc fills the whole control, so a non-square control draws an ellipse.
             graphics.FillEllipse(Brushes.Aqua, new Rectangle(0, 0, this.Width, this.Height));
-            graphics.DrawLine(new Pen(Brushes.Black), this.Width / 2, this.Height / 2, rotationpos.X, rotationpos.Y);
+            graphics.DrawLine(Pens.Black, this.Width / 2, this.Height / 2, rotationpos.X, rotationpos.Y);
             drawinnerround(graphics);
         }
 
