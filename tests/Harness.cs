@@ -91,9 +91,11 @@ namespace RenriVex.Tests
             }
         }
 
-        /// <summary>Answers the open message box with one of its buttons.</summary>
+        /// <summary>Answers the open message box with one of its buttons, and waits for it to
+        /// close, so that a box asked for next is not mistaken for this one.</summary>
         public static void ClickMessageBoxButton(string text)
         {
+            Form clicked = null;
             Eventually(delegate
             {
                 foreach (Form box in GetOpenForms())
@@ -105,12 +107,14 @@ namespace RenriVex.Tests
                         if (button != null && button.Text.Replace("&", "") == text)
                         {
                             button.PerformClick();
+                            clicked = box;
                             return true;
                         }
                     }
                 }
                 return false;
             }, "a message box with " + text);
+            Eventually(delegate { return !new List<Form>(GetOpenForms()).Contains(clicked); }, "the message box closed");
         }
 
         public static IEnumerable<Form> GetOpenForms()
