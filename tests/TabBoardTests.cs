@@ -184,6 +184,22 @@ namespace RenriVex.Tests
         }
 
         [Fact]
+        public void AMuteListLongerThanOnePacketIsReadWhole()
+        {
+            for (int i = 0; i < 30; i++)
+                Grid.AddMute("Muted Resident" + i);
+            LoginOnPage(1);
+            Expect("confirms the download");
+            Ui.Run(delegate
+            {
+                ListView mutes = Ui.Field<ListView>(Ui.Field<CommunicationFriends>(form.TabBoardPanel.CommTab, "CommunicationFriendsObject"), "MuteList");
+                Assert.Equal(30, mutes.Items.Count);
+                for (int i = 0; i < 30; i++)
+                    Assert.Equal("Muted Resident" + i, mutes.Items[i].Text);
+            });
+        }
+
+        [Fact]
         public void SetMasterLooksTheOwnerUp()
         {
             LLUUID other = Grid.AddResident("Other Owner");

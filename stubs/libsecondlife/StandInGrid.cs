@@ -49,6 +49,7 @@ namespace libsecondlife.Utilities
             public bool AutoPiloting;
             public List<LLUUID> Groups = new List<LLUUID>();
             public LoginParams Login;
+            public byte[] Download;
         }
 
         public static readonly StandInGrid Current = new StandInGrid();
@@ -613,14 +614,19 @@ namespace libsecondlife.Utilities
                 case PacketType.RequestXfer:
                     RequestXferPacket request = (RequestXferPacket)packet;
                     Record(net, "downloads " + Helpers.FieldToUTF8String(request.XferID.Filename));
-                    SendXferPacketPacket data = new SendXferPacketPacket();
-                    data.XferID.ID = request.XferID.ID;
-                    data.XferID.Packet = 0x80000000;
-                    data.DataPacket.Data = MuteListFile();
-                    net.Deliver(data);
+                    lock (this)
+                        SessionOf(net).Download = MuteListFile();
+                    SendXfer(net, request.XferID.ID, 0);
                     break;
                 case PacketType.ConfirmXferPacket:
-                    Record(net, "confirms the download");
+                    XferIDBlock confirmed = ((ConfirmXferPacketPacket)packet).XferID;
+                    if ((confirmed.Packet & 0x80000000) != 0)
+                        Record(net, "confirms the download");
+                    else
+                    {
+                        Record(net, "confirms packet " + confirmed.Packet + " of the download");
+                        SendXfer(net, confirmed.ID, confirmed.Packet + 1);
+                    }
                     break;
             }
         }
@@ -1102,6 +1108,24 @@ namespace libsecondlife.Utilities
             foreach (InventoryBase child in new List<InventoryBase>(inventory.Values))
                 if (child.ParentUUID == id)
                     RemoveTree(child.UUID);
+        }
+
+        /// <summary>Sends one packet of the file being downloaded: 1000 bytes at the most, the
+        /// last marked with the high bit of its number.</summary>
+        private void SendXfer(NetworkManager net, ulong id, uint number)
+        {
+            SendXferPacketPacket data = new SendXferPacketPacket();
+            data.XferID.ID = id;
+            lock (this)
+            {
+                byte[] file = SessionOf(net).Download;
+                int start = (int)number * 1000;
+                int length = Math.Min(1000, file.Length - start);
+                data.XferID.Packet = start + length < file.Length ? number : number | 0x80000000;
+                data.DataPacket.Data = new byte[length];
+                Array.Copy(file, start, data.DataPacket.Data, 0, length);
+            }
+            net.Deliver(data);
         }
 
         /// <summary>The mute list file as the grid sends it: its length, then a line a muted

@@ -315,10 +315,17 @@ namespace RenriVex.Tabs.Communication
         /// <summary>
         /// The first packet of the file holds its length before the entries, a later packet only
         /// entries, and an empty list no text at all; the entries are the last NUL-separated part.
+        /// A packet may end inside an entry: the bytes after its last line wait for the next one.
         /// </summary>
         private void ParseMuteList(byte[] data)
         {
-            string text = Helpers.FieldToUTF8String(data);
+            byte[] all = new byte[MuteRest.Length + data.Length];
+            MuteRest.CopyTo(all, 0);
+            data.CopyTo(all, MuteRest.Length);
+            int end = Array.LastIndexOf(all, (byte)'\n') + 1;
+            MuteRest = new byte[all.Length - end];
+            Array.Copy(all, end, MuteRest, 0, MuteRest.Length);
+            string text = System.Text.Encoding.UTF8.GetString(all, 0, end);
             string[] parts = text.Split(new char[] { '\0' }, StringSplitOptions.RemoveEmptyEntries);
             text = parts.Length > 0 ? parts[parts.Length - 1] : "";
             text = text.Trim(new char[] { '\0' });
@@ -346,6 +353,8 @@ namespace RenriVex.Tabs.Communication
         /// are dropped.
         /// </summary>
         ulong XferID = 0;
+        /// <summary>The cut entry at the end of the last packet of the transfer.</summary>
+        byte[] MuteRest = new byte[0];
         private void MuteListUpdatePacket(Packet packet, Simulator sim)
         {
             try
@@ -367,6 +376,7 @@ namespace RenriVex.Tabs.Communication
             // A fresh 64-bit ID built from the first 8 bytes of a random UUID, so each transfer is
             // told apart.
             XferID = Helpers.BytesToUInt64(LLUUID.Random().GetBytes());
+            MuteRest = new byte[0];
             request.XferID.ID = XferID;
             request.XferID.UseBigPackets = false;
             request.XferID.VFileID = LLUUID.Zero;
