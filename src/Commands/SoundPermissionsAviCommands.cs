@@ -79,7 +79,7 @@ namespace RenriVex.Commands
             {
                 PermissionWho who = PermissionWho.NextOwner;
                 List<uint> prims = new List<uint>();//list of ids to prims
-                List<PermissionOnOff> p = new List<PermissionOnOff>();
+                List<PermissionOnOff> changes = new List<PermissionOnOff>();
 
                 // Finds the object the sender is pointing at. If there is no match, prims stays
                 // empty.
@@ -148,30 +148,26 @@ namespace RenriVex.Commands
                             }
                         case 'c':
                             {
-                                PermissionMask amPerm = PermissionMask.Copy; 
-                                PermissionOnOff pamPerm; pamPerm.type = amPerm; pamPerm.enabled = set;
-                                p.Add(pamPerm);
+                                PermissionOnOff change; change.type = PermissionMask.Copy; change.enabled = set;
+                                changes.Add(change);
                                 break;
                             }
                         case 'm':
                             {
-                                PermissionMask amPerm = PermissionMask.Modify; 
-                                PermissionOnOff pamPerm; pamPerm.type = amPerm; pamPerm.enabled = set;
-                                p.Add(pamPerm);
+                                PermissionOnOff change; change.type = PermissionMask.Modify; change.enabled = set;
+                                changes.Add(change);
                                 break;
                             }
                         case 'o':
                             {
-                                PermissionMask amPerm = PermissionMask.Move; 
-                                PermissionOnOff pamPerm; pamPerm.type = amPerm; pamPerm.enabled = set;
-                                p.Add(pamPerm);
+                                PermissionOnOff change; change.type = PermissionMask.Move; change.enabled = set;
+                                changes.Add(change);
                                 break;
                             }
                         case 't':
                             {
-                                PermissionMask amPerm = PermissionMask.Transfer; 
-                                PermissionOnOff pamPerm; pamPerm.type = amPerm; pamPerm.enabled = set;
-                                p.Add(pamPerm);
+                                PermissionOnOff change; change.type = PermissionMask.Transfer; change.enabled = set;
+                                changes.Add(change);
                                 break;
                             }
                         // Any other character, a space included, stops the whole command before
@@ -185,9 +181,9 @@ namespace RenriVex.Commands
                 }
                 // One SetPermissions call per letter, in the order written. For "c-c", Copy on is
                 // sent first and Copy off last.
-                foreach (PermissionOnOff pam in p)
+                foreach (PermissionOnOff change in changes)
                 {
-                    Bot.Objects.SetPermissions(Bot.Network.CurrentSim,prims, who, pam.type, pam.enabled);
+                    Bot.Objects.SetPermissions(Bot.Network.CurrentSim,prims, who, change.type, change.enabled);
                 }
             }
             else
