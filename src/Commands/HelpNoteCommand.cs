@@ -21,12 +21,12 @@ namespace RenriVex.Commands
             {
                 string list = "Torneno' SL Bot Command Note 0.705";
 
-                for (int i = 0; i <= 11; i++)
+                for (int i = 0; i <= (int)CommandCategory.Status; i++)
                 {
                     string category = Enum.GetName(typeof(CommandCategory), i).ToLower();
                     category = category[0].ToString().ToLower()[0] + category.Substring(1);
 
-                    string sort = "";
+                    string section = "";
                     foreach (Command command in Bot.Commands.Values)
                     {
                         if ((int)command.Category == i)
@@ -34,20 +34,20 @@ namespace RenriVex.Commands
                             if(command.Show)
                             { 
 
-                                if (sort.Length == 0)
+                                if (section.Length == 0)
                                 {
-                                    sort = "\n\n\n-=" + category.ToUpper() + "=-\n\n\n";
+                                    section = "\n\n\n-=" + category.ToUpper() + "=-\n\n\n";
                                 }
 
-                                sort += "/" + command.Name.ToUpper() + " - " + command.Description + "\n\n";
+                                section += "/" + command.Name.ToUpper() + " - " + command.Description + "\n\n";
                             }
                         }
                     }
 
-                    if(sort.Length > 0)
-                        sort = sort.Remove(sort.Length - 2) + "\n";
+                    if(section.Length > 0)
+                        section = section.Remove(section.Length - 2) + "\n";
 
-                    list += sort;
+                    list += section;
                 }
 
                 Bot.InventoryTool.CreateNotecard("Command Note", "", list);
