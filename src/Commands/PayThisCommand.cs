@@ -16,10 +16,10 @@ namespace RenriVex.Commands
         {
             if (args.Length == 2)
             {
-                int pr=0;
-                if (int.TryParse(args[1], out pr))
+                int price=0;
+                if (int.TryParse(args[1], out price))
                 {
-                    if (pr >= 0)
+                    if (price >= 0)
                     {
                         // Only objects the calling avatar is pointing at are paid. A price of zero
                         // is accepted. Each match found in the current sim's prims is paid, and
@@ -36,7 +36,7 @@ namespace RenriVex.Commands
                                     {
                                         if (prim.ID == apa.Object)
                                         {
-                                            Bot.Self.GiveMoney(prim.ID, pr, "", MoneyTransactionType.PayObject, TransactionFlags.None);
+                                            Bot.Self.GiveMoney(prim.ID, price, "", MoneyTransactionType.PayObject, TransactionFlags.None);
                                         }
                                     }
                                 } 

@@ -19,19 +19,19 @@ namespace RenriVex.Commands
             {
                 args = new string[] { args[0], Bot.Network.CurrentSim.Name };
             }
-            string net = "";
+            string regionName = "";
             // Arguments after the command are joined with single spaces, so region names can
             // contain spaces.
             for (int i = 1; i < args.Length; i++)
 			{
-                net = net + args[i] + " ";
+                regionName = regionName + args[i] + " ";
 			}
-            net = net.Trim();
-            GridRegion h;
-            if (Bot.Grid.GetGridRegion(net, GridLayerType.Objects, out h))
-                Bot.CommandReply(comminf, h.ToString().Trim('\r'));
+            regionName = regionName.Trim();
+            GridRegion region;
+            if (Bot.Grid.GetGridRegion(regionName, GridLayerType.Objects, out region))
+                Bot.CommandReply(comminf, region.ToString().Trim('\r'));
             else
-                Bot.CommandReply(comminf, "Could not find region: " + net);
+                Bot.CommandReply(comminf, "Could not find region: " + regionName);
             return "regioninfo";
         }
     }

@@ -24,8 +24,8 @@ namespace RenriVex.Commands
                     // plus one separator. IndexOf looks through the whole message, so if that text
                     // also appears earlier (for example in the command name) the cut lands in the
                     // wrong place.
-                    string mess = comminf.message.Remove(0, comminf.message.IndexOf(args[1])+args[1].Length+1);
-                    Bot.LocalChat(chan, mess, ChatType.Normal);
+                    string message = comminf.message.Remove(0, comminf.message.IndexOf(args[1])+args[1].Length+1);
+                    Bot.LocalChat(chan, message, ChatType.Normal);
                 }
             }
             else

@@ -18,11 +18,11 @@ namespace RenriVex.Commands
             // avatar is used.
             lock (Bot.AgentsPointingAt)
             {
-                foreach (AgentPointsAt Agent in Bot.AgentsPointingAt)
+                foreach (AgentPointsAt apa in Bot.AgentsPointingAt)
                 {
-                    if (Agent.Avatar == comminf.userkey)
+                    if (apa.Avatar == comminf.userkey)
                     {
-                        Bot.AvSit(Agent.Object, LLVector3.Zero);
+                        Bot.AvSit(apa.Object, LLVector3.Zero);
                         return "sitshere";
                     }
                 }

@@ -17,27 +17,27 @@ namespace RenriVex.Commands
 
         public override string Execute(CommunicationInfo comminf, string[] args)
         {
-            var alfound = false;
-            var allist = new List<SLChatListener>();
+            var found = false;
+            var matches = new List<SLChatListener>();
             // Matches are gathered first and removed after the scan, because removing during
             // foreach would invalidate the enumerator.
             lock (Bot.SLChatListeners){
-                foreach(SLChatListener lis in Bot.SLChatListeners){
+                foreach(SLChatListener listener in Bot.SLChatListeners){
                     // Non-short-circuit OR: a match on either key is enough, so several listeners
                     // can be dropped at once.
-                    if (comminf.sessionkey == lis.sessionkey | comminf.msnsessionkey == lis.msnsessionkey)
+                    if (comminf.sessionkey == listener.sessionkey | comminf.msnsessionkey == listener.msnsessionkey)
                     {
-                        allist.Add(lis);
-                        alfound = true;
+                        matches.Add(listener);
+                        found = true;
                     }
                 }
-                if (alfound)
+                if (found)
                 {
-                    for(var i = 0; i < allist.Count; i++)
+                    for(var i = 0; i < matches.Count; i++)
                     {
-                        Bot.SLChatListeners.Remove(allist[i]);
+                        Bot.SLChatListeners.Remove(matches[i]);
                     }
-                    Bot.SLDialogListeners.RemoveAll(delegate(SLDialogListener lis) { return comminf.sessionkey == lis.sessionkey | comminf.msnsessionkey == lis.msnsessionkey; });
+                    Bot.SLDialogListeners.RemoveAll(delegate(SLDialogListener listener) { return comminf.sessionkey == listener.sessionkey | comminf.msnsessionkey == listener.msnsessionkey; });
                     Bot.CommandReply(comminf,"listening stopped.");
                 }
                 else

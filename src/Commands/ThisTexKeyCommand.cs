@@ -17,13 +17,13 @@ namespace RenriVex.Commands
         {
             lock (Bot.AgentsPointingAt)
             {
-                foreach (AgentPointsAt obj in Bot.AgentsPointingAt)
+                foreach (AgentPointsAt apa in Bot.AgentsPointingAt)
                 {
-                    if (obj.Avatar == comminf.userkey)
+                    if (apa.Avatar == comminf.userkey)
                     {
                         foreach (Primitive prim in Bot.SimPrims[Bot.Network.CurrentSim].Values)
                         {
-                            if (prim.ID == obj.Object)
+                            if (prim.ID == apa.Object)
                             {
                                 string reply = "The default texture of this prim is: " + prim.Textures.DefaultTexture.TextureID.ToString();
 
@@ -31,7 +31,7 @@ namespace RenriVex.Commands
                                 {
                                     if (prim.Textures.FaceTextures[i] != null)
                                     {
-                                        reply += "\n" + "Face " + (i + 1).ToString() + ": " + prim.Textures.FaceTextures[i].TextureID.ToString(); ;
+                                        reply += "\n" + "Face " + (i + 1).ToString() + ": " + prim.Textures.FaceTextures[i].TextureID.ToString();
                                     }
                                 }
 

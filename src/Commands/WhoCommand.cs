@@ -26,8 +26,8 @@ namespace RenriVex.Commands
                     {
                         // Offset runs from the avatar to the bot, so each component is the bot's
                         // position minus the avatar's.
-                        LLVector3 off = Bot.Self.SimPosition - av.Position;
-                        result += "\n" + av.Name + " ||| " + (int)LLVector3.Dist(av.Position, Bot.Self.SimPosition) + " ||| <" + (int)off.X + ", " + (int)off.Y + ", " + (int)off.Z + ">";
+                        LLVector3 offset = Bot.Self.SimPosition - av.Position;
+                        result += "\n" + av.Name + " ||| " + (int)LLVector3.Dist(av.Position, Bot.Self.SimPosition) + " ||| <" + (int)offset.X + ", " + (int)offset.Y + ", " + (int)offset.Z + ">";
                     }
                 }
             }
