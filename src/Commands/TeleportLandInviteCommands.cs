@@ -22,8 +22,8 @@ namespace RenriVex.Commands
             Lure.AgentData.SessionID = Bot.Self.SessionID;
             Lure.Info.LureType = 0;
             Lure.Info.Message = Helpers.StringToField("okay here you go");
-            Lure.TargetData = new libsecondlife.Packets.StartLurePacket.TargetDataBlock[1];
-            Lure.TargetData[0] = new libsecondlife.Packets.StartLurePacket.TargetDataBlock();
+            Lure.TargetData = new StartLurePacket.TargetDataBlock[1];
+            Lure.TargetData[0] = new StartLurePacket.TargetDataBlock();
             Lure.TargetData[0].TargetID = comminf.userkey;
 
             Bot.Network.SendPacket(Lure);
