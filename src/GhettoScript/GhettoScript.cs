@@ -52,9 +52,8 @@ namespace GhettoScript
 
         public Script(object sender, string scriptFile)
         {
-            Script thisScript = new Script();
             LoadScript(scriptFile);
-         }
+        }
 
         #endregion
 
@@ -231,8 +230,6 @@ namespace GhettoScript
         /// </summary>
         public bool CallEvent(object sender, string eventName, Dictionary<string, string> identifiers)
         {
-            string[] space = new string[] { " " };
-
             ScriptEvent scriptEvent;
             lock (events)
             {
@@ -295,7 +292,7 @@ namespace GhettoScript
             ScriptSectionType? CurrentSectionType = null;
             string CurrentAlias = null;
             string CurrentEventName = null;
-            bool is_global = false;
+            bool isLocal = false;
 
             List<string> sectionLines = new List<string>();
             int openBraces = 0;
@@ -363,8 +360,8 @@ namespace GhettoScript
 
                             // A copy is stored because sectionLines is cleared and reused for the
                             // next section.
-                            newAliases.Add(CurrentAlias, new ScriptAlias(new List<string>(sectionLines), is_global));
-                            is_global = false;
+                            newAliases.Add(CurrentAlias, new ScriptAlias(new List<string>(sectionLines), isLocal));
+                            isLocal = false;
                         }
                         else if (CurrentSectionType == ScriptSectionType.Event)
                         {
