@@ -281,7 +281,7 @@ namespace GhettoScript
             // Puts every brace on a line of its own and turns ';' into a line break: "alias hi {
             // say hi; wave }" becomes "alias hi ", "{", " say hi", " wave ", "}". A brace line is
             // therefore always exactly "{" or "}".
-            scriptCode = scriptCode.Replace("\r", "").Replace("{", "\n{\n").Replace("{", "\n{\n").Replace("}", "\n}\n").Replace(";", "\n");
+            scriptCode = scriptCode.Replace("\r", "").Replace("{", "\n{\n").Replace("}", "\n}\n").Replace(";", "\n");
 
             // Empty lines are dropped here; whitespace-only lines are skipped by the word check
             // below.
@@ -372,8 +372,8 @@ namespace GhettoScript
 
                             newEvents.Add(CurrentEventName, new ScriptEvent(new List<string>(sectionLines)));
                         }
-                            // Clearing the type makes the next non-empty line be read as a header.
-                            CurrentSectionType = null;
+                        // Clearing the type makes the next non-empty line be read as a header.
+                        CurrentSectionType = null;
                         sectionLines.Clear();
                         continue;
                     }
