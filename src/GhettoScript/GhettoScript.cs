@@ -403,11 +403,11 @@ namespace GhettoScript
         private int ExecuteCommands(object sender, List<string> commands, Dictionary<string, string> nonglobalIdentifiers)
         {
             string[] space = new string[] { " " };
-            bool ignoreNextIf = false;
+            bool collectingBlock = false;
             int level = 0;
-            int ignoreIf = 0, oldlevel = 0;
-            bool is_true = false;
-            bool was_true = false;
+            int blockLevel = 0;
+            bool branchTaken = false;
+            bool runBlock = false;
 
             List<string> scriptlines = new List<string>();
             Dictionary<string, string> localIdentifiers = new Dictionary<string, string>();
@@ -425,11 +425,11 @@ namespace GhettoScript
                 // Depth has returned to the level of the condition line, so the collected block is
                 // complete. It runs only if its branch was chosen. A condition not followed by a
                 // braced block governs nothing, and the next line runs unconditionally.
-                if (ignoreNextIf && level == ignoreIf)
+                if (collectingBlock && level == blockLevel)
                 {
-                    if (was_true) ExecuteCommands(sender, scriptlines, nonglobalIdentifiers);
-                    ignoreNextIf = false;
-                    ignoreIf = 0;
+                    if (runBlock) ExecuteCommands(sender, scriptlines, nonglobalIdentifiers);
+                    collectingBlock = false;
+                    blockLevel = 0;
                     scriptlines = new List<string>();
                 }
 
@@ -437,7 +437,7 @@ namespace GhettoScript
                 
                 // While a block is being collected, every line, including nested conditions, is
                 // stored unparsed for the recursive call.
-                if (ignoreNextIf)
+                if (collectingBlock)
                 {
                     scriptlines.Add(line);
                     continue;
@@ -449,37 +449,34 @@ namespace GhettoScript
                 // Flow control statements
                 if (words[0] == "if")
                 {
-                    oldlevel = level;
-                    ignoreNextIf = true;
-                    ignoreIf = oldlevel;
+                    collectingBlock = true;
+                    blockLevel = level;
                     line = string.Join(" ", words, 1, words.Length - 1);
-                    is_true = EvaluateCondition(line, nonglobalIdentifiers, localIdentifiers);
-                    was_true = is_true;
+                    branchTaken = EvaluateCondition(line, nonglobalIdentifiers, localIdentifiers);
+                    runBlock = branchTaken;
                 }
                 else if (words[0] == "elseif")
                 {
-                    oldlevel = level;
-                    ignoreNextIf = true;
-                    ignoreIf = oldlevel;
+                    collectingBlock = true;
+                    blockLevel = level;
                     line = string.Join(" ", words, 1, words.Length - 1);
 
-                    // A branch already taken keeps is_true set, so every later elseif and else in
+                    // A branch already taken keeps branchTaken set, so every later elseif and else in
                     // the chain is skipped. Example: for "if" false, "elseif" true, then "else",
                     // only the elseif block runs.
-                    if (is_true)
-                        was_true = false;
+                    if (branchTaken)
+                        runBlock = false;
                     else
                     {
-                        is_true = EvaluateCondition(line, nonglobalIdentifiers, localIdentifiers);
-                        was_true = is_true;
+                        branchTaken = EvaluateCondition(line, nonglobalIdentifiers, localIdentifiers);
+                        runBlock = branchTaken;
                     }
                 }
                 else if (words[0] == "else")
                 {
-                    oldlevel = level;
-                    ignoreNextIf = true;
-                    ignoreIf = oldlevel;
-                    was_true = !is_true;
+                    collectingBlock = true;
+                    blockLevel = level;
+                    runBlock = !branchTaken;
                 }
                 // Identifiers
                 else if (words[0] == "var")
@@ -560,7 +557,7 @@ namespace GhettoScript
                     // starting with '%' are handled: the local table first, then the global one. A
                     // missing name is not created, and a non-numeric value is left as it is.
                     // Example: %n = "4" and "dec %n 1.5" give "2.5".
-                    int operater = words[0] == "inc" ? 1 : -1;
+                    int sign = words[0] == "inc" ? 1 : -1;
                     float modifier;
 
                     if (words.Length > 2)
@@ -575,10 +572,10 @@ namespace GhettoScript
                     {
                         if (localIdentifiers.ContainsKey(words[1]))
                         {
-                            float valof;
-                            if (float.TryParse(localIdentifiers[words[1]], out valof))
+                            float oldval;
+                            if (float.TryParse(localIdentifiers[words[1]], out oldval))
                             {
-                                float newval = valof + (operater * modifier);
+                                float newval = oldval + (sign * modifier);
                                 localIdentifiers[words[1]] = newval.ToString();
                             }
                         }
@@ -588,10 +585,10 @@ namespace GhettoScript
                             {
                                 if (globalIdentifiers.ContainsKey(words[1]))
                                 {
-                                    float valof;
-                                    if (float.TryParse(globalIdentifiers[words[1]], out valof))
+                                    float oldval;
+                                    if (float.TryParse(globalIdentifiers[words[1]], out oldval))
                                     {
-                                        float newval = valof + (operater * modifier);
+                                        float newval = oldval + (sign * modifier);
                                         globalIdentifiers[words[1]] = newval.ToString();
                                     }
                                 }
@@ -643,9 +640,8 @@ namespace GhettoScript
                     if (words.Length == 0)
                         continue;
 					
-					int i = 0;
-                    string command = words[i];
-                    int cmdlength = words.Length - 1 - i;
+                    string command = words[0];
+                    int cmdlength = words.Length - 1;
                     string[] cmdargs = new string[cmdlength];
                     Array.Copy(words, 1, cmdargs, 0, cmdlength);
 
