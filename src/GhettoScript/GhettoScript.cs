@@ -652,25 +652,24 @@ namespace GhettoScript
             return 0;
         }
 
-        private bool EvaluateCondition(string words, Dictionary<string, string> identifiers, Dictionary<string, string> localIdentifiers)
+        private bool EvaluateCondition(string condition, Dictionary<string, string> identifiers, Dictionary<string, string> localIdentifiers)
         {
             string[] split;
-            string[] space = new string[] { " " };
             // The whole condition, and then each operand, is trimmed and loses one trailing ")"
             // and one leading "(": "((a) || (b))" and "(a) || (b)" both work. Parentheses do not
             // group.
-            words = words.Trim();
-            int len = words.Length - 1;
+            condition = condition.Trim();
+            int len = condition.Length - 1;
 
-            if (words.Substring(len, 1) == ")")
-                words = words.Substring(0, len);
+            if (condition.Substring(len, 1) == ")")
+                condition = condition.Substring(0, len);
 
-            if (words.Substring(0, 1) == "(")
-                words = words.Substring(1);
+            if (condition.Substring(0, 1) == "(")
+                condition = condition.Substring(1);
 
             // "||" is split first, so "&&" binds tighter: "a || b && c" means a || (b && c). Both
             // short-circuit.
-            split = words.Split(new string[] { "||" }, StringSplitOptions.None);
+            split = condition.Split(new string[] { "||" }, StringSplitOptions.None);
 
             if (split.Length > 1)
             {
@@ -682,7 +681,7 @@ namespace GhettoScript
                 return false;
             }
 
-            split = words.Split(new string[] { "&&" }, StringSplitOptions.None);
+            split = condition.Split(new string[] { "&&" }, StringSplitOptions.None);
 
             if (split.Length > 1)
             {
@@ -697,7 +696,7 @@ namespace GhettoScript
 
             // Operators are tried in a fixed order. ">=" and "<=" come before ">" and "<" so that
             // "a >= b" is not split on ">".
-            string[] comparison = words.Split(new string[] { "==" }, StringSplitOptions.None);
+            string[] comparison = condition.Split(new string[] { "==" }, StringSplitOptions.None);
 
             if (comparison.Length > 1)
             {
@@ -712,7 +711,7 @@ namespace GhettoScript
                     return false;
             }
 
-            comparison = words.Split(new string[] { "!=" }, StringSplitOptions.None);
+            comparison = condition.Split(new string[] { "!=" }, StringSplitOptions.None);
 
             if (comparison.Length > 1)
             {
@@ -725,7 +724,7 @@ namespace GhettoScript
                     return false;
             }
 
-            comparison = words.Split(new string[] { ">=" }, StringSplitOptions.None);
+            comparison = condition.Split(new string[] { ">=" }, StringSplitOptions.None);
 
             if (comparison.Length > 1)
             {
@@ -745,7 +744,7 @@ namespace GhettoScript
                 return false;
             }
 
-            comparison = words.Split(new string[] { "<=" }, StringSplitOptions.None);
+            comparison = condition.Split(new string[] { "<=" }, StringSplitOptions.None);
 
             if (comparison.Length > 1)
             {
@@ -763,7 +762,7 @@ namespace GhettoScript
                 return false;
             }
 
-            comparison = words.Split(new string[] { ">" }, StringSplitOptions.None);
+            comparison = condition.Split(new string[] { ">" }, StringSplitOptions.None);
 
             if (comparison.Length > 1)
             {
@@ -781,7 +780,7 @@ namespace GhettoScript
                 return false;
             }
 
-            comparison = words.Split(new string[] { "<" }, StringSplitOptions.None);
+            comparison = condition.Split(new string[] { "<" }, StringSplitOptions.None);
 
             if (comparison.Length > 1)
             {
@@ -802,7 +801,7 @@ namespace GhettoScript
             // The keyword needs a space on both sides. The pattern is a whole-string,
             // case-insensitive wildcard where '*' matches any run and '?' one character: "hello
             // world iswm hel*" is true.
-            comparison = words.Split(new string[] { " iswm " }, StringSplitOptions.None);
+            comparison = condition.Split(new string[] { " iswm " }, StringSplitOptions.None);
 
             if (comparison.Length > 1)
             {
@@ -810,7 +809,7 @@ namespace GhettoScript
                 string v2 = ParseString(comparison[1].Trim(), identifiers, localIdentifiers);
                 string pattern = "^" + Regex.Escape(v2).Replace(@"\*", ".*").Replace(@"\?", ".") + "$";
 
-                bool matches = System.Text.RegularExpressions.Regex.IsMatch(
+                bool matches = Regex.IsMatch(
                       v1,
                       pattern,
                       RegexOptions.IgnoreCase);
@@ -821,7 +820,7 @@ namespace GhettoScript
 
             // The right side is an unanchored regular expression; a pattern that fails to parse or
             // match yields false.
-            comparison = words.Split(new string[] { " isreg " }, StringSplitOptions.None);
+            comparison = condition.Split(new string[] { " isreg " }, StringSplitOptions.None);
 
             if (comparison.Length > 1)
             {
@@ -831,7 +830,7 @@ namespace GhettoScript
 
                 try
                 {
-                    matches = System.Text.RegularExpressions.Regex.IsMatch(v1, v2, RegexOptions.IgnoreCase);
+                    matches = Regex.IsMatch(v1, v2, RegexOptions.IgnoreCase);
                     Console.WriteLine("Comparing {0} isreg {1}: {2}", v1, v2, matches);
                     return matches;
                 }
@@ -843,9 +842,9 @@ namespace GhettoScript
 
             // A bare value is substituted first; it is false when it is a number equal to 0, empty
             // or "$false".
-            float x;
-            string st = ParseString(words.Trim(), identifiers, localIdentifiers);
-            if (float.TryParse(st, out x) ? x != 0 : (st != "" && st != "$false"))
+            float number;
+            string value = ParseString(condition.Trim(), identifiers, localIdentifiers);
+            if (float.TryParse(value, out number) ? number != 0 : (value != "" && value != "$false"))
                 return true;
             else
                 return false;
