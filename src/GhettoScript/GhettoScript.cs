@@ -934,6 +934,6 @@ namespace GhettoScript
         public ScriptEvent(List<string> lines)
         {
             Lines = lines;
-           }
+        }
     }
 }

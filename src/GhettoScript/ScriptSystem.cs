@@ -141,13 +141,13 @@ namespace GhettoScript
             List<string> aliasScripts = FindAlias(aliasName);
             if (aliasScripts.Count == 0)
                 return new KeyValuePair<ScriptResult,object>(ScriptResult.NotDefined, null);
-            foreach (string iAlias in aliasScripts)
+            foreach (string scriptName in aliasScripts)
             {
                 // A script unloaded since FindAlias is skipped.
                 Script script;
                 lock (scripts)
                 {
-                    if (!scripts.TryGetValue(iAlias, out script))
+                    if (!scripts.TryGetValue(scriptName, out script))
                         continue;
                 }
                 script.CallAlias(sender, aliasName, args, CloneIdentifiers());
@@ -186,12 +186,12 @@ namespace GhettoScript
             List<string> eventScripts = FindEvent(eventName);
             if (eventScripts.Count == 0)
                 return false;
-            foreach (string iEvent in eventScripts)
+            foreach (string scriptName in eventScripts)
             {
                 Script script;
                 lock (scripts)
                 {
-                    if (!scripts.TryGetValue(iEvent, out script))
+                    if (!scripts.TryGetValue(scriptName, out script))
                         continue;
                 }
                 script.CallEvent(sender, eventName, CloneIdentifiers(identifiers));
@@ -218,11 +218,11 @@ namespace GhettoScript
 
         public ScriptStatus LoadScript()
         {
-            OpenFileDialog a = new OpenFileDialog();
-            a.Title = "Load Script";
-            DialogResult result = a.ShowDialog(parentForm);
+            OpenFileDialog dialog = new OpenFileDialog();
+            dialog.Title = "Load Script";
+            DialogResult result = dialog.ShowDialog(parentForm);
             if (result != DialogResult.Cancel)
-                return LoadScript(a.FileName.ToString());
+                return LoadScript(dialog.FileName);
             else
                 return ScriptStatus.LoadCanceled;
         }
@@ -295,7 +295,7 @@ namespace GhettoScript
                 scriptEditor.FinishLoading(scriptFile, rawText);
                 scriptEditor.UpdateViewMenu();
                 // Throws NullReferenceException if nothing subscribes to OnScriptLoaded.
-                OnScriptLoaded(scriptFile, (int)script.AliasCount, (int)script.EventCount);
+                OnScriptLoaded(scriptFile, script.AliasCount, script.EventCount);
                 // Every script gets a "load" event with empty identifiers as soon as it is stored.
                 script.CallEvent(parentForm, "load", new Dictionary<string, string>());
             }
