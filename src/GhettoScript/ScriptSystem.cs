@@ -24,7 +24,7 @@ namespace GhettoScript
         //editor form
         private ScriptEditor scriptEditor = new ScriptEditor();
         // forms parent form
-        private System.Windows.Forms.Form parentForm;
+        private Form parentForm;
         #region Events
         // Event delegates
         public event CommandRequestDelegate OnCommandRequest;
@@ -51,7 +51,7 @@ namespace GhettoScript
         #endregion
 
         // Constructor
-        public ScriptSystem(System.Windows.Forms.Form parentForm)
+        public ScriptSystem(Form parentForm)
         {
             this.parentForm = parentForm;
             scriptEditor = new ScriptEditor();
@@ -207,7 +207,7 @@ namespace GhettoScript
             // Goes through BeginInvoke so it can be called from any thread; the editor is shown on
             // the parent form's UI thread.
             parentForm.BeginInvoke(new ShowEditorDelegate(
-                delegate(System.Windows.Forms.Form owner)
+                delegate(Form owner)
                 {
                     // this also makes it visible
                     if (!scriptEditor.Visible)
@@ -282,7 +282,7 @@ namespace GhettoScript
             // Display error info if there is any
             if (status != ScriptStatus.ScriptLoaded)
             {
-                System.Windows.Forms.MessageBox.Show(status + " error", "Error loading script", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(status + " error", "Error loading script", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             else
             {
@@ -291,7 +291,7 @@ namespace GhettoScript
                 {
                     scripts.Add(scriptFile, script);
                 }
-                script.OnCommandRequest += new CommandRequestDelegate(ScriptsScriptRequest);
+                script.OnCommandRequest += new CommandRequestDelegate(ForwardCommandRequest);
                 scriptEditor.FinishLoading(scriptFile, rawText);
                 scriptEditor.UpdateViewMenu();
                 // Throws NullReferenceException if nothing subscribes to OnScriptLoaded.
@@ -348,11 +348,11 @@ namespace GhettoScript
         /// Forwards script command requests to OnCommandRequest, which must have a subscriber or
         /// this throws.
         /// </summary>
-        private void ScriptsScriptRequest(object sender, string commandName, string[] args)
+        private void ForwardCommandRequest(object sender, string commandName, string[] args)
         {
             OnCommandRequest(sender, commandName, args);
         }
-        private delegate void ShowEditorDelegate(System.Windows.Forms.Form parentForm);
+        private delegate void ShowEditorDelegate(Form parentForm);
         #endregion
     }
 }
