@@ -39,9 +39,9 @@ namespace RenriVex
         /// Only WRONGUSAGE sends a reply; other values send nothing. The reply quotes Name as the
         /// /help argument.
         /// </summary>
-        public void ErrorReply(CommunicationInfo comminf, ErrorType et)
+        public void ErrorReply(CommunicationInfo comminf, ErrorType errorType)
         {
-            switch (et)
+            switch (errorType)
             {
                 case ErrorType.WRONGUSAGE:
                     Bot.CommandReply(comminf, "wrong usage of parameters. use \"/help " + this.Name + "\" to see how the parameters should be used");
