@@ -530,25 +530,25 @@ namespace RenriVex
                     {
                         // Token 3 gives the payload length. A payload containing "TypingUser:" is
                         // only a typing notice and is not passed on.
-                        string abuff2 = ReadChars(sr, Convert.ToInt32(incmds[0].Split(' ')[3]));
+                        string payload = ReadChars(sr, Convert.ToInt32(incmds[0].Split(' ')[3]));
                         string typing = "N";
-                        if (abuff2.Contains("TypingUser:"))
+                        if (payload.Contains("TypingUser:"))
                         {
                             typing = "U";
                         }
-                        Console.WriteLine("Someone Wrote: " + abuff2);
-                        Console.Write("MSG " + transaction_id + " " + typing + " " + buffer.Split(' ')[3]+"\r\n"+abuff2);
-                        if (!abuff2.Contains("TypingUser:"))
+                        Console.WriteLine("Someone Wrote: " + payload);
+                        Console.Write("MSG " + transaction_id + " " + typing + " " + buffer.Split(' ')[3]+"\r\n"+payload);
+                        if (!payload.Contains("TypingUser:"))
                         {
                             if (Mainclass != null)
-                            { var array =abuff2.Split(new string[] { "\r\n\r\n", "\n\r\n\r" }, StringSplitOptions.RemoveEmptyEntries);
-                            if (array.Length > 1)
+                            { var blocks =payload.Split(new string[] { "\r\n\r\n", "\n\r\n\r" }, StringSplitOptions.RemoveEmptyEntries);
+                            if (blocks.Length > 1)
                             {
                             // Removes the header block and its four-character blank line, leaving
                             // only the body for OnMessage.
-                            string abuffn=abuff2.Remove(0,array[0].Length+4);
+                            string body=payload.Remove(0,blocks[0].Length+4);
                                 if (Mainclass.OnMessage != null)
-                                    Mainclass.OnMessage(ID, abuffn, "donno");
+                                    Mainclass.OnMessage(ID, body, "donno");
                             }
                             }
                         }
