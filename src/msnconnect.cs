@@ -131,9 +131,8 @@ namespace RenriVex
                         // Token 3 of the header line gives the payload length in UTF-8 bytes. The
                         // payload is read straight from the stream, because ReadLine would split
                         // it at its own line breaks.
-                        string abuff2 = abuff;
-                        string MSGfrom = abuff2.Split(' ')[1];
-                        if (abuff2.Contains("Hotmail Hotmail"))
+                        string MSGfrom = abuff.Split(' ')[1];
+                        if (abuff.Contains("Hotmail Hotmail"))
                         {
                             Console.WriteLine("Hotmail stats recieved!");
                             // Day and month are padded to two digits, so month 3 becomes "03".
@@ -150,10 +149,9 @@ namespace RenriVex
                             sw.WriteLine("SYN "+transaction_id +" "+ d + "T" + ms + "-07:00 2005-04-23T18:57:54.2070000-07:00");
                             sw.Flush();
                         }
-                        abuff2 = abuff;
-                        abuff2 = ReadChars(sr, Convert.ToInt32(abuff2.Split(' ')[3]));
+                        string payload = ReadChars(sr, Convert.ToInt32(abuff.Split(' ')[3]));
                         if (MSGfrom != "Hotmail")
-                        Console.WriteLine(MSGfrom + " says: " + abuff2.Split(new string[] { "\r\n\r\n" },StringSplitOptions.None)[1]);
+                        Console.WriteLine(MSGfrom + " says: " + payload.Split(new string[] { "\r\n\r\n" },StringSplitOptions.None)[1]);
 
                     }
                     else if (incmds[0].StartsWith("GTC"))
