@@ -74,12 +74,12 @@ namespace RenriVex
         /// </summary>
         private void HandleInput()
         {
-            bool fert=false;
-            while (!fert)
+            bool done=false;
+            while (!done)
             {
                 string[] incmds = abuff.Split(new char[] { '\r', '\n' });
 
-                bool clearnt = false;
+                bool cleared = false;
                 if (incmds.Length > 0)
                 {
                     if (incmds[0].StartsWith("VER"))
@@ -141,12 +141,12 @@ namespace RenriVex
                             if (dd.Length == 1) dd = "0" + dd;
                             string mm = Convert.ToString(DateTime.Now.Month);
                             if (mm.Length == 1) mm = "0" + mm;
-                            string d = DateTime.Now.Year + "-" + mm + "-" + dd;
+                            string date = DateTime.Now.Year + "-" + mm + "-" + dd;
 
 
 
-                            string ms = DateTime.Now.Hour + ":" + DateTime.Now.Minute + ":" + DateTime.Now.Second + "." + DateTime.Now.Millisecond;
-                            sw.WriteLine("SYN "+transaction_id +" "+ d + "T" + ms + "-07:00 2005-04-23T18:57:54.2070000-07:00");
+                            string time = DateTime.Now.Hour + ":" + DateTime.Now.Minute + ":" + DateTime.Now.Second + "." + DateTime.Now.Millisecond;
+                            sw.WriteLine("SYN "+transaction_id +" "+ date + "T" + time + "-07:00 2005-04-23T18:57:54.2070000-07:00");
                             sw.Flush();
                         }
                         string payload = ReadChars(sr, Convert.ToInt32(abuff.Split(' ')[3]));
@@ -169,11 +169,11 @@ namespace RenriVex
                         {
                             lock (sw)
                             {
-                                string[] dfk = incmds[0].Split(' ');
+                                string[] tokens = incmds[0].Split(' ');
                                 // The name is resent only when the server's stored name differs
                                 // from the encoded one. When the line has fewer than three tokens,
                                 // it is resent as well.
-                                if (dfk.Length < 3 || dfk[2] != encode(bot_name))
+                                if (tokens.Length < 3 || tokens[2] != encode(bot_name))
                                 {
                                     sw.WriteLine("PRP 163 MFN "+ encode(bot_name)+"\r\n");
                                     sw.Flush();
@@ -191,11 +191,11 @@ namespace RenriVex
                         if (listcounterold ==listcounter)
                         {
                             sw.WriteLine("CHG "+transaction_id+" NLN 1073791084");
-                            string Msg2 = "<Data><PSM>Torneno' Secondlife Bot v0.705</PSM><CurrentMedia></CurrentMedia></Data>";
+                            string personalMessage = "<Data><PSM>Torneno' Secondlife Bot v0.705</PSM><CurrentMedia></CurrentMedia></Data>";
                             // The UUX header gives the payload length in characters. The payload
                             // follows with no line break.
-                            sw.WriteLine("UUX 162 "+Msg2.Length);
-                            sw.Write(Msg2);
+                            sw.WriteLine("UUX 162 "+personalMessage.Length);
+                            sw.Write(personalMessage);
                             sw.Flush();
                         }
                     }
@@ -257,22 +257,22 @@ namespace RenriVex
                     {
                         MSNBOX_name = incmds[0].Split(' ')[1];
                         MSNBOX_auth = incmds[0].Split(' ')[4];
-                        SBSession ar = new SBSession(incmds[0].Split(' ', ':')[2], Convert.ToInt32(incmds[0].Split(' ', ':')[3]), MSNBOX_name, MSNBOX_auth, this);
+                        SBSession session = new SBSession(incmds[0].Split(' ', ':')[2], Convert.ToInt32(incmds[0].Split(' ', ':')[3]), MSNBOX_name, MSNBOX_auth, this);
                         lock (SBSessions)
-                            SBSessions.Add(ar);
+                            SBSessions.Add(session);
                     }
                     else if (incmds[0].StartsWith("ADC"))
                     {
-                        string[] dd = incmds[0].Split(' ');
+                        string[] tokens = incmds[0].Split(' ');
                         // Five tokens are answered by adding the contact to FL with tokens 3 and
                         // 4. Six tokens are answered by adding token 3 to AL.
-                        if (dd.Length == 5)
+                        if (tokens.Length == 5)
                         {
                             sw.WriteLine("ADC " + transaction_id.ToString() + " FL " + incmds[0].Split(' ')[3] + " " + incmds[0].Split(' ')[4]);
                             Console.WriteLine("ADC " + transaction_id.ToString() + " FL " + incmds[0].Split(' ')[3] + " " + incmds[0].Split(' ')[4]);
                             sw.Flush();
                         }
-                        else if (dd.Length == 6)
+                        else if (tokens.Length == 6)
                         {
                             sw.WriteLine("ADC " + transaction_id.ToString() + " AL " + incmds[0].Split(' ')[3]);
                             Console.WriteLine("ADC " + transaction_id.ToString() + " AL " + incmds[0].Split(' ')[3]);
@@ -284,8 +284,8 @@ namespace RenriVex
                         // The QRY header announces a 32-character payload. The computed response
                         // is written after it with no line terminator.
                         sw.WriteLine("QRY " + transaction_id.ToString() + " " + PRODUCTID + " " + 32);
-                        string chal = incmds[0].Split(new char[] { ' ' })[2];
-                        string result = MSNP11.ChallengeBuilder.CreateChallengeResponse(PRODUCTKEY, PRODUCTID, chal);
+                        string challenge = incmds[0].Split(new char[] { ' ' })[2];
+                        string result = MSNP11.ChallengeBuilder.CreateChallengeResponse(PRODUCTKEY, PRODUCTID, challenge);
                         sw.Write(result);
                         sw.Flush();
                     }
@@ -299,7 +299,7 @@ namespace RenriVex
                     else
                         MessageBox.Show("unhandled: " + incmds[0], "Main MSN Replier");
 
-                    if (!clearnt)
+                    if (!cleared)
                     {
                         // Assumes the line ended with a two-character CRLF. When the remainder is
                         // shorter than that, the buffer is cleared.
@@ -311,9 +311,9 @@ namespace RenriVex
                         else
                             abuff = "";
                     }
-                    if (abuff.Length == 0) fert = true;
+                    if (abuff.Length == 0) done = true;
                 }
-                else fert = true;
+                else done = true;
             }
         }
 
@@ -501,13 +501,13 @@ namespace RenriVex
             }
             void HandleInput()
             {
-                bool fert = false;
-                while (!fert)
+                bool done = false;
+                while (!done)
                 {
                     // Here lines come from ReadLine with their terminators already stripped.
                     // Removal below therefore takes only the line's own length, unlike the main
                     // handler.
-                    string[] incmds = buffer.Split(new string[] { "\r\n" }, StringSplitOptions.None); bool clearnt = false;
+                    string[] incmds = buffer.Split(new string[] { "\r\n" }, StringSplitOptions.None); bool cleared = false;
                 if (incmds.Length > 0)
                 {
                     if (incmds[0].StartsWith("IRO"))
@@ -594,7 +594,7 @@ namespace RenriVex
                     else
                         MessageBox.Show("unhandled: " + incmds[0], ID);
 
-                    if (!clearnt)
+                    if (!cleared)
                     {
                         if (buffer.Length >= incmds[0].Length)
                         {
@@ -603,9 +603,9 @@ namespace RenriVex
                         }
                         else buffer = "";
                     }
-                    if (buffer.Length == 0) fert = true;
+                    if (buffer.Length == 0) done = true;
                     }
-                else fert = true;
+                else done = true;
                 }
             }
             public void Message(string msg)
