@@ -117,7 +117,7 @@ namespace RenriVex
                         {
                             // Token 4 of the TWN challenge line is passed on verbatim to the
                             // passport request. The reply sends the ticket that comes back.
-                            SetPassportCreditals(incmds[0].Split(' ')[4]);
+                            SetPassportCredentials(incmds[0].Split(' ')[4]);
                             sw.WriteLine("USR " + transaction_id + " TWN S " + passport_auth);
                             sw.Flush();
                         }
@@ -322,60 +322,60 @@ namespace RenriVex
         /// sends the credentials and the server's challenge to that host. It repeats, with the
         /// password typed at the console prompt, until the reply contains "200 OK".
         /// </summary>
-        private void SetPassportCreditals(string inputcmd)
+        private void SetPassportCredentials(string challenge)
         {
-            TcpClient tcmp = new TcpClient("nexus.passport.com", 443);
-            SslStream stream = new SslStream(tcmp.GetStream());
+            TcpClient nexus = new TcpClient("nexus.passport.com", 443);
+            SslStream stream = new SslStream(nexus.GetStream());
             stream.AuthenticateAsClient("nexus.passport.com");
 
-            string src = "GET /rdr/pprdr.asp HTTP/1.0\r\n\r\n";
+            string request = "GET /rdr/pprdr.asp HTTP/1.0\r\n\r\n";
             // Each character is converted to a single byte. Convert.ToByte throws on any character
             // above 255.
-            byte[] buffer = new byte[src.Length];
+            byte[] buffer = new byte[request.Length];
 
-            for (int i = 0; i < src.Length; i++)
-                buffer[i] = Convert.ToByte(src[i]);
+            for (int i = 0; i < request.Length; i++)
+                buffer[i] = Convert.ToByte(request[i]);
 
-            stream.Write(buffer, 0, src.Length);
+            stream.Write(buffer, 0, request.Length);
             stream.Flush();
-            int line2 = 0;
+            int nextByte = 0;
             string response = "";
 
-            while (line2 != -1)
+            while (nextByte != -1)
             {
-                line2 = stream.ReadByte();
-                if (line2 != -1)
-                    response = response + Convert.ToString(Convert.ToChar(line2));
+                nextByte = stream.ReadByte();
+                if (nextByte != -1)
+                    response = response + Convert.ToString(Convert.ToChar(nextByte));
             }
-            tcmp.Close();
+            nexus.Close();
             bool successful=false;
-            string possword = response;
+            string nexusResponse = response;
             while (!successful)
             {
             // The text between "DALogin=" and ",DAReg" is host plus path. For
             // "login.example/ppsecure/a.srf", the host is "login.example" and the path is
             // "/ppsecure/a.srf".
-            string aaa = response.Split(new string[] { "DALogin=",",DAReg" },StringSplitOptions.RemoveEmptyEntries)[1];
-            TcpClient passport_auth_call = new TcpClient(aaa.Split('/')[0], 443);
+            string loginAddress = response.Split(new string[] { "DALogin=",",DAReg" },StringSplitOptions.RemoveEmptyEntries)[1];
+            TcpClient passport_auth_call = new TcpClient(loginAddress.Split('/')[0], 443);
             stream = new SslStream(passport_auth_call.GetStream());
-            stream.AuthenticateAsClient(aaa.Split('/')[0]);
+            stream.AuthenticateAsClient(loginAddress.Split('/')[0]);
 
-            src = "GET " + aaa.Split(new string[] { aaa.Split('/')[0] }, StringSplitOptions.RemoveEmptyEntries)[0] + " HTTP/1.1\r\nAuthorization: Passport1.4 OrgVerb=GET,OrgURL=http%3A%2F%2Fmessenger%2Emsn%2Ecom,sign-in=" + encode(my_mail) + ",pwd=" + encode(my_pass) + "," + inputcmd + "\r\nHost: login.passport.com\r\n\r\n";
-            buffer = new byte[src.Length];
+            request = "GET " + loginAddress.Split(new string[] { loginAddress.Split('/')[0] }, StringSplitOptions.RemoveEmptyEntries)[0] + " HTTP/1.1\r\nAuthorization: Passport1.4 OrgVerb=GET,OrgURL=http%3A%2F%2Fmessenger%2Emsn%2Ecom,sign-in=" + encode(my_mail) + ",pwd=" + encode(my_pass) + "," + challenge + "\r\nHost: login.passport.com\r\n\r\n";
+            buffer = new byte[request.Length];
 
-            for (int i = 0; i < src.Length; i++)
-                buffer[i] = Convert.ToByte(src[i]);
+            for (int i = 0; i < request.Length; i++)
+                buffer[i] = Convert.ToByte(request[i]);
 
-            stream.Write(buffer, 0, src.Length);
+            stream.Write(buffer, 0, request.Length);
             stream.Flush();
-            line2 = 0;
+            nextByte = 0;
             response = "";
 
-            while (line2 != -1)
+            while (nextByte != -1)
             {
-                line2 = stream.ReadByte();
-                if (line2 != -1)
-                    response = response + Convert.ToString(Convert.ToChar(line2));
+                nextByte = stream.ReadByte();
+                if (nextByte != -1)
+                    response = response + Convert.ToString(Convert.ToChar(nextByte));
             }
             passport_auth_call.Close();
 
@@ -384,7 +384,7 @@ namespace RenriVex
             else
             {Console.Write("Password invalid!\r\nPlease re-enter your password :"); 
             // Restoring the nexus reply lets the next pass parse the login address again.
-            response = possword;
+            response = nexusResponse;
             // The next pass sends the password typed at the prompt. When the console has no
             // more input, the sign-in gives up without a ticket.
             my_pass = Console.ReadLine();
