@@ -65,7 +65,7 @@ namespace RenriVex
         string passport_auth = "";
 
         int msgr_port = Convert.ToInt32(System.Configuration.ConfigurationManager.AppSettings["MsnPort"] ?? "1863");
-        int listcounterold = 0;
+        int listreceived = 0;
         int listcounter = 0;
         /// <summary>
         /// Handles the first line in abuff, removes it with its two-character terminator, and
@@ -187,8 +187,8 @@ namespace RenriVex
                     {
                         // Counts received contacts against the total announced by SYN. Status and
                         // personal message are sent once, when the two counts become equal.
-                        listcounterold++;
-                        if (listcounterold ==listcounter)
+                        listreceived++;
+                        if (listreceived ==listcounter)
                         {
                             sw.WriteLine("CHG "+transaction_id+" NLN 1073791084");
                             string personalMessage = "<Data><PSM>Torneno' Secondlife Bot v0.705</PSM><CurrentMedia></CurrentMedia></Data>";
@@ -695,9 +695,9 @@ namespace RenriVex
         private static StreamWriter sw;
         private static StreamReader sr;
 
-        private static string linetmpl2 = "";
+        private static string previousline = "";
 
-        private static string linetmpl1 = "";
+        private static string lastline = "";
         private Thread MainThread;
         #region encoder
 
@@ -817,8 +817,8 @@ namespace RenriVex
 
                     if (abuff != "")
                     {
-                        linetmpl2 = linetmpl1;
-                        linetmpl1 = abuff;
+                        previousline = lastline;
+                        lastline = abuff;
                     }
                     Console.WriteLine(abuff);
                     HandleInput();
