@@ -32,7 +32,7 @@ namespace RenriVex
             SBSessions = new List<SBSession>();
             // The thread is started only after the credentials and the session list are set,
             // because ServerThreadStart and the session threads read them straight away.
-            MainThread = new Thread(new ThreadStart(new Action(ServerThreadStart)));
+            MainThread = new Thread(new ThreadStart(ServerThreadStart));
             
             MainThread.Start();
         }
@@ -440,7 +440,7 @@ namespace RenriVex
                 my_auth = auth;
                 // The thread is created here but started only after the connection and the ANS
                 // line are in place, because its loop reads tcp and sr.
-                MainThread = new Thread(new ThreadStart(new Action(delegate()
+                MainThread = new Thread(new ThreadStart(delegate()
                 {
                     while (true)
                 {
@@ -483,7 +483,7 @@ namespace RenriVex
                     }
                 }
                 }
-                })));
+                }));
                 tcp = new TcpClient(ip, port);
                 sw = new StreamWriter(tcp.GetStream());
                 sr = new StreamReader(tcp.GetStream());
