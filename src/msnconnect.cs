@@ -424,8 +424,8 @@ namespace RenriVex
         {
             public string ID = "";
 
-            System.IO.StreamWriter sw;
-            System.IO.StreamReader sr;
+            StreamWriter sw;
+            StreamReader sr;
             TcpClient tcp;
             string ip;
             Thread MainThread;
@@ -745,12 +745,12 @@ namespace RenriVex
         private void ServerThreadStart()
         {
             #region con
-            tcp = new System.Net.Sockets.TcpClient();
+            tcp = new TcpClient();
             Console.WriteLine("Connecting to " + msgr_host + " ....");
-            tcp.Connect(new System.Net.IPEndPoint(Dns.GetHostEntry(msgr_host).AddressList[0], msgr_port));
+            tcp.Connect(new IPEndPoint(Dns.GetHostEntry(msgr_host).AddressList[0], msgr_port));
             Console.WriteLine("Connection enstablished");
-            sw = new System.IO.StreamWriter(tcp.GetStream());
-            sr = new System.IO.StreamReader(tcp.GetStream());
+            sw = new StreamWriter(tcp.GetStream());
+            sr = new StreamReader(tcp.GetStream());
 #endregion
             while (tcp.Connected)
             {
@@ -786,10 +786,10 @@ namespace RenriVex
                             // After a redirect no line is read. The state goes back to INIT so
                             // that version negotiation starts again on the new server.
                             tcp.Close();
-                            tcp = new System.Net.Sockets.TcpClient();
+                            tcp = new TcpClient();
                             tcp.Connect(msgr_host, msgr_port);
-                            sw = new System.IO.StreamWriter(tcp.GetStream());
-                            sr = new System.IO.StreamReader(tcp.GetStream());
+                            sw = new StreamWriter(tcp.GetStream());
+                            sr = new StreamReader(tcp.GetStream());
                             Console.WriteLine("redirected to " + msgr_host + ":" + msgr_port);
                             break;
                         }
