@@ -9,13 +9,13 @@ namespace MSNP11
     public sealed class ChallengeBuilder
     {
         /// <summary watch="">Diese Methoden erstellt eine Response zu MD5 Challenge.</summary>
-        #region public static string CreateChallengeResponse(string ClientID, string ProductID, string ChallengeData)
-        public static string CreateChallengeResponse(string ClientID, string ProductID, string ChallengeData)
+        #region public static string CreateChallengeResponse(string ProductKey, string ProductID, string ChallengeData)
+        public static string CreateChallengeResponse(string ProductKey, string ProductID, string ChallengeData)
         {
             // Splitting Keys as 32-Bit Integer
             int[] Keys = new int[4];
             // AppendString and Split ClientKey to Keys
-            String tAString = MD5(ChallengeData + ClientID);
+            String tAString = MD5(ChallengeData + ProductKey);
 
             // The MD5 hex string is 32 digits long, and each pass uses 8 of them, so the four keys
             // take up the whole digest.
@@ -84,8 +84,8 @@ namespace MSNP11
 
             // The final values are byte-reversed again before they are put together.
             tHigh = (tHigh + Keys[1]) % 0x7FFFFFFF;
-            String tTHexString = ReHex(string.Format("{0:x8}", tHigh));
-            tHigh = Convert.ToInt64("0x" + (tTHexString), 16);
+            String tHHexString = ReHex(string.Format("{0:x8}", tHigh));
+            tHigh = Convert.ToInt64("0x" + (tHHexString), 16);
             
             tLow = (tLow + Keys[3]) % 0x7FFFFFFF;
             String tLHexString = ReHex(String.Format("{0:x8}", tLow));
