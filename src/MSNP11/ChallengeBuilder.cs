@@ -85,11 +85,11 @@ namespace MSNP11
             // The final values are byte-reversed again before they are put together.
             tHigh = (tHigh + Keys[1]) % 0x7FFFFFFF;
             String tHHexString = ReHex(string.Format("{0:x8}", tHigh));
-            tHigh = Convert.ToInt64("0x" + (tHHexString), 16);
+            tHigh = Convert.ToInt64("0x" + tHHexString, 16);
             
             tLow = (tLow + Keys[3]) % 0x7FFFFFFF;
             String tLHexString = ReHex(String.Format("{0:x8}", tLow));
-            tLow = Convert.ToInt64("0x" + (tLHexString), 16);
+            tLow = Convert.ToInt64("0x" + tLHexString, 16);
 
             // Xor High & Low
             Int64 tMask = (tHigh << 32) + tLow;
