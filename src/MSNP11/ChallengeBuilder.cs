@@ -5,10 +5,10 @@ using System.Security.Cryptography;
 
 namespace MSNP11
 {
-    /// <summary watch="">Diese Klasse erstellt Antworten auf Challenges.</summary>
+    /// <summary>Diese Klasse erstellt Antworten auf Challenges.</summary>
     public sealed class ChallengeBuilder
     {
-        /// <summary watch="">Diese Methoden erstellt eine Response zu MD5 Challenge.</summary>
+        /// <summary>Diese Methoden erstellt eine Response zu MD5 Challenge.</summary>
         #region public static string CreateChallengeResponse(string ProductKey, string ProductID, string ChallengeData)
         public static string CreateChallengeResponse(string ProductKey, string ProductID, string ChallengeData)
         {
@@ -106,7 +106,7 @@ namespace MSNP11
         }
         #endregion
 
-        /// <summary watch="">Diese Methode erstellt den MD5 Hash eines String.</summary>
+        /// <summary>Diese Methode erstellt den MD5 Hash eines String.</summary>
         #region private static string MD5(string Input)
         private static string MD5(string Input)
         {
@@ -124,7 +124,7 @@ namespace MSNP11
         }
         #endregion
 
-        /// <summary watch="">Diese Methode kehrt die Bytereihenfolge einer Hex Zahl um.</summary>
+        /// <summary>Diese Methode kehrt die Bytereihenfolge einer Hex Zahl um.</summary>
         private static string ReHex(string Hex)
         {
             string tReHex = string.Empty;
