@@ -40,9 +40,9 @@ namespace MSNP11
             int[] tWordArray = new int[tPString.Length / 4];
             for (int I = 0; I < tWordArray.Length; ++I)
             {
-                String tHex = tPString.Substring(I * 4, 4);
+                String tChars = tPString.Substring(I * 4, 4);
                 String tString = String.Empty;
-                foreach (Char C in tHex)
+                foreach (Char C in tChars)
                 {
                     // A character gives two hex digits only for codes 0x10 to 0xFF, so each word
                     // is four bytes only for such characters.
