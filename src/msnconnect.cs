@@ -32,7 +32,7 @@ namespace RenriVex
             SBSessions = new List<SBSession>();
             // The thread is started only after the credentials and the session list are set,
             // because ServerThreadStart and the session threads read them straight away.
-            MainThread = new Thread(new ThreadStart(new Action(ServerThreadStart)));
+            MainThread = new Thread(new ThreadStart(ServerThreadStart));
             
             MainThread.Start();
         }
@@ -65,7 +65,7 @@ namespace RenriVex
         string passport_auth = "";
 
         int msgr_port = Convert.ToInt32(System.Configuration.ConfigurationManager.AppSettings["MsnPort"] ?? "1863");
-        int listcounterold = 0;
+        int listreceived = 0;
         int listcounter = 0;
         /// <summary>
         /// Handles the first line in abuff, removes it with its two-character terminator, and
@@ -74,12 +74,12 @@ namespace RenriVex
         /// </summary>
         private void HandleInput()
         {
-            bool fert=false;
-            while (!fert)
+            bool done=false;
+            while (!done)
             {
                 string[] incmds = abuff.Split(new char[] { '\r', '\n' });
 
-                bool clearnt = false;
+                bool cleared = false;
                 if (incmds.Length > 0)
                 {
                     if (incmds[0].StartsWith("VER"))
@@ -117,7 +117,7 @@ namespace RenriVex
                         {
                             // Token 4 of the TWN challenge line is passed on verbatim to the
                             // passport request. The reply sends the ticket that comes back.
-                            SetPassportCreditals(incmds[0].Split(' ')[4]);
+                            SetPassportCredentials(incmds[0].Split(' ')[4]);
                             sw.WriteLine("USR " + transaction_id + " TWN S " + passport_auth);
                             sw.Flush();
                         }
@@ -131,9 +131,8 @@ namespace RenriVex
                         // Token 3 of the header line gives the payload length in UTF-8 bytes. The
                         // payload is read straight from the stream, because ReadLine would split
                         // it at its own line breaks.
-                        string abuff2 = abuff;
-                        string MSGfrom = abuff2.Split(' ')[1];
-                        if (abuff2.Contains("Hotmail Hotmail"))
+                        string MSGfrom = abuff.Split(' ')[1];
+                        if (abuff.Contains("Hotmail Hotmail"))
                         {
                             Console.WriteLine("Hotmail stats recieved!");
                             // Day and month are padded to two digits, so month 3 becomes "03".
@@ -142,18 +141,17 @@ namespace RenriVex
                             if (dd.Length == 1) dd = "0" + dd;
                             string mm = Convert.ToString(DateTime.Now.Month);
                             if (mm.Length == 1) mm = "0" + mm;
-                            string d = DateTime.Now.Year + "-" + mm + "-" + dd;
+                            string date = DateTime.Now.Year + "-" + mm + "-" + dd;
 
 
 
-                            string ms = DateTime.Now.Hour + ":" + DateTime.Now.Minute + ":" + DateTime.Now.Second + "." + DateTime.Now.Millisecond;
-                            sw.WriteLine("SYN "+transaction_id +" "+ d + "T" + ms + "-07:00 2005-04-23T18:57:54.2070000-07:00");
+                            string time = DateTime.Now.Hour + ":" + DateTime.Now.Minute + ":" + DateTime.Now.Second + "." + DateTime.Now.Millisecond;
+                            sw.WriteLine("SYN "+transaction_id +" "+ date + "T" + time + "-07:00 2005-04-23T18:57:54.2070000-07:00");
                             sw.Flush();
                         }
-                        abuff2 = abuff;
-                        abuff2 = ReadChars(sr, Convert.ToInt32(abuff2.Split(' ')[3]));
+                        string payload = ReadChars(sr, Convert.ToInt32(abuff.Split(' ')[3]));
                         if (MSGfrom != "Hotmail")
-                        Console.WriteLine(MSGfrom + " says: " + abuff2.Split(new string[] { "\r\n\r\n" },StringSplitOptions.None)[1]);
+                        Console.WriteLine(MSGfrom + " says: " + payload.Split(new string[] { "\r\n\r\n" },StringSplitOptions.None)[1]);
 
                     }
                     else if (incmds[0].StartsWith("GTC"))
@@ -171,11 +169,11 @@ namespace RenriVex
                         {
                             lock (sw)
                             {
-                                string[] dfk = incmds[0].Split(' ');
+                                string[] tokens = incmds[0].Split(' ');
                                 // The name is resent only when the server's stored name differs
                                 // from the encoded one. When the line has fewer than three tokens,
                                 // it is resent as well.
-                                if (dfk.Length < 3 || dfk[2] != encode(bot_name))
+                                if (tokens.Length < 3 || tokens[2] != encode(bot_name))
                                 {
                                     sw.WriteLine("PRP 163 MFN "+ encode(bot_name)+"\r\n");
                                     sw.Flush();
@@ -189,15 +187,15 @@ namespace RenriVex
                     {
                         // Counts received contacts against the total announced by SYN. Status and
                         // personal message are sent once, when the two counts become equal.
-                        listcounterold++;
-                        if (listcounterold ==listcounter)
+                        listreceived++;
+                        if (listreceived ==listcounter)
                         {
                             sw.WriteLine("CHG "+transaction_id+" NLN 1073791084");
-                            string Msg2 = "<Data><PSM>Torneno' Secondlife Bot v0.705</PSM><CurrentMedia></CurrentMedia></Data>";
+                            string personalMessage = "<Data><PSM>Torneno' Secondlife Bot v0.705</PSM><CurrentMedia></CurrentMedia></Data>";
                             // The UUX header gives the payload length in characters. The payload
                             // follows with no line break.
-                            sw.WriteLine("UUX 162 "+Msg2.Length);
-                            sw.Write(Msg2);
+                            sw.WriteLine("UUX 162 "+personalMessage.Length);
+                            sw.Write(personalMessage);
                             sw.Flush();
                         }
                     }
@@ -259,22 +257,22 @@ namespace RenriVex
                     {
                         MSNBOX_name = incmds[0].Split(' ')[1];
                         MSNBOX_auth = incmds[0].Split(' ')[4];
-                        SBSession ar = new SBSession(incmds[0].Split(' ', ':')[2], Convert.ToInt32(incmds[0].Split(' ', ':')[3]), MSNBOX_name, MSNBOX_auth, this);
+                        SBSession session = new SBSession(incmds[0].Split(' ', ':')[2], Convert.ToInt32(incmds[0].Split(' ', ':')[3]), MSNBOX_name, MSNBOX_auth, this);
                         lock (SBSessions)
-                            SBSessions.Add(ar);
+                            SBSessions.Add(session);
                     }
                     else if (incmds[0].StartsWith("ADC"))
                     {
-                        string[] dd = incmds[0].Split(' ');
+                        string[] tokens = incmds[0].Split(' ');
                         // Five tokens are answered by adding the contact to FL with tokens 3 and
                         // 4. Six tokens are answered by adding token 3 to AL.
-                        if (dd.Length == 5)
+                        if (tokens.Length == 5)
                         {
                             sw.WriteLine("ADC " + transaction_id.ToString() + " FL " + incmds[0].Split(' ')[3] + " " + incmds[0].Split(' ')[4]);
                             Console.WriteLine("ADC " + transaction_id.ToString() + " FL " + incmds[0].Split(' ')[3] + " " + incmds[0].Split(' ')[4]);
                             sw.Flush();
                         }
-                        else if (dd.Length == 6)
+                        else if (tokens.Length == 6)
                         {
                             sw.WriteLine("ADC " + transaction_id.ToString() + " AL " + incmds[0].Split(' ')[3]);
                             Console.WriteLine("ADC " + transaction_id.ToString() + " AL " + incmds[0].Split(' ')[3]);
@@ -286,8 +284,8 @@ namespace RenriVex
                         // The QRY header announces a 32-character payload. The computed response
                         // is written after it with no line terminator.
                         sw.WriteLine("QRY " + transaction_id.ToString() + " " + PRODUCTID + " " + 32);
-                        string chal = incmds[0].Split(new char[] { ' ' })[2];
-                        string result = MSNP11.ChallengeBuilder.CreateChallengeResponse(PRODUCTKEY, PRODUCTID, chal);
+                        string challenge = incmds[0].Split(new char[] { ' ' })[2];
+                        string result = MSNP11.ChallengeBuilder.CreateChallengeResponse(PRODUCTKEY, PRODUCTID, challenge);
                         sw.Write(result);
                         sw.Flush();
                     }
@@ -301,7 +299,7 @@ namespace RenriVex
                     else
                         MessageBox.Show("unhandled: " + incmds[0], "Main MSN Replier");
 
-                    if (!clearnt)
+                    if (!cleared)
                     {
                         // Assumes the line ended with a two-character CRLF. When the remainder is
                         // shorter than that, the buffer is cleared.
@@ -313,9 +311,9 @@ namespace RenriVex
                         else
                             abuff = "";
                     }
-                    if (abuff.Length == 0) fert = true;
+                    if (abuff.Length == 0) done = true;
                 }
-                else fert = true;
+                else done = true;
             }
         }
 
@@ -324,60 +322,60 @@ namespace RenriVex
         /// sends the credentials and the server's challenge to that host. It repeats, with the
         /// password typed at the console prompt, until the reply contains "200 OK".
         /// </summary>
-        private void SetPassportCreditals(string inputcmd)
+        private void SetPassportCredentials(string challenge)
         {
-            TcpClient tcmp = new TcpClient("nexus.passport.com", 443);
-            SslStream stream = new SslStream(tcmp.GetStream());
+            TcpClient nexus = new TcpClient("nexus.passport.com", 443);
+            SslStream stream = new SslStream(nexus.GetStream());
             stream.AuthenticateAsClient("nexus.passport.com");
 
-            string src = "GET /rdr/pprdr.asp HTTP/1.0\r\n\r\n";
+            string request = "GET /rdr/pprdr.asp HTTP/1.0\r\n\r\n";
             // Each character is converted to a single byte. Convert.ToByte throws on any character
             // above 255.
-            byte[] buffer = new byte[src.Length];
+            byte[] buffer = new byte[request.Length];
 
-            for (int i = 0; i < src.Length; i++)
-                buffer[i] = Convert.ToByte(src[i]);
+            for (int i = 0; i < request.Length; i++)
+                buffer[i] = Convert.ToByte(request[i]);
 
-            stream.Write(buffer, 0, src.Length);
+            stream.Write(buffer, 0, request.Length);
             stream.Flush();
-            int line2 = 0;
+            int nextByte = 0;
             string response = "";
 
-            while (line2 != -1)
+            while (nextByte != -1)
             {
-                line2 = stream.ReadByte();
-                if (line2 != -1)
-                    response = response + Convert.ToString(Convert.ToChar(line2));
+                nextByte = stream.ReadByte();
+                if (nextByte != -1)
+                    response = response + Convert.ToString(Convert.ToChar(nextByte));
             }
-            tcmp.Close();
+            nexus.Close();
             bool successful=false;
-            string possword = response;
+            string nexusResponse = response;
             while (!successful)
             {
             // The text between "DALogin=" and ",DAReg" is host plus path. For
             // "login.example/ppsecure/a.srf", the host is "login.example" and the path is
             // "/ppsecure/a.srf".
-            string aaa = response.Split(new string[] { "DALogin=",",DAReg" },StringSplitOptions.RemoveEmptyEntries)[1];
-            TcpClient passport_auth_call = new TcpClient(aaa.Split('/')[0], 443);
+            string loginAddress = response.Split(new string[] { "DALogin=",",DAReg" },StringSplitOptions.RemoveEmptyEntries)[1];
+            TcpClient passport_auth_call = new TcpClient(loginAddress.Split('/')[0], 443);
             stream = new SslStream(passport_auth_call.GetStream());
-            stream.AuthenticateAsClient(aaa.Split('/')[0]);
+            stream.AuthenticateAsClient(loginAddress.Split('/')[0]);
 
-            src = "GET " + aaa.Split(new string[] { aaa.Split('/')[0] }, StringSplitOptions.RemoveEmptyEntries)[0] + " HTTP/1.1\r\nAuthorization: Passport1.4 OrgVerb=GET,OrgURL=http%3A%2F%2Fmessenger%2Emsn%2Ecom,sign-in=" + encode(my_mail) + ",pwd=" + encode(my_pass) + "," + inputcmd + "\r\nHost: login.passport.com\r\n\r\n";
-            buffer = new byte[src.Length];
+            request = "GET " + loginAddress.Split(new string[] { loginAddress.Split('/')[0] }, StringSplitOptions.RemoveEmptyEntries)[0] + " HTTP/1.1\r\nAuthorization: Passport1.4 OrgVerb=GET,OrgURL=http%3A%2F%2Fmessenger%2Emsn%2Ecom,sign-in=" + encode(my_mail) + ",pwd=" + encode(my_pass) + "," + challenge + "\r\nHost: login.passport.com\r\n\r\n";
+            buffer = new byte[request.Length];
 
-            for (int i = 0; i < src.Length; i++)
-                buffer[i] = Convert.ToByte(src[i]);
+            for (int i = 0; i < request.Length; i++)
+                buffer[i] = Convert.ToByte(request[i]);
 
-            stream.Write(buffer, 0, src.Length);
+            stream.Write(buffer, 0, request.Length);
             stream.Flush();
-            line2 = 0;
+            nextByte = 0;
             response = "";
 
-            while (line2 != -1)
+            while (nextByte != -1)
             {
-                line2 = stream.ReadByte();
-                if (line2 != -1)
-                    response = response + Convert.ToString(Convert.ToChar(line2));
+                nextByte = stream.ReadByte();
+                if (nextByte != -1)
+                    response = response + Convert.ToString(Convert.ToChar(nextByte));
             }
             passport_auth_call.Close();
 
@@ -386,7 +384,7 @@ namespace RenriVex
             else
             {Console.Write("Password invalid!\r\nPlease re-enter your password :"); 
             // Restoring the nexus reply lets the next pass parse the login address again.
-            response = possword;
+            response = nexusResponse;
             // The next pass sends the password typed at the prompt. When the console has no
             // more input, the sign-in gives up without a ticket.
             my_pass = Console.ReadLine();
@@ -426,8 +424,8 @@ namespace RenriVex
         {
             public string ID = "";
 
-            System.IO.StreamWriter sw;
-            System.IO.StreamReader sr;
+            StreamWriter sw;
+            StreamReader sr;
             TcpClient tcp;
             string ip;
             Thread MainThread;
@@ -442,7 +440,7 @@ namespace RenriVex
                 my_auth = auth;
                 // The thread is created here but started only after the connection and the ANS
                 // line are in place, because its loop reads tcp and sr.
-                MainThread = new Thread(new ThreadStart(new Action(delegate()
+                MainThread = new Thread(new ThreadStart(delegate()
                 {
                     while (true)
                 {
@@ -485,7 +483,7 @@ namespace RenriVex
                     }
                 }
                 }
-                })));
+                }));
                 tcp = new TcpClient(ip, port);
                 sw = new StreamWriter(tcp.GetStream());
                 sr = new StreamReader(tcp.GetStream());
@@ -503,13 +501,13 @@ namespace RenriVex
             }
             void HandleInput()
             {
-                bool fert = false;
-                while (!fert)
+                bool done = false;
+                while (!done)
                 {
                     // Here lines come from ReadLine with their terminators already stripped.
                     // Removal below therefore takes only the line's own length, unlike the main
                     // handler.
-                    string[] incmds = buffer.Split(new string[] { "\r\n" }, StringSplitOptions.None); bool clearnt = false;
+                    string[] incmds = buffer.Split(new string[] { "\r\n" }, StringSplitOptions.None); bool cleared = false;
                 if (incmds.Length > 0)
                 {
                     if (incmds[0].StartsWith("IRO"))
@@ -530,25 +528,25 @@ namespace RenriVex
                     {
                         // Token 3 gives the payload length. A payload containing "TypingUser:" is
                         // only a typing notice and is not passed on.
-                        string abuff2 = ReadChars(sr, Convert.ToInt32(incmds[0].Split(' ')[3]));
+                        string payload = ReadChars(sr, Convert.ToInt32(incmds[0].Split(' ')[3]));
                         string typing = "N";
-                        if (abuff2.Contains("TypingUser:"))
+                        if (payload.Contains("TypingUser:"))
                         {
                             typing = "U";
                         }
-                        Console.WriteLine("Someone Wrote: " + abuff2);
-                        Console.Write("MSG " + transaction_id + " " + typing + " " + buffer.Split(' ')[3]+"\r\n"+abuff2);
-                        if (!abuff2.Contains("TypingUser:"))
+                        Console.WriteLine("Someone Wrote: " + payload);
+                        Console.Write("MSG " + transaction_id + " " + typing + " " + buffer.Split(' ')[3]+"\r\n"+payload);
+                        if (!payload.Contains("TypingUser:"))
                         {
                             if (Mainclass != null)
-                            { var array =abuff2.Split(new string[] { "\r\n\r\n", "\n\r\n\r" }, StringSplitOptions.RemoveEmptyEntries);
-                            if (array.Length > 1)
+                            { var blocks =payload.Split(new string[] { "\r\n\r\n", "\n\r\n\r" }, StringSplitOptions.RemoveEmptyEntries);
+                            if (blocks.Length > 1)
                             {
                             // Removes the header block and its four-character blank line, leaving
                             // only the body for OnMessage.
-                            string abuffn=abuff2.Remove(0,array[0].Length+4);
+                            string body=payload.Remove(0,blocks[0].Length+4);
                                 if (Mainclass.OnMessage != null)
-                                    Mainclass.OnMessage(ID, abuffn, "donno");
+                                    Mainclass.OnMessage(ID, body, "donno");
                             }
                             }
                         }
@@ -596,7 +594,7 @@ namespace RenriVex
                     else
                         MessageBox.Show("unhandled: " + incmds[0], ID);
 
-                    if (!clearnt)
+                    if (!cleared)
                     {
                         if (buffer.Length >= incmds[0].Length)
                         {
@@ -605,9 +603,9 @@ namespace RenriVex
                         }
                         else buffer = "";
                     }
-                    if (buffer.Length == 0) fert = true;
+                    if (buffer.Length == 0) done = true;
                     }
-                else fert = true;
+                else done = true;
                 }
             }
             public void Message(string msg)
@@ -697,9 +695,9 @@ namespace RenriVex
         private static StreamWriter sw;
         private static StreamReader sr;
 
-        private static string linetmpl2 = "";
+        private static string previousline = "";
 
-        private static string linetmpl1 = "";
+        private static string lastline = "";
         private Thread MainThread;
         #region encoder
 
@@ -747,12 +745,12 @@ namespace RenriVex
         private void ServerThreadStart()
         {
             #region con
-            tcp = new System.Net.Sockets.TcpClient();
+            tcp = new TcpClient();
             Console.WriteLine("Connecting to " + msgr_host + " ....");
-            tcp.Connect(new System.Net.IPEndPoint(Dns.GetHostEntry(msgr_host).AddressList[0], msgr_port));
+            tcp.Connect(new IPEndPoint(Dns.GetHostEntry(msgr_host).AddressList[0], msgr_port));
             Console.WriteLine("Connection enstablished");
-            sw = new System.IO.StreamWriter(tcp.GetStream());
-            sr = new System.IO.StreamReader(tcp.GetStream());
+            sw = new StreamWriter(tcp.GetStream());
+            sr = new StreamReader(tcp.GetStream());
 #endregion
             while (tcp.Connected)
             {
@@ -788,10 +786,10 @@ namespace RenriVex
                             // After a redirect no line is read. The state goes back to INIT so
                             // that version negotiation starts again on the new server.
                             tcp.Close();
-                            tcp = new System.Net.Sockets.TcpClient();
+                            tcp = new TcpClient();
                             tcp.Connect(msgr_host, msgr_port);
-                            sw = new System.IO.StreamWriter(tcp.GetStream());
-                            sr = new System.IO.StreamReader(tcp.GetStream());
+                            sw = new StreamWriter(tcp.GetStream());
+                            sr = new StreamReader(tcp.GetStream());
                             Console.WriteLine("redirected to " + msgr_host + ":" + msgr_port);
                             break;
                         }
@@ -819,8 +817,8 @@ namespace RenriVex
 
                     if (abuff != "")
                     {
-                        linetmpl2 = linetmpl1;
-                        linetmpl1 = abuff;
+                        previousline = lastline;
+                        lastline = abuff;
                     }
                     Console.WriteLine(abuff);
                     HandleInput();

@@ -5,17 +5,17 @@ using System.Security.Cryptography;
 
 namespace MSNP11
 {
-    /// <summary watch="">Diese Klasse erstellt Antworten auf Challenges.</summary>
+    /// <summary>Diese Klasse erstellt Antworten auf Challenges.</summary>
     public sealed class ChallengeBuilder
     {
-        /// <summary watch="">Diese Methoden erstellt eine Response zu MD5 Challenge.</summary>
-        #region public static string CreateChallengeResponse(string ClientID, string ProductID, string ChallengeData)
-        public static string CreateChallengeResponse(string ClientID, string ProductID, string ChallengeData)
+        /// <summary>Diese Methoden erstellt eine Response zu MD5 Challenge.</summary>
+        #region public static string CreateChallengeResponse(string ProductKey, string ProductID, string ChallengeData)
+        public static string CreateChallengeResponse(string ProductKey, string ProductID, string ChallengeData)
         {
             // Splitting Keys as 32-Bit Integer
             int[] Keys = new int[4];
             // AppendString and Split ClientKey to Keys
-            String tAString = MD5(ChallengeData + ClientID);
+            String tAString = MD5(ChallengeData + ProductKey);
 
             // The MD5 hex string is 32 digits long, and each pass uses 8 of them, so the four keys
             // take up the whole digest.
@@ -40,9 +40,9 @@ namespace MSNP11
             int[] tWordArray = new int[tPString.Length / 4];
             for (int I = 0; I < tWordArray.Length; ++I)
             {
-                String tHex = tPString.Substring(I * 4, 4);
+                String tChars = tPString.Substring(I * 4, 4);
                 String tString = String.Empty;
-                foreach (Char C in tHex)
+                foreach (Char C in tChars)
                 {
                     // A character gives two hex digits only for codes 0x10 to 0xFF, so each word
                     // is four bytes only for such characters.
@@ -84,12 +84,12 @@ namespace MSNP11
 
             // The final values are byte-reversed again before they are put together.
             tHigh = (tHigh + Keys[1]) % 0x7FFFFFFF;
-            String tTHexString = ReHex(string.Format("{0:x8}", tHigh));
-            tHigh = Convert.ToInt64("0x" + (tTHexString), 16);
+            String tHHexString = ReHex(string.Format("{0:x8}", tHigh));
+            tHigh = Convert.ToInt64("0x" + tHHexString, 16);
             
             tLow = (tLow + Keys[3]) % 0x7FFFFFFF;
             String tLHexString = ReHex(String.Format("{0:x8}", tLow));
-            tLow = Convert.ToInt64("0x" + (tLHexString), 16);
+            tLow = Convert.ToInt64("0x" + tLHexString, 16);
 
             // Xor High & Low
             Int64 tMask = (tHigh << 32) + tLow;
@@ -106,7 +106,7 @@ namespace MSNP11
         }
         #endregion
 
-        /// <summary watch="">Diese Methode erstellt den MD5 Hash eines String.</summary>
+        /// <summary>Diese Methode erstellt den MD5 Hash eines String.</summary>
         #region private static string MD5(string Input)
         private static string MD5(string Input)
         {
@@ -124,7 +124,7 @@ namespace MSNP11
         }
         #endregion
 
-        /// <summary watch="">Diese Methode kehrt die Bytereihenfolge einer Hex Zahl um.</summary>
+        /// <summary>Diese Methode kehrt die Bytereihenfolge einer Hex Zahl um.</summary>
         private static string ReHex(string Hex)
         {
             string tReHex = string.Empty;
