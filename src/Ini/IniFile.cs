@@ -9,19 +9,19 @@ namespace Ini
 
         [DllImport("kernel32")]
         private static extern long WritePrivateProfileString(
-            string p0, 
+            string section, 
             string key,
             string val,
-            string p3);
+            string filePath);
 
         [DllImport("kernel32")]
         private static extern int GetPrivateProfileString(
-            string p0, 
+            string section, 
             string key, 
-            string p2,
-            System.Text.StringBuilder p3,
-            int p4,
-            string p5);
+            string def,
+            StringBuilder retVal,
+            int size,
+            string filePath);
 
         public IniFile(string INIPath)
         {
@@ -39,9 +39,9 @@ namespace Ini
         {
             // The buffer holds 255 characters including the terminator, so longer values come back
             // cut short.
-            System.Text.StringBuilder temp = new System.Text.StringBuilder(255);
+            StringBuilder temp = new StringBuilder(255);
             // A missing key or file yields the empty default.
-            int i = GetPrivateProfileString(Section, Key, "", temp, 255, this.path);
+            GetPrivateProfileString(Section, Key, "", temp, 255, this.path);
             return temp.ToString();
         }
     }
