@@ -675,11 +675,11 @@ namespace RenriVex
             return avid;
         }
 
-        private void ProcessAssemblies(System.Reflection.Assembly asse)
+        private void ProcessAssemblies(System.Reflection.Assembly assembly)
         {
             // manually add, in hope it wont hurt ;)
             // since we are going to add commands to the lists ... a reference to the instance would do it ...
-            Type[] types = asse.GetTypes();
+            Type[] types = assembly.GetTypes();
             for (int i = 0; i < types.Length; i++)
             {
                 Type type = types[i];
@@ -687,10 +687,8 @@ namespace RenriVex
                 {
                     if (type.IsSubclassOf(typeof(Command)))
                     {
-                        System.Reflection.ConstructorInfo t = type.GetConstructor(new Type[] { typeof(BotCore) });
-                        Command obj2;
-                        obj2 = (Command)t.Invoke(new object[] { this });
-                        addCommand(obj2);
+                        System.Reflection.ConstructorInfo constructor = type.GetConstructor(new Type[] { typeof(BotCore) });
+                        addCommand((Command)constructor.Invoke(new object[] { this }));
                     }
                 }
                 catch (Exception ex)
