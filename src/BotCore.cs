@@ -88,7 +88,7 @@ namespace RenriVex
 
         public double BotRotation = 0;
 
-        string pandororabotid = "";
+        string pandorabotid = "";
         bool pandoraenabled = false;
         LLUUID clonesender = LLUUID.Zero;
         LLUUID clonerecipient = LLUUID.Zero;
@@ -394,7 +394,7 @@ namespace RenriVex
 
         public void setPandoraChat(bool on, string botid)
         {
-            pandororabotid = botid;
+            pandorabotid = botid;
             pandoraenabled = on;
         }
 
@@ -1376,7 +1376,7 @@ namespace RenriVex
                         Self.Chat("", 0, ChatType.StartTyping);
                         message = Uri.EscapeDataString(message);
                         WebRequest wrGETURL;
-                        wrGETURL = WebRequest.Create(PANDORA_URL + "?botid=" + pandororabotid + "&custid=" + id + "&input=" + message);
+                        wrGETURL = WebRequest.Create(PANDORA_URL + "?botid=" + pandorabotid + "&custid=" + id + "&input=" + message);
 
 
                         wrGETURL.Credentials = CredentialCache.DefaultCredentials;
