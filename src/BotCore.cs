@@ -362,7 +362,7 @@ namespace RenriVex
 
             if ((im.Dialog == InstantMessageDialog.MessageFromObject && im.FromAgentID == BotOwnerKey && BotOwnerKey != LLUUID.Zero) || ((im.Dialog == InstantMessageDialog.MessageFromAgent || im.Dialog == InstantMessageDialog.SessionSend) && im.FromAgentName.ToLower() == BotOwner.ToLower()))
             {
-                onIMRecievedMessage(CommunicationType.SLInstantMessage, im.FromAgentName, im.Message, im.FromAgentID, im.IMSessionID, null);
+                onIMReceivedMessage(CommunicationType.SLInstantMessage, im.FromAgentName, im.Message, im.FromAgentID, im.IMSessionID, null);
             }
         }
 
@@ -407,7 +407,7 @@ namespace RenriVex
             MSNConnection = new msnconnect(email, password, Self.FirstName + " " + Self.LastName);
             MSNConnection.OnMessage += new MSNMessageEventHandler(delegate(string session, string message, string sender)
             {
-                onIMRecievedMessage(CommunicationType.MSN, sender, message, LLUUID.Zero, LLUUID.Zero, session);
+                onIMReceivedMessage(CommunicationType.MSN, sender, message, LLUUID.Zero, LLUUID.Zero, session);
             });
         }
 
@@ -466,7 +466,7 @@ namespace RenriVex
             }            
         }
 
-        void onIMRecievedMessage(CommunicationType commform, string fromname, string message, LLUUID userkey, LLUUID sessionkey, string msnsessionkey)
+        void onIMReceivedMessage(CommunicationType commform, string fromname, string message, LLUUID userkey, LLUUID sessionkey, string msnsessionkey)
         {
             CommunicationInfo cinf = new CommunicationInfo(commform);
             cinf.msnsessionkey = msnsessionkey;
@@ -474,10 +474,10 @@ namespace RenriVex
             cinf.userkey = userkey;
             cinf.fromname = fromname;
             cinf.message = message;
-            onIMRecievedMessage(cinf);
+            onIMReceivedMessage(cinf);
         }
 
-        void onIMRecievedMessage(CommunicationInfo cinf)
+        void onIMReceivedMessage(CommunicationInfo cinf)
         {
             // check if the message contains a command
             string[] args = cinf.message.Split(' ');
