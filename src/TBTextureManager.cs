@@ -37,7 +37,7 @@ namespace RenriVex
         public TBTextureManager(BotCore Bot)
         {
             this.Bot = Bot;
-            Bot.Assets.OnImageReceived += new AssetManager.ImageReceivedCallback(ImageRecieved);
+            Bot.Assets.OnImageReceived += new AssetManager.ImageReceivedCallback(ImageReceived);
             //Start the requester timer
             RequestTimer.Elapsed += Tick;
             RequestTimer.Start();
@@ -169,7 +169,7 @@ namespace RenriVex
             }
         }
         //Image Callback, sends decoded image to "Textures" Dictionary.
-        private void ImageRecieved(ImageDownload image, AssetTexture assetTexture)
+        private void ImageReceived(ImageDownload image, AssetTexture assetTexture)
         {
             lock (RequestedTextures)
             {
