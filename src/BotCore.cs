@@ -1389,12 +1389,12 @@ namespace RenriVex
                             xmlfromurl = xmlfromurl + objReader.ReadLine() + "\n";
                         }
                         resp.Close();
-                        XmlDocument xmlqwe = new XmlDocument();
-                        xmlqwe.LoadXml(xmlfromurl);
-                        XmlElement root = xmlqwe.DocumentElement;
-                        XmlNodeList nodes3 = root.GetElementsByTagName("that");
-                        if (nodes3.Count > 0)
-                            Self.Chat(nodes3[0].InnerText, 0, ChatType.Normal);
+                        XmlDocument xmlDoc = new XmlDocument();
+                        xmlDoc.LoadXml(xmlfromurl);
+                        XmlElement root = xmlDoc.DocumentElement;
+                        XmlNodeList thatNodes = root.GetElementsByTagName("that");
+                        if (thatNodes.Count > 0)
+                            Self.Chat(thatNodes[0].InnerText, 0, ChatType.Normal);
                         Self.Chat("", 0, ChatType.StopTyping);
                     }
                 }
