@@ -1002,7 +1002,7 @@ namespace RenriVex
                         }
                         if (found != null)
                         {
-                            string nam = Helpers.FieldToUTF8String(found.FirstName) + " " + Helpers.FieldToUTF8String(found.LastName);
+                            string foundName = Helpers.FieldToUTF8String(found.FirstName) + " " + Helpers.FieldToUTF8String(found.LastName);
                             switch (w.action)
                             {
                                 case PeopleFindAction.BotOwner:
@@ -1014,7 +1014,7 @@ namespace RenriVex
                                     }else{
                                         this.clonesender = found.AgentID; // found.AgentID
                                         this.clonerecipient = w.comminf.userkey; // w.comminf.userkey
-                                        Self.InstantMessage(this.clonesender, "Hello " + nam + ", The owner of " + Self.FirstName+ " " + Self.LastName + " wants me to clone you, if you allow this please reply me with:\nI Accept Clone or iac\n\nif you disallow me to clone you, reply:\nI Decline Clone or idc\nNOTE: Cloning is only temporary it wont save your avatar and wont work on prim attachments.");
+                                        Self.InstantMessage(this.clonesender, "Hello " + foundName + ", The owner of " + Self.FirstName+ " " + Self.LastName + " wants me to clone you, if you allow this please reply me with:\nI Accept Clone or iac\n\nif you disallow me to clone you, reply:\nI Decline Clone or idc\nNOTE: Cloning is only temporary it wont save your avatar and wont work on prim attachments.");
                                     }
                                     break;
                                 case PeopleFindAction.GroupInvite:
@@ -1024,17 +1024,17 @@ namespace RenriVex
                                     break;
                                 case PeopleFindAction.InviteFriend:
                                     Self.InstantMessage("", found.AgentID, "", libsecondlife.LLUUID.Random(), InstantMessageDialog.FriendshipOffered, InstantMessageOnline.Online, Self.SimPosition, Network.CurrentSim.ID, new byte[0]);
-                                    CommandReply(w.comminf, "Inviting " + nam + " as friend.");
+                                    CommandReply(w.comminf, "Inviting " + foundName + " as friend.");
                                     break;
                                 case PeopleFindAction.Name2Key:
-                                    CommandReply(w.comminf, "The key for " + nam + " = " + found.AgentID.ToString());
+                                    CommandReply(w.comminf, "The key for " + foundName + " = " + found.AgentID.ToString());
                                     break;
                                 case PeopleFindAction.Pay:
                                     Self.GiveMoney(found.AgentID, Convert.ToInt32(w.parameters[0]), "", MoneyTransactionType.Gift, TransactionFlags.None);
                                     break;
                                 case PeopleFindAction.RepeatAnims:
                                     Animations.StartRepeating(found.AgentID);
-                                    CommandReply(w.comminf, "Starting to repeat animations of " + nam);
+                                    CommandReply(w.comminf, "Starting to repeat animations of " + foundName);
                                     break;
                                 case PeopleFindAction.Search:
                                     break;
@@ -1048,7 +1048,7 @@ namespace RenriVex
                                     p.TargetData[0] = new StartLurePacket.TargetDataBlock();
                                     p.TargetData[0].TargetID = found.AgentID;
                                     Network.SendPacket(p);
-                                    CommandReply(w.comminf, "Sending a teleport offer to " + nam);
+                                    CommandReply(w.comminf, "Sending a teleport offer to " + foundName);
                                     break;
                             }
                         }
