@@ -26,7 +26,7 @@ namespace RenriVex
         public TBTextureManager Textures;
         public libsecondlife.InventoryTools InventoryTool;
 
-        private const float UPDATE_INTERVAL = 5f;        
+        private const float FOLLOW_DISTANCE = 5f;        
         private static readonly string PANDORA_URL = System.Configuration.ConfigurationManager.AppSettings["PandoraUrl"] ?? "http://www.pandorabots.com/pandora/talk-xml";
 
         public delegate void SLBOTCallback(SLBOTEventType what, object data);
@@ -128,13 +128,13 @@ namespace RenriVex
                 {
                     if (botfollow.enabled)
                     {
-                        if (LLVector3.Dist(botfollow.pos, Self.SimPosition) > UPDATE_INTERVAL)
+                        if (LLVector3.Dist(botfollow.pos, Self.SimPosition) > FOLLOW_DISTANCE)
                         {
                             LLVector3 destpos = botfollow.pos;
                             Self.AutoPilot((ulong)destpos.X + (ulong)regionX, (ulong)destpos.Y + (ulong)regionY, destpos.Z);
                         }
                         
-                        if (LLVector3.Dist(botfollow.pos, Self.SimPosition) < (UPDATE_INTERVAL-3))
+                        if (LLVector3.Dist(botfollow.pos, Self.SimPosition) < (FOLLOW_DISTANCE-3))
                         {
                             Self.AutoPilotCancel();
                         }
