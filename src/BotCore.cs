@@ -428,7 +428,7 @@ namespace RenriVex
             f.comminf = comm;
             f.action = action;
             f.parameters = parameters;
-            LLUUID query = new libsecondlife.LLUUID(SearchID++);
+            LLUUID query = new LLUUID(SearchID++);
             f.key = query;
             lock (FindPeopleRequestsWaiting)
             {
@@ -1023,7 +1023,7 @@ namespace RenriVex
                                     Groups.Invite((LLUUID)w.parameters[0], roles, found.AgentID);
                                     break;
                                 case PeopleFindAction.InviteFriend:
-                                    Self.InstantMessage("", found.AgentID, "", libsecondlife.LLUUID.Random(), InstantMessageDialog.FriendshipOffered, InstantMessageOnline.Online, Self.SimPosition, Network.CurrentSim.ID, new byte[0]);
+                                    Self.InstantMessage("", found.AgentID, "", LLUUID.Random(), InstantMessageDialog.FriendshipOffered, InstantMessageOnline.Online, Self.SimPosition, Network.CurrentSim.ID, new byte[0]);
                                     CommandReply(w.comminf, "Inviting " + foundName + " as friend.");
                                     break;
                                 case PeopleFindAction.Name2Key:
