@@ -44,8 +44,8 @@ namespace RenriVex
             string owner = "";
             string password = "";
             string pandoraID = "";
-            string xe = "";
-            string sl = "last";
+            string elementName = "";
+            string startlocation = "last";
             string grid = "Main";
 
             bool communicationenabled = false;
@@ -65,19 +65,19 @@ namespace RenriVex
                         {
                             if (xreader.NodeType == XmlNodeType.Text)
                             {
-                                if (xe == "firstname") firstname = xreader.Value;
-                                else if (xe == "lastname") lastname = xreader.Value;
-                                else if (xe == "botowner") owner = xreader.Value;
-                                else if (xe == "passw") password = xreader.Value;
-                                else if (xe == "startlocation") sl = xreader.Value;
-                                else if (xe == "grid") grid = xreader.Value;
-                                else if (xe == "communicationenabled") communicationenabled = true.ToString() == xreader.Value;
-                                else if (xe == "pandoraid") pandoraID = xreader.Value;
+                                if (elementName == "firstname") firstname = xreader.Value;
+                                else if (elementName == "lastname") lastname = xreader.Value;
+                                else if (elementName == "botowner") owner = xreader.Value;
+                                else if (elementName == "passw") password = xreader.Value;
+                                else if (elementName == "startlocation") startlocation = xreader.Value;
+                                else if (elementName == "grid") grid = xreader.Value;
+                                else if (elementName == "communicationenabled") communicationenabled = true.ToString() == xreader.Value;
+                                else if (elementName == "pandoraid") pandoraID = xreader.Value;
                             }
 
                             if (xreader.Name == "Bot" && xreader.NodeType == XmlNodeType.EndElement)
                             {
-                                BotConfig bot = new BotConfig(firstname, lastname, password, owner, sl, pandoraID);
+                                BotConfig bot = new BotConfig(firstname, lastname, password, owner, startlocation, pandoraID);
                                 bot.GridServer = grid;
                                 bot.Communicationenabled = communicationenabled;
 
@@ -86,7 +86,7 @@ namespace RenriVex
                                 firstname = "";
                                 lastname = "";
                                 owner = "";
-                                sl = "last";
+                                startlocation = "last";
                                 grid = "Main";
                                 password = "";
                                 pandoraID = "";
@@ -97,9 +97,9 @@ namespace RenriVex
                         {
                             if (xreader.NodeType == XmlNodeType.Text)
                             {
-                                if (xe == "username") Httpconfig.username = xreader.Value;
-                                else if (xe == "password") Httpconfig.password = xreader.Value;
-                                else if (xe == "port")
+                                if (elementName == "username") Httpconfig.username = xreader.Value;
+                                else if (elementName == "password") Httpconfig.password = xreader.Value;
+                                else if (elementName == "port")
                                 {
                                     if (!int.TryParse(xreader.Value, out Httpconfig.port))
                                     {
@@ -112,7 +112,7 @@ namespace RenriVex
 
                     if (xreader.NodeType == XmlNodeType.Element)
                     {
-                        xe = xreader.Name;
+                        elementName = xreader.Name;
                     }
                 }
             }
