@@ -5,19 +5,19 @@ namespace libsecondlife
 {
     public class InventoryTools
     {
-        private libsecondlife.InventoryManager im = null;
+        private libsecondlife.InventoryManager inventory = null;
 
         public InventoryTools(libsecondlife.SecondLife client)
         {
-            this.im = client.Inventory;
+            this.inventory = client.Inventory;
         }
 
         public void CreateNotecard(string name, string desc, string body)
         {
             // The notecard goes into the folder for the notecard type. The callback only prints
             // whether creation succeeded.
-            im.RequestCreateItemFromAsset(CreateNotecardAsset(body), name, desc, libsecondlife.AssetType.Notecard,
-                                          libsecondlife.InventoryType.Notecard, im.FindFolderForType(libsecondlife.AssetType.Notecard), ItemCreatedCallback);
+            inventory.RequestCreateItemFromAsset(CreateNotecardAsset(body), name, desc, libsecondlife.AssetType.Notecard,
+                                                 libsecondlife.InventoryType.Notecard, inventory.FindFolderForType(libsecondlife.AssetType.Notecard), ItemCreatedCallback);
         }
 
         public void ItemCreatedCallback(bool success, string status, libsecondlife.LLUUID item, libsecondlife.LLUUID asset)
