@@ -15,11 +15,11 @@ namespace RenriVex
         public LLUUID[] Wearables = new LLUUID[13];
 
         /// <summary>
-        /// The base constructor receives the same client cast to SecondLife, so base appearance
-        /// logic and this class act on one connection.
+        /// The base constructor receives the same client, so base appearance logic and this class
+        /// act on one connection.
         /// </summary>
         public TBAppearanceManager(BotCore client, AssetManager assets)
-            : base((SecondLife)client, assets)
+            : base(client, assets)
         {
             Client = client;
 
@@ -149,7 +149,7 @@ namespace RenriVex
                     float height = realpacket.VisualParam[33].ParamValue;
                    // Width and depth are fixed at 0.45 and 0.6. Height grows linearly from 1.50856: a
                    // raw value of 255 gives 1.50856 + 0.5169461 = 2.0255061.
-                   realpacket.AgentData.Size =new LLVector3(0.45f,0.6f,1.50856f + (((float)height/255) * 0.5169461f));
+                   realpacket.AgentData.Size =new LLVector3(0.45f,0.6f,1.50856f + ((height/255) * 0.5169461f));
                    Client.Network.SendPacket(realpacket);
                 }
 

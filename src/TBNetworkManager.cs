@@ -23,7 +23,7 @@ namespace RenriVex
         {
             Client = client;
 
-            Network = new NetworkManager((SecondLife)Client);
+            Network = new NetworkManager(Client);
             Network.OnCurrentSimChanged += new NetworkManager.CurrentSimChangedCallback(OnCurrentSimChanged);
             Network.OnConnected += new NetworkManager.ConnectedCallback(OnConnected);
             Network.OnDisconnected += new NetworkManager.DisconnectedCallback(OnDisconnected);

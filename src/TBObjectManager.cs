@@ -40,7 +40,7 @@ namespace RenriVex
         /// Handlers are attached here, so every instance starts tracking as soon as it is built.
         /// </summary>
         public TBObjectManager(BotCore client)
-            : base((SecondLife)client)
+            : base(client)
         {
             Client = client;
             OnPrimCreated += PrimCreated;
