@@ -174,12 +174,12 @@ namespace RenriVex
 
             body.VisualParam = new AgentSetAppearancePacket.VisualParamBlock[218];
 
-            string vassdafn = "wijRz0tdS6iE9ImaB5aql4GAAIdWXRFk4sNIWem+q4PVhYPAALEF9g8V3JWZzIYrP5MXdD6gAJABsl1I8A7APhv2NzNqWfuQAFSu8lK1rdMhAXqhKXiOs9aIAJlvtJTwgqyn+4kWOxiqq+GEADI026I0CCd+lDCPeMrD3jOCAIk4by3Sli7/3DaXxODY5dGBADT3SI8gLG8uOHPGuvZmYThAUTyu7udje3xPPeCYvByqzCCJDLlIAYNfYqd15l2n8fYFEBnDc3vKnnH66NtTu4MaRPkIZSLnTRZgTn+2AW9IwWWadwKsCj23E3nJuwNoouECDri6AWyiKtR80sJVYxotyp/tR0kAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAA=";
+            string textureEntry = "wijRz0tdS6iE9ImaB5aql4GAAIdWXRFk4sNIWem+q4PVhYPAALEF9g8V3JWZzIYrP5MXdD6gAJABsl1I8A7APhv2NzNqWfuQAFSu8lK1rdMhAXqhKXiOs9aIAJlvtJTwgqyn+4kWOxiqq+GEADI026I0CCd+lDCPeMrD3jOCAIk4by3Sli7/3DaXxODY5dGBADT3SI8gLG8uOHPGuvZmYThAUTyu7udje3xPPeCYvByqzCCJDLlIAYNfYqd15l2n8fYFEBnDc3vKnnH66NtTu4MaRPkIZSLnTRZgTn+2AW9IwWWadwKsCj23E3nJuwNoouECDri6AWyiKtR80sJVYxotyp/tR0kAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAA=";
 
             ASCIIEncoding encoding = new ASCIIEncoding();
             // The texture entry is the ASCII bytes of the string as written, with no base64
             // decoding applied.
-            body.ObjectData.TextureEntry = encoding.GetBytes(vassdafn);
+            body.ObjectData.TextureEntry = encoding.GetBytes(textureEntry);
           
              
 
