@@ -55,12 +55,12 @@ namespace RenriVex
         /// <summary>
         /// The button list is kept by reference, so later changes the caller makes to it show here.
         /// </summary>
-        public DialogReplyData(LLUUID objID, List<String> buttns, int chan, int DialogreplyID)
+        public DialogReplyData(LLUUID objID, List<String> buttons, int chan, int replyID)
         {
             this.ObjectID = objID;
-            this.Buttons = buttns;
+            this.Buttons = buttons;
             this.chatChan = chan;
-            this.ID = DialogreplyID;
+            this.ID = replyID;
         }
     }
 }
