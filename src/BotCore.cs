@@ -26,7 +26,7 @@ namespace RenriVex
         public TBTextureManager Textures;
         public libsecondlife.InventoryTools InventoryTool;
 
-        private const float UPDATE_INTERVAL = 5f;        
+        private const float FOLLOW_DISTANCE = 5f;        
         private static readonly string PANDORA_URL = System.Configuration.ConfigurationManager.AppSettings["PandoraUrl"] ?? "http://www.pandorabots.com/pandora/talk-xml";
 
         public delegate void SLBOTCallback(SLBOTEventType what, object data);
@@ -88,7 +88,7 @@ namespace RenriVex
 
         public double BotRotation = 0;
 
-        string pandororabotid = "";
+        string pandorabotid = "";
         bool pandoraenabled = false;
         LLUUID clonesender = LLUUID.Zero;
         LLUUID clonerecipient = LLUUID.Zero;
@@ -128,13 +128,13 @@ namespace RenriVex
                 {
                     if (botfollow.enabled)
                     {
-                        if (LLVector3.Dist(botfollow.pos, Self.SimPosition) > UPDATE_INTERVAL)
+                        if (LLVector3.Dist(botfollow.pos, Self.SimPosition) > FOLLOW_DISTANCE)
                         {
                             LLVector3 destpos = botfollow.pos;
                             Self.AutoPilot((ulong)destpos.X + (ulong)regionX, (ulong)destpos.Y + (ulong)regionY, destpos.Z);
                         }
                         
-                        if (LLVector3.Dist(botfollow.pos, Self.SimPosition) < (UPDATE_INTERVAL-3))
+                        if (LLVector3.Dist(botfollow.pos, Self.SimPosition) < (FOLLOW_DISTANCE-3))
                         {
                             Self.AutoPilotCancel();
                         }
@@ -362,7 +362,7 @@ namespace RenriVex
 
             if ((im.Dialog == InstantMessageDialog.MessageFromObject && im.FromAgentID == BotOwnerKey && BotOwnerKey != LLUUID.Zero) || ((im.Dialog == InstantMessageDialog.MessageFromAgent || im.Dialog == InstantMessageDialog.SessionSend) && im.FromAgentName.ToLower() == BotOwner.ToLower()))
             {
-                onIMRecievedMessage(CommunicationType.SLInstantMessage, im.FromAgentName, im.Message, im.FromAgentID, im.IMSessionID, null);
+                onIMReceivedMessage(CommunicationType.SLInstantMessage, im.FromAgentName, im.Message, im.FromAgentID, im.IMSessionID, null);
             }
         }
 
@@ -394,7 +394,7 @@ namespace RenriVex
 
         public void setPandoraChat(bool on, string botid)
         {
-            pandororabotid = botid;
+            pandorabotid = botid;
             pandoraenabled = on;
         }
 
@@ -407,7 +407,7 @@ namespace RenriVex
             MSNConnection = new msnconnect(email, password, Self.FirstName + " " + Self.LastName);
             MSNConnection.OnMessage += new MSNMessageEventHandler(delegate(string session, string message, string sender)
             {
-                onIMRecievedMessage(CommunicationType.MSN, sender, message, LLUUID.Zero, LLUUID.Zero, session);
+                onIMReceivedMessage(CommunicationType.MSN, sender, message, LLUUID.Zero, LLUUID.Zero, session);
             });
         }
 
@@ -428,7 +428,7 @@ namespace RenriVex
             f.comminf = comm;
             f.action = action;
             f.parameters = parameters;
-            LLUUID query = new libsecondlife.LLUUID(SearchID++);
+            LLUUID query = new LLUUID(SearchID++);
             f.key = query;
             lock (FindPeopleRequestsWaiting)
             {
@@ -466,7 +466,7 @@ namespace RenriVex
             }            
         }
 
-        void onIMRecievedMessage(CommunicationType commform, string fromname, string message, LLUUID userkey, LLUUID sessionkey, string msnsessionkey)
+        void onIMReceivedMessage(CommunicationType commform, string fromname, string message, LLUUID userkey, LLUUID sessionkey, string msnsessionkey)
         {
             CommunicationInfo cinf = new CommunicationInfo(commform);
             cinf.msnsessionkey = msnsessionkey;
@@ -474,10 +474,10 @@ namespace RenriVex
             cinf.userkey = userkey;
             cinf.fromname = fromname;
             cinf.message = message;
-            onIMRecievedMessage(cinf);
+            onIMReceivedMessage(cinf);
         }
 
-        void onIMRecievedMessage(CommunicationInfo cinf)
+        void onIMReceivedMessage(CommunicationInfo cinf)
         {
             // check if the message contains a command
             string[] args = cinf.message.Split(' ');
@@ -675,11 +675,11 @@ namespace RenriVex
             return avid;
         }
 
-        private void ProcessAssemblies(System.Reflection.Assembly asse)
+        private void ProcessAssemblies(System.Reflection.Assembly assembly)
         {
             // manually add, in hope it wont hurt ;)
             // since we are going to add commands to the lists ... a reference to the instance would do it ...
-            Type[] types = asse.GetTypes();
+            Type[] types = assembly.GetTypes();
             for (int i = 0; i < types.Length; i++)
             {
                 Type type = types[i];
@@ -687,10 +687,8 @@ namespace RenriVex
                 {
                     if (type.IsSubclassOf(typeof(Command)))
                     {
-                        System.Reflection.ConstructorInfo t = type.GetConstructor(new Type[] { typeof(BotCore) });
-                        Command obj2;
-                        obj2 = (Command)t.Invoke(new object[] { this });
-                        addCommand(obj2);
+                        System.Reflection.ConstructorInfo constructor = type.GetConstructor(new Type[] { typeof(BotCore) });
+                        addCommand((Command)constructor.Invoke(new object[] { this }));
                     }
                 }
                 catch (Exception ex)
@@ -1004,7 +1002,7 @@ namespace RenriVex
                         }
                         if (found != null)
                         {
-                            string nam = Helpers.FieldToUTF8String(found.FirstName) + " " + Helpers.FieldToUTF8String(found.LastName);
+                            string foundName = Helpers.FieldToUTF8String(found.FirstName) + " " + Helpers.FieldToUTF8String(found.LastName);
                             switch (w.action)
                             {
                                 case PeopleFindAction.BotOwner:
@@ -1016,7 +1014,7 @@ namespace RenriVex
                                     }else{
                                         this.clonesender = found.AgentID; // found.AgentID
                                         this.clonerecipient = w.comminf.userkey; // w.comminf.userkey
-                                        Self.InstantMessage(this.clonesender, "Hello " + nam + ", The owner of " + Self.FirstName+ " " + Self.LastName + " wants me to clone you, if you allow this please reply me with:\nI Accept Clone or iac\n\nif you disallow me to clone you, reply:\nI Decline Clone or idc\nNOTE: Cloning is only temporary it wont save your avatar and wont work on prim attachments.");
+                                        Self.InstantMessage(this.clonesender, "Hello " + foundName + ", The owner of " + Self.FirstName+ " " + Self.LastName + " wants me to clone you, if you allow this please reply me with:\nI Accept Clone or iac\n\nif you disallow me to clone you, reply:\nI Decline Clone or idc\nNOTE: Cloning is only temporary it wont save your avatar and wont work on prim attachments.");
                                     }
                                     break;
                                 case PeopleFindAction.GroupInvite:
@@ -1025,18 +1023,18 @@ namespace RenriVex
                                     Groups.Invite((LLUUID)w.parameters[0], roles, found.AgentID);
                                     break;
                                 case PeopleFindAction.InviteFriend:
-                                    Self.InstantMessage("", found.AgentID, "", libsecondlife.LLUUID.Random(), InstantMessageDialog.FriendshipOffered, InstantMessageOnline.Online, Self.SimPosition, Network.CurrentSim.ID, new byte[0]);
-                                    CommandReply(w.comminf, "Inviting " + nam + " as friend.");
+                                    Self.InstantMessage("", found.AgentID, "", LLUUID.Random(), InstantMessageDialog.FriendshipOffered, InstantMessageOnline.Online, Self.SimPosition, Network.CurrentSim.ID, new byte[0]);
+                                    CommandReply(w.comminf, "Inviting " + foundName + " as friend.");
                                     break;
                                 case PeopleFindAction.Name2Key:
-                                    CommandReply(w.comminf, "The key for " + nam + " = " + found.AgentID.ToString());
+                                    CommandReply(w.comminf, "The key for " + foundName + " = " + found.AgentID.ToString());
                                     break;
                                 case PeopleFindAction.Pay:
                                     Self.GiveMoney(found.AgentID, Convert.ToInt32(w.parameters[0]), "", MoneyTransactionType.Gift, TransactionFlags.None);
                                     break;
                                 case PeopleFindAction.RepeatAnims:
                                     Animations.StartRepeating(found.AgentID);
-                                    CommandReply(w.comminf, "Starting to repeat animations of " + nam);
+                                    CommandReply(w.comminf, "Starting to repeat animations of " + foundName);
                                     break;
                                 case PeopleFindAction.Search:
                                     break;
@@ -1050,7 +1048,7 @@ namespace RenriVex
                                     p.TargetData[0] = new StartLurePacket.TargetDataBlock();
                                     p.TargetData[0].TargetID = found.AgentID;
                                     Network.SendPacket(p);
-                                    CommandReply(w.comminf, "Sending a teleport offer to " + nam);
+                                    CommandReply(w.comminf, "Sending a teleport offer to " + foundName);
                                     break;
                             }
                         }
@@ -1378,7 +1376,7 @@ namespace RenriVex
                         Self.Chat("", 0, ChatType.StartTyping);
                         message = Uri.EscapeDataString(message);
                         WebRequest wrGETURL;
-                        wrGETURL = WebRequest.Create(PANDORA_URL + "?botid=" + pandororabotid + "&custid=" + id + "&input=" + message);
+                        wrGETURL = WebRequest.Create(PANDORA_URL + "?botid=" + pandorabotid + "&custid=" + id + "&input=" + message);
 
 
                         wrGETURL.Credentials = CredentialCache.DefaultCredentials;
@@ -1391,12 +1389,12 @@ namespace RenriVex
                             xmlfromurl = xmlfromurl + objReader.ReadLine() + "\n";
                         }
                         resp.Close();
-                        XmlDocument xmlqwe = new XmlDocument();
-                        xmlqwe.LoadXml(xmlfromurl);
-                        XmlElement root = xmlqwe.DocumentElement;
-                        XmlNodeList nodes3 = root.GetElementsByTagName("that");
-                        if (nodes3.Count > 0)
-                            Self.Chat(nodes3[0].InnerText, 0, ChatType.Normal);
+                        XmlDocument xmlDoc = new XmlDocument();
+                        xmlDoc.LoadXml(xmlfromurl);
+                        XmlElement root = xmlDoc.DocumentElement;
+                        XmlNodeList thatNodes = root.GetElementsByTagName("that");
+                        if (thatNodes.Count > 0)
+                            Self.Chat(thatNodes[0].InnerText, 0, ChatType.Normal);
                         Self.Chat("", 0, ChatType.StopTyping);
                     }
                 }

@@ -15,11 +15,11 @@ namespace RenriVex
         public LLUUID[] Wearables = new LLUUID[13];
 
         /// <summary>
-        /// The base constructor receives the same client cast to SecondLife, so base appearance
-        /// logic and this class act on one connection.
+        /// The base constructor receives the same client, so base appearance logic and this class
+        /// act on one connection.
         /// </summary>
         public TBAppearanceManager(BotCore client, AssetManager assets)
-            : base((SecondLife)client, assets)
+            : base(client, assets)
         {
             Client = client;
 
@@ -149,7 +149,7 @@ namespace RenriVex
                     float height = realpacket.VisualParam[33].ParamValue;
                    // Width and depth are fixed at 0.45 and 0.6. Height grows linearly from 1.50856: a
                    // raw value of 255 gives 1.50856 + 0.5169461 = 2.0255061.
-                   realpacket.AgentData.Size =new LLVector3(0.45f,0.6f,1.50856f + (((float)height/255) * 0.5169461f));
+                   realpacket.AgentData.Size =new LLVector3(0.45f,0.6f,1.50856f + ((height/255) * 0.5169461f));
                    Client.Network.SendPacket(realpacket);
                 }
 
@@ -174,12 +174,12 @@ namespace RenriVex
 
             body.VisualParam = new AgentSetAppearancePacket.VisualParamBlock[218];
 
-            string vassdafn = "wijRz0tdS6iE9ImaB5aql4GAAIdWXRFk4sNIWem+q4PVhYPAALEF9g8V3JWZzIYrP5MXdD6gAJABsl1I8A7APhv2NzNqWfuQAFSu8lK1rdMhAXqhKXiOs9aIAJlvtJTwgqyn+4kWOxiqq+GEADI026I0CCd+lDCPeMrD3jOCAIk4by3Sli7/3DaXxODY5dGBADT3SI8gLG8uOHPGuvZmYThAUTyu7udje3xPPeCYvByqzCCJDLlIAYNfYqd15l2n8fYFEBnDc3vKnnH66NtTu4MaRPkIZSLnTRZgTn+2AW9IwWWadwKsCj23E3nJuwNoouECDri6AWyiKtR80sJVYxotyp/tR0kAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAA=";
+            string textureEntry = "wijRz0tdS6iE9ImaB5aql4GAAIdWXRFk4sNIWem+q4PVhYPAALEF9g8V3JWZzIYrP5MXdD6gAJABsl1I8A7APhv2NzNqWfuQAFSu8lK1rdMhAXqhKXiOs9aIAJlvtJTwgqyn+4kWOxiqq+GEADI026I0CCd+lDCPeMrD3jOCAIk4by3Sli7/3DaXxODY5dGBADT3SI8gLG8uOHPGuvZmYThAUTyu7udje3xPPeCYvByqzCCJDLlIAYNfYqd15l2n8fYFEBnDc3vKnnH66NtTu4MaRPkIZSLnTRZgTn+2AW9IwWWadwKsCj23E3nJuwNoouECDri6AWyiKtR80sJVYxotyp/tR0kAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAA=";
 
             ASCIIEncoding encoding = new ASCIIEncoding();
             // The texture entry is the ASCII bytes of the string as written, with no base64
             // decoding applied.
-            body.ObjectData.TextureEntry = encoding.GetBytes(vassdafn);
+            body.ObjectData.TextureEntry = encoding.GetBytes(textureEntry);
           
              
 
