@@ -290,13 +290,13 @@ namespace RenriVex
         /// <summary>
         /// Converts 0-9 to 00-09
         /// </summary>
-        /// <param name="num">The number.</param>
+        /// <param name="number">The number.</param>
         /// <returns>The number as a string.</returns>
-        public static string twozeros(int num) //turns 0-9 to 00-09
+        public static string twozeros(int number) //turns 0-9 to 00-09
         {
             // Pads one-digit values, for example 7 gives "07" and 12 gives "12".
-            if (num < 10) return ("0" + num.ToString());
-            else return num.ToString();
+            if (number < 10) return ("0" + number.ToString());
+            else return number.ToString();
         }
 #endregion
 
