@@ -227,7 +227,7 @@ namespace RenriVex.Tests
             {
                 Ui.Run(delegate
                 {
-                    RotationCompas compass = Ui.Field<RotationCompas>(form.TabBoardPanel.MoveTab, "RCdirection");
+                    RotationCompass compass = Ui.Field<RotationCompass>(form.TabBoardPanel.MoveTab, "RCdirection");
                     // a click right of the centre is a heading of 90 degrees: east
                     MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, compass.Width / 2 + 20, compass.Height / 2, 0);
                     typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(compass, new object[] { click });

@@ -7,7 +7,7 @@ namespace RenriVex.Forms.SLBot.Tabs.Movement
     public class MovementTab : UserControl
     {
         frmSLBOT bot;
-        RotationCompas RCdirection;
+        RotationCompass RCdirection;
         MoveControl MCForward;
 
         IContainer components = null;
@@ -38,7 +38,7 @@ namespace RenriVex.Forms.SLBot.Tabs.Movement
         private void InitializeComponent()
         {
             components = new Container();
-            this.RCdirection = new RenriVex.Forms.SLBot.Tabs.Movement.RotationCompas();
+            this.RCdirection = new RenriVex.Forms.SLBot.Tabs.Movement.RotationCompass();
             this.MCForward = new RenriVex.Forms.SLBot.Tabs.Movement.MoveControl(components);
             ((System.ComponentModel.ISupportInitialize)(this.RCdirection)).BeginInit();
             this.SuspendLayout();
@@ -50,7 +50,7 @@ namespace RenriVex.Forms.SLBot.Tabs.Movement
             this.RCdirection.Size = new System.Drawing.Size(124, 108);
             this.RCdirection.TabIndex = 0;
             this.RCdirection.TabStop = false;
-            this.RCdirection.OnRotationChanged += new RenriVex.Forms.SLBot.Tabs.Movement.RotationCompas.RotationchangedHandler(delegate(double heading)
+            this.RCdirection.OnRotationChanged += new RenriVex.Forms.SLBot.Tabs.Movement.RotationCompass.RotationchangedHandler(delegate(double heading)
             {
                 bot.Bot.SetHeadingRotation(heading);
             });

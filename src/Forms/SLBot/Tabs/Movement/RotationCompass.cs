@@ -8,7 +8,7 @@ namespace RenriVex.Forms.SLBot.Tabs.Movement
     /// Draws a disc with a needle from the centre to the last clicked point and reports the clicked
     /// heading in degrees.
     /// </summary>
-    public class RotationCompas : PictureBox
+    public class RotationCompass : PictureBox
     {
         public delegate void RotationchangedHandler(double rotationdegrees);
         public event RotationchangedHandler OnRotationChanged;
@@ -17,9 +17,9 @@ namespace RenriVex.Forms.SLBot.Tabs.Movement
         /// Stays true until the first click. Until then, a resize puts the needle back at top
         /// centre.
         /// </summary>
-        private Boolean use = true;
+        private Boolean notClicked = true;
         private Point rotationpos = new Point();
-        public RotationCompas()
+        public RotationCompass()
         {
             // Width may not be final yet, so the resize handler sets this point again.
             rotationpos = new Point(this.Width / 2, 0);
@@ -33,36 +33,36 @@ namespace RenriVex.Forms.SLBot.Tabs.Movement
 
         private void OnMouseUp(object sender, MouseEventArgs e)
         {
-            use = false;
+            notClicked = false;
             Point middle = new Point(this.Width / 2, this.Height / 2);
             // The centre itself has no heading.
             if (e.X == middle.X && e.Y == middle.Y) return;
             rotationpos = new Point(e.X, e.Y);
-            // hypotenuse is the horizontal offset, positive left of centre, and prop is the
-            // vertical offset, positive above centre.
-            double hypotenuse = middle.X - e.X;
-            double prop = middle.Y - e.Y;
+            // dx is the horizontal offset, positive left of centre, and dy is the vertical
+            // offset, positive above centre.
+            double dx = middle.X - e.X;
+            double dy = middle.Y - e.Y;
             double degree = 0;
 
             // Degrees run clockwise from straight up: right is 90, down is 180, left is 270. For
             // example, a click 10 pixels right of and 10 above centre gives 45.
-            if (hypotenuse <= 0 && prop >= 0)
+            if (dx <= 0 && dy >= 0)
             {
-                hypotenuse *= -1;
-                degree = Math.Atan(hypotenuse / prop) * 180 / Math.PI;
+                dx *= -1;
+                degree = Math.Atan(dx / dy) * 180 / Math.PI;
             }
-            else if (hypotenuse >= 0 && prop >= 0)
+            else if (dx >= 0 && dy >= 0)
             {
-                degree = 360 - (Math.Atan(hypotenuse / prop) * 180 / Math.PI);
+                degree = 360 - (Math.Atan(dx / dy) * 180 / Math.PI);
             }
-            else if (hypotenuse >= 0 && prop <= 0)
+            else if (dx >= 0 && dy <= 0)
             {
-                prop *= -1;
-                degree = 180 + (Math.Atan(hypotenuse / prop) * 180 / Math.PI);
+                dy *= -1;
+                degree = 180 + (Math.Atan(dx / dy) * 180 / Math.PI);
             }
-            else if (hypotenuse <= 0 && prop <= 0)
+            else if (dx <= 0 && dy <= 0)
             {
-                degree = 180 - (Math.Atan(hypotenuse / prop) * 180 / Math.PI);
+                degree = 180 - (Math.Atan(dx / dy) * 180 / Math.PI);
             }
             rotation = degree;
             // Listeners get the new heading before the control repaints.
@@ -76,7 +76,7 @@ namespace RenriVex.Forms.SLBot.Tabs.Movement
 
         private void OnResize(object sender, EventArgs e)
         {
-            if (use)
+            if (notClicked)
             {
                 this.rotationpos = new Point(this.Width / 2, 0);
             }
