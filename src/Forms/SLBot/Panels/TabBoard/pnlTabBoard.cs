@@ -24,7 +24,7 @@ namespace RenriVex.Forms.SLBot.Panels.TabBoard
         public TextBox tbLog;
         public CommunicationTab CommTab;
         public InventoryTab InvTab;
-        public _DViewerTab ViewerTab;
+        public Viewer3DTab ViewerTab;
         public MovementTab MoveTab;
         public PandoraBotTab PandoBotTab;
         public ScriptSystem Scripts;
@@ -168,7 +168,7 @@ namespace RenriVex.Forms.SLBot.Panels.TabBoard
             this.tabControl1.Dock = DockStyle.Fill;
             this.CommTab = new CommunicationTab(botform);
             this.InvTab = new InventoryTab(botform);
-            this.ViewerTab = new _DViewerTab(botform);
+            this.ViewerTab = new Viewer3DTab(botform);
             this.MoveTab = new MovementTab(botform);
             this.PandoBotTab = new PandoraBotTab(botform);
             AddPage(LanguageStrings.MainTab, main);

@@ -10,7 +10,7 @@ using Tao.Platform.Windows;
 
 namespace RenriVex.Tabs.LocalObjects
 {
-    public partial class _DViewerTab : System.Windows.Forms.UserControl
+    public partial class Viewer3DTab : System.Windows.Forms.UserControl
     {
          
          
@@ -62,13 +62,13 @@ namespace RenriVex.Tabs.LocalObjects
             this.oglrenderpanel.Resize += new System.EventHandler(this.SizeChanged);
             this.oglrenderpanel.Paint += new System.Windows.Forms.PaintEventHandler(this.onPaint);
             // 
-            // _DViewerTab
+            // Viewer3DTab
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.oglrenderpanel);
             this.Controls.Add(this.btnUpdate);
-            this.Name = "_DViewer";
+            this.Name = "Viewer3DTab";
             this.Size = new System.Drawing.Size(444, 311);
             this.Load += new System.EventHandler(this.loaded);
             this.ResumeLayout(false);
@@ -89,7 +89,7 @@ namespace RenriVex.Tabs.LocalObjects
         /// never runs, so btnUpdate and oglrenderpanel stay null and every handler below checks the
         /// same flag before touching GL.
         /// </summary>
-        public _DViewerTab(frmSLBOT bot)
+        public Viewer3DTab(frmSLBOT bot)
         {
            this.Bot = bot;
             if (Program.dViewer)
