@@ -59,7 +59,7 @@ namespace RenriVex.Tabs.LocalObjects
             this.oglrenderpanel.Name = "oglrenderpanel";
             this.oglrenderpanel.Size = new System.Drawing.Size(441, 279);
             this.oglrenderpanel.TabIndex = 2;
-            this.oglrenderpanel.Resize += new System.EventHandler(this.SizeChanged);
+            this.oglrenderpanel.Resize += new System.EventHandler(this.oglrenderpanel_Resize);
             this.oglrenderpanel.Paint += new System.Windows.Forms.PaintEventHandler(this.onPaint);
             // 
             // Viewer3DTab
@@ -76,7 +76,7 @@ namespace RenriVex.Tabs.LocalObjects
         #endregion
 
         IContainer components = null;
-        private frmSLBOT Bot = null;
+        private frmSLBOT botform = null;
 
         private System.Windows.Forms.Panel oglrenderpanel;
 
@@ -89,9 +89,9 @@ namespace RenriVex.Tabs.LocalObjects
         /// never runs, so btnUpdate and oglrenderpanel stay null and every handler below checks the
         /// same flag before touching GL.
         /// </summary>
-        public Viewer3DTab(frmSLBOT bot)
+        public Viewer3DTab(frmSLBOT botform)
         {
-           this.Bot = bot;
+           this.botform = botform;
             if (Program.dViewer)
             {
                 InitializeComponent();
@@ -109,7 +109,7 @@ namespace RenriVex.Tabs.LocalObjects
         private void drawAv(Avatar avatar)
         {
             Gl.glPushMatrix();
-            LLVector3 pos = Bot.Bot.GlobalPosition((Avatar)avatar);
+            LLVector3 pos = botform.Bot.GlobalPosition(avatar);
             Gl.glTranslatef(pos.X, pos.Y, pos.Z);
             // A zero-degree rotation leaves the matrix unchanged.
             Gl.glRotatef(0.0f, 1.0f, 1.0f, 1.0f); // Rotate The Cube On X, Y & Z
@@ -162,9 +162,9 @@ namespace RenriVex.Tabs.LocalObjects
         private void renderPrim(Primitive prim)
         {
             Gl.glPushMatrix();
-            LLVector3 pos = Bot.Bot.GlobalPosition(prim);
+            LLVector3 pos = botform.Bot.GlobalPosition(prim);
             Gl.glTranslatef(pos.X, pos.Y, pos.Z);
-            LLQuaternion rot = Bot.Bot.GlobalRotation(prim);
+            LLQuaternion rot = botform.Bot.GlobalRotation(prim);
             double angle = 2 * Math.Acos(Math.Max(-1.0, Math.Min(1.0, rot.W)));
             double sin = Math.Sin(angle / 2);
             if (sin > 0.0001)
@@ -199,7 +199,7 @@ namespace RenriVex.Tabs.LocalObjects
             LLVector4 color;
             if (col != 0)
             {
-                color = new LLVector4((float)Helpers.ByteToFloat((byte)~((col) % 256), 0.0f, 1.0f), (float)Helpers.ByteToFloat((byte)~((col >> 8) % 256), 0.0f, 1.0f), (float)Helpers.ByteToFloat((byte)~((col >> 16) % 256), 0.0f, 1.0f), (float)Helpers.ByteToFloat((byte)((col >> 24) % 256), 0.0f, 1.0f));
+                color = new LLVector4(Helpers.ByteToFloat((byte)~((col) % 256), 0.0f, 1.0f), Helpers.ByteToFloat((byte)~((col >> 8) % 256), 0.0f, 1.0f), Helpers.ByteToFloat((byte)~((col >> 16) % 256), 0.0f, 1.0f), Helpers.ByteToFloat((byte)((col >> 24) % 256), 0.0f, 1.0f));
             }
             else
             {
@@ -215,28 +215,28 @@ namespace RenriVex.Tabs.LocalObjects
         private void applyTextures(uint face, LLObject.TextureEntry te)
         {
             LLColor col = LLColor.Black;
-            int textureidd = 0;
+            int textureID = 0;
             if(te.FaceTextures.Length > face)
             {
                 if (te.FaceTextures[face] != null)
                 {
                     col = te.FaceTextures[face].RGBA;
-                    textureidd = Bot.Bot.Textures.GetOglTexture(te.FaceTextures[face].TextureID);
+                    textureID = botform.Bot.Textures.GetOglTexture(te.FaceTextures[face].TextureID);
                 }
                 else
                 {
                     col = te.DefaultTexture.RGBA;
-                    textureidd = Bot.Bot.Textures.GetOglTexture(te.DefaultTexture.TextureID);
+                    textureID = botform.Bot.Textures.GetOglTexture(te.DefaultTexture.TextureID);
                 }
             }
             else
             {
                 col = te.DefaultTexture.RGBA;
-                textureidd = Bot.Bot.Textures.GetOglTexture(te.DefaultTexture.TextureID);
+                textureID = botform.Bot.Textures.GetOglTexture(te.DefaultTexture.TextureID);
             }
             // Binds the texture and sets the tint for whatever is drawn next, so it must be called
             // before the vertices of that face.
-            Gl.glBindTexture(Gl.GL_TEXTURE_2D, textureidd);
+            Gl.glBindTexture(Gl.GL_TEXTURE_2D, textureID);
             Gl.glColor4f(col.R, col.G, col.B, col.A);
         }
 
@@ -267,35 +267,35 @@ namespace RenriVex.Tabs.LocalObjects
 
             // Negate the rotation of the camera so things move
             // the right way
-            Gl.glRotated(Bot.Bot.BotRotation + 90, 0.0, 0.0, 1.0);
+            Gl.glRotated(botform.Bot.BotRotation + 90, 0.0, 0.0, 1.0);
 
             // Translate to the camera position
-            LLVector3 pos = Bot.Bot.GlobalPosition(Bot.Bot.Self.SittingOn, Bot.Bot.Self.SimPosition, Bot.Bot.Network.CurrentSim.Handle);
+            LLVector3 pos = botform.Bot.GlobalPosition(botform.Bot.Self.SittingOn, botform.Bot.Self.SimPosition, botform.Bot.Network.CurrentSim.Handle);
             // Moving the world by minus the bot's global position puts the bot at the origin,
             // which is where the camera sits.
             Gl.glTranslatef(- pos.X, - pos.Y, - pos.Z);
 
             // SimPrims and AvatarList are locked while iterating because other threads can change
             // them while a frame is drawn.
-            lock (Bot.Bot.SimPrims)
+            lock (botform.Bot.SimPrims)
             {
-                if (Bot.Bot.SimPrims.ContainsKey(Bot.Bot.Network.CurrentSim))
+                if (botform.Bot.SimPrims.ContainsKey(botform.Bot.Network.CurrentSim))
                 {
-                    foreach (Primitive prim in Bot.Bot.SimPrims[Bot.Bot.Network.CurrentSim].Values)
+                    foreach (Primitive prim in botform.Bot.SimPrims[botform.Bot.Network.CurrentSim].Values)
                     {
                         renderPrim(prim);
                     }
                 }
             }
-            lock (Bot.Bot.AvatarList)
+            lock (botform.Bot.AvatarList)
             {
-                foreach (Avatar avatar in Bot.Bot.AvatarList.Values)
+                foreach (Avatar avatar in botform.Bot.AvatarList.Values)
                 {
                     // Only avatars in the bot's current sim are drawn, and the bot itself is
                     // skipped so it does not draw a box around the camera.
-                    if (avatar.CurrentSim == Bot.Bot.Network.CurrentSim)
+                    if (avatar.CurrentSim == botform.Bot.Network.CurrentSim)
                     {
-                        if (avatar.ID != Bot.Bot.Self.AgentID)
+                        if (avatar.ID != botform.Bot.Self.AgentID)
                         {
                             drawAv(avatar);
 
@@ -440,7 +440,7 @@ namespace RenriVex.Tabs.LocalObjects
             }
         }
 
-        private void SizeChanged(object sender, EventArgs e)
+        private void oglrenderpanel_Resize(object sender, EventArgs e)
         {
             if (Program.dViewer)
             {
