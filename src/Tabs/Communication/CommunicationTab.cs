@@ -65,10 +65,10 @@ namespace RenriVex.Tabs.Communication
             }
             else //making new one
             {
-                CommunicationObject Obj = new CommunicationObject(BotFrm.Bot, ReceiverID, Session);
-                IMSessions.Add(Session, Obj);
+                CommunicationObject newSession = new CommunicationObject(BotFrm.Bot, ReceiverID, Session);
+                IMSessions.Add(Session, newSession);
 
-                ((CommunicationIMPanel)Obj.panel).OnClose += new CommunicationIMPanel.Close(CommunicationTab_OnClose);
+                ((CommunicationIMPanel)newSession.panel).OnClose += new CommunicationIMPanel.Close(CommunicationTab_OnClose);
 
                 ToolStripButton newButton = new ToolStripButton("[IM] " + ReceiverName);
                 newButton.Click += new EventHandler(IMWindowButton_Click);
@@ -76,7 +76,7 @@ namespace RenriVex.Tabs.Communication
 
                 this.toolStrip1.Items.Add(newButton);
 
-                ret = Obj;
+                ret = newSession;
             }
 
             return ret;
@@ -84,13 +84,13 @@ namespace RenriVex.Tabs.Communication
 
         public void FocusIMWindow(LLUUID Session)
         {
-            foreach (ToolStripItem obj in toolStrip1.Items)
+            foreach (ToolStripItem item in toolStrip1.Items)
             {
-                if (obj.Tag is LLUUID && (LLUUID)obj.Tag == Session)
+                if (item.Tag is LLUUID && (LLUUID)item.Tag == Session)
                 {
-                    if (obj is ToolStripButton)
+                    if (item is ToolStripButton)
                     {
-                        ToolStripButton button = (ToolStripButton)obj;
+                        ToolStripButton button = (ToolStripButton)item;
                         button.PerformClick();
                     }
                 }
@@ -99,24 +99,24 @@ namespace RenriVex.Tabs.Communication
 
         public void IncommingMessageFlash(LLUUID Session)
         {
-            foreach (ToolStripItem obj in toolStrip1.Items)
+            foreach (ToolStripItem item in toolStrip1.Items)
             {
-                if (obj.Tag is LLUUID && (LLUUID)obj.Tag == Session)
+                if (item.Tag is LLUUID && (LLUUID)item.Tag == Session)
                 {
-                    obj.ForeColor = Color.Red;
+                    item.ForeColor = Color.Red;
                 }
             }
         }
         
         public void IMWindowButtonChecked(LLUUID Session, bool check)
         {
-            foreach (ToolStripItem obj in toolStrip1.Items)
+            foreach (ToolStripItem item in toolStrip1.Items)
             {
-                if (obj.Tag is LLUUID && (LLUUID)obj.Tag == Session)
+                if (item.Tag is LLUUID && (LLUUID)item.Tag == Session)
                 {
-                    if (obj is ToolStripButton)
+                    if (item is ToolStripButton)
                     {
-                        ToolStripButton button = (ToolStripButton)obj;
+                        ToolStripButton button = (ToolStripButton)item;
                         button.CheckState = (check ? CheckState.Checked : CheckState.Unchecked);
                     }
                 }
@@ -125,33 +125,33 @@ namespace RenriVex.Tabs.Communication
 
         public void RemoveMessageFlash(LLUUID Session)
         {
-            foreach (ToolStripItem obj in toolStrip1.Items)
+            foreach (ToolStripItem item in toolStrip1.Items)
             {
-                if (obj.Tag is LLUUID && (LLUUID)obj.Tag == Session)
+                if (item.Tag is LLUUID && (LLUUID)item.Tag == Session)
                 {
-                    obj.ForeColor = Color.Black;
+                    item.ForeColor = Color.Black;
                 }
             }
         }
 
         void CommunicationTab_OnClose(LLUUID session)
         {
-            ToolStripItem BTN = null;
+            ToolStripItem closedButton = null;
 
-            foreach (ToolStripItem obj in toolStrip1.Items)
+            foreach (ToolStripItem item in toolStrip1.Items)
             {
-                if (obj.Tag is LLUUID)
+                if (item.Tag is LLUUID)
                 {
-                    if ((LLUUID)obj.Tag == session)
+                    if ((LLUUID)item.Tag == session)
                     {
-                        BTN = obj;
+                        closedButton = item;
                     }
                 }
             }
 
-            if (BTN != null)
+            if (closedButton != null)
             {
-                toolStrip1.Items.Remove(BTN);
+                toolStrip1.Items.Remove(closedButton);
             }
 
             if (curCommObject.panel is CommunicationIMPanel)
@@ -176,9 +176,9 @@ namespace RenriVex.Tabs.Communication
             CommunicationObject CommObj = GetIMSession(im.IMSessionID, im.FromAgentID, im.FromAgentName);
 
             CommObj.IncommingMessage(im.FromAgentName, im.Message);
-            LLUUID CCOSessionID = (curCommObject == null ? LLUUID.Zero : curCommObject.sessionID);
+            LLUUID currentSessionID = (curCommObject == null ? LLUUID.Zero : curCommObject.sessionID);
 
-            if (CCOSessionID != CommObj.sessionID)
+            if (currentSessionID != CommObj.sessionID)
             {
                 IncommingMessageFlash(CommObj.sessionID);
             }
@@ -230,11 +230,11 @@ namespace RenriVex.Tabs.Communication
             {
                 this.SuspendLayout();
 
-                foreach (ToolStripItem obj in toolStrip1.Items)
+                foreach (ToolStripItem item in toolStrip1.Items)
                 {
-                    if (obj is ToolStripButton)
+                    if (item is ToolStripButton)
                     {
-                        ToolStripButton button = (ToolStripButton)obj;
+                        ToolStripButton button = (ToolStripButton)item;
                         button.CheckState = CheckState.Unchecked;
                     }
                 }
@@ -319,9 +319,9 @@ namespace RenriVex.Tabs.Communication
         {
             if (curCommObject.panel is CommunicationChatPanel)
             {
-                CommunicationChatPanel ChatPan = (CommunicationChatPanel)LocalChat.panel;
+                CommunicationChatPanel chatPanel = (CommunicationChatPanel)LocalChat.panel;
 
-                BotFrm.Bot.LocalChat(ChatPan.GetChannel(), tbChatInput.Text, ChatPan.GetChatType());
+                BotFrm.Bot.LocalChat(chatPanel.GetChannel(), tbChatInput.Text, chatPanel.GetChatType());
             }
             else if (curCommObject.panel is CommunicationIMPanel)
             {
