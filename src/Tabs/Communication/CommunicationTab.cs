@@ -68,7 +68,7 @@ namespace RenriVex.Tabs.Communication
                 CommunicationObject newSession = new CommunicationObject(BotFrm.Bot, ReceiverID, Session);
                 IMSessions.Add(Session, newSession);
 
-                ((CommunicationIMPanel)newSession.panel).OnClose += new CommunicationIMPanel.Close(CommunicationTab_OnClose);
+                ((CommunicationIMPanel)newSession.panel).OnClose += new CommunicationIMPanel.Close(IMPanel_OnClose);
 
                 ToolStripButton newButton = new ToolStripButton("[IM] " + ReceiverName);
                 newButton.Click += new EventHandler(IMWindowButton_Click);
@@ -134,7 +134,7 @@ namespace RenriVex.Tabs.Communication
             }
         }
 
-        void CommunicationTab_OnClose(LLUUID session)
+        void IMPanel_OnClose(LLUUID session)
         {
             ToolStripItem closedButton = null;
 
@@ -217,16 +217,16 @@ namespace RenriVex.Tabs.Communication
             CommunicationFriendsObject.CallOnLogin();
         }
 
-        public void SetCurrentPanel(UserControl Panel)
+        public void SetCurrentPanel(UserControl panel)
         {
-            UserControl CurrentPanel = null;
+            UserControl currentPanel = null;
 
             if (curCommObject != null)
             {
-                CurrentPanel = curCommObject.panel;
+                currentPanel = curCommObject.panel;
             }
 
-            if (Panel != CurrentPanel)
+            if (panel != currentPanel)
             {
                 this.SuspendLayout();
 
@@ -239,23 +239,23 @@ namespace RenriVex.Tabs.Communication
                     }
                 }
 
-                if (Panel == CommunicationFriendsObject)
+                if (panel == CommunicationFriendsObject)
                 {
                     this.curCommObject = null;
                     splitContainer1.Panel2Collapsed = true;
 
                     tsbFriends.CheckState = CheckState.Indeterminate;
                 }
-                else if (Panel == LocalChat.panel)
+                else if (panel == LocalChat.panel)
                 {
                     this.curCommObject = LocalChat;
 
                     tsbLocalChat.ForeColor = Color.Black;
                     tsbLocalChat.CheckState = CheckState.Indeterminate;
                 }
-                else if (Panel is CommunicationIMPanel)
+                else if (panel is CommunicationIMPanel)
                 {
-                    CommunicationIMPanel imPanel = (CommunicationIMPanel)Panel;
+                    CommunicationIMPanel imPanel = (CommunicationIMPanel)panel;
 
                     if (IMSessions.ContainsKey(imPanel.SessionID))
                     {
@@ -275,7 +275,7 @@ namespace RenriVex.Tabs.Communication
                     throw new Exception("Unknown Panel Switch in CommunicationTab");
                 }
 
-                if (Panel != CommunicationFriendsObject)
+                if (panel != CommunicationFriendsObject)
                     splitContainer1.Panel2Collapsed = false;
 
                 this.toolStripContainer1.ContentPanel.Controls.Clear();
