@@ -97,7 +97,7 @@ namespace RenriVex.Tabs.Communication
             }
         }
 
-        public void IncommingMessageFlash(LLUUID Session)
+        public void IncomingMessageFlash(LLUUID Session)
         {
             foreach (ToolStripItem item in toolStrip1.Items)
             {
@@ -171,16 +171,16 @@ namespace RenriVex.Tabs.Communication
         #region Event Handlers
 
         //This method gets executed when a instant message has been recieved
-        public void IncommingInstantMessage(InstantMessage im)
+        public void IncomingInstantMessage(InstantMessage im)
         {
             CommunicationObject CommObj = GetIMSession(im.IMSessionID, im.FromAgentID, im.FromAgentName);
 
-            CommObj.IncommingMessage(im.FromAgentName, im.Message);
+            CommObj.IncomingMessage(im.FromAgentName, im.Message);
             LLUUID currentSessionID = (curCommObject == null ? LLUUID.Zero : curCommObject.sessionID);
 
             if (currentSessionID != CommObj.sessionID)
             {
-                IncommingMessageFlash(CommObj.sessionID);
+                IncomingMessageFlash(CommObj.sessionID);
             }
         }
 
@@ -200,9 +200,9 @@ namespace RenriVex.Tabs.Communication
             }
         }
 
-        public void IncommingLocalChat(string[] data)
+        public void IncomingLocalChat(string[] data)
         {
-            LocalChat.IncommingLocalChat(data[0], data[1], data[2]);
+            LocalChat.IncomingLocalChat(data[0], data[1], data[2]);
 
             if (curCommObject != this.LocalChat)
                 this.tsbLocalChat.ForeColor = Color.Red;

@@ -63,7 +63,7 @@ namespace RenriVex.Tabs.Communication
         /// Scrolls to the end only when the caret was already at the end of the text; otherwise it
         /// restores the caret.
         /// </summary>
-        public void IncommingLocalChat(string sender, string action, string message)
+        public void IncomingLocalChat(string sender, string action, string message)
         {
             bool put2bottom = false;
             int loc = panel.MessageTextBox.SelectionStart;
@@ -99,7 +99,7 @@ namespace RenriVex.Tabs.Communication
             }
         }
 
-        public void IncommingMessage(string sender, string message)
+        public void IncomingMessage(string sender, string message)
         {
             bool put2bottom = false;
             int loc = panel.MessageTextBox.SelectionStart;

@@ -75,10 +75,10 @@ namespace RenriVex.Forms.SLBot.Panels.TabBoard
                     InvTab.CallOnLogin();
                     break;
                 case SLBOTEventType.INSTANTMESSAGE:
-                    CommTab.IncommingInstantMessage((InstantMessage)data);
+                    CommTab.IncomingInstantMessage((InstantMessage)data);
                     break;
                 case SLBOTEventType.IMRECVCHAT:
-                    CommTab.IncommingLocalChat((string[])data);
+                    CommTab.IncomingLocalChat((string[])data);
                     break;
                 case SLBOTEventType.INVENTORYFOLDERDOWNLOADED:
                     if (data is InventoryFolder)
