@@ -157,7 +157,7 @@ namespace RenriVex.Tabs.Communication
                     put2bottom = true;
                 }
                 // The IM is sent before the "/me " rewrite, so the recipient gets the raw text.
-                Bot.Self.InstantMessage(targetID, message.ToString(), sessionID);
+                Bot.Self.InstantMessage(targetID, message, sessionID);
                 if (message.StartsWith("/me "))
                 {
                     message = message.Remove(0,3);
