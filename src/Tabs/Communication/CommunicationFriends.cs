@@ -157,7 +157,7 @@ namespace RenriVex.Tabs.Communication
         }
         #endregion
 
-        #region Pakets
+        #region Packets
 
         /// <summary>
         /// Callbacks are registered before InitializeComponent, so an event raised that early
@@ -168,7 +168,7 @@ namespace RenriVex.Tabs.Communication
         {
             CommTab = commTab;
 
-            CommTab.BotFrm.Bot.Network.RegisterCallback(PacketType.MuteListUpdate, new NetworkManager.PacketCallback(MuteListUpdatePacket));
+            CommTab.BotFrm.Bot.Network.RegisterCallback(PacketType.MuteListUpdate, new NetworkManager.PacketCallback(MuteListUpdateHandler));
             CommTab.BotFrm.Bot.Network.RegisterCallback(PacketType.SendXferPacket, new NetworkManager.PacketCallback(SendXferPacketHandler));
             CommTab.BotFrm.Bot.Avatars.OnAvatarNames += new AvatarManager.AvatarNamesCallback(Avatars_OnAvatarNames);
             CommTab.BotFrm.Bot.Friends.OnFriendOnline += new FriendsManager.FriendOnlineEvent(Friends_OnFriendOnline);
@@ -183,14 +183,14 @@ namespace RenriVex.Tabs.Communication
                 catch
                 { }
             });
-            CommTab.BotFrm.Bot.Friends.OnFriendshipTerminated += new FriendsManager.FriendshipTerminatedEvent(friendsManager_OnFriendshipTerminated);
+            CommTab.BotFrm.Bot.Friends.OnFriendshipTerminated += new FriendsManager.FriendshipTerminatedEvent(Friends_OnFriendshipTerminated);
 
             this.Dock = DockStyle.Fill;
             InitializeComponent();
 
-            ToolStripButton but = new ToolStripButton("Send IM");
-            but.Click += new EventHandler(SendIM);
-            toolStrip2.Items.Add(but);
+            ToolStripButton sendIMButton = new ToolStripButton("Send IM");
+            sendIMButton.Click += new EventHandler(SendIM);
+            toolStrip2.Items.Add(sendIMButton);
 
             // toolStrip2 is not added here; SetListView docks it into the right panel only while
             // the friend list is shown.
@@ -242,7 +242,7 @@ namespace RenriVex.Tabs.Communication
         /// <summary>
         /// Raised on a network thread; the removal runs later on the UI thread.
         /// </summary>
-        void friendsManager_OnFriendshipTerminated(LLUUID agentID, string Name)
+        void Friends_OnFriendshipTerminated(LLUUID agentID, string Name)
         {
             try
             {
@@ -261,16 +261,16 @@ namespace RenriVex.Tabs.Communication
             // ordering comes from BeginInvoke.
             lock (Friendlist.Items)
             {
-                foreach (ListViewItem e in Friendlist.Items)
+                foreach (ListViewItem listItem in Friendlist.Items)
                 {
-                    if (e.Tag is FriendInfo)
+                    if (listItem.Tag is FriendInfo)
                     {
-                        FriendInfo friend = (FriendInfo)e.Tag;
+                        FriendInfo friend = (FriendInfo)listItem.Tag;
                         if (agentID == friend.UUID)
                         {
                             // The item is only remembered here because removing from Items while
                             // enumerating it would throw.
-                            item = e;
+                            item = listItem;
                         }
                     }
                 }
@@ -355,7 +355,7 @@ namespace RenriVex.Tabs.Communication
         ulong XferID = 0;
         /// <summary>The cut entry at the end of the last packet of the transfer.</summary>
         byte[] MuteRest = new byte[0];
-        private void MuteListUpdatePacket(Packet packet, Simulator sim)
+        private void MuteListUpdateHandler(Packet packet, Simulator sim)
         {
             try
             {
@@ -367,7 +367,7 @@ namespace RenriVex.Tabs.Communication
 
         private void MuteListUpdateCallback(Packet packet, Simulator sim)
         {
-            libsecondlife.Packets.MuteListUpdatePacket mute = (libsecondlife.Packets.MuteListUpdatePacket)packet;
+            MuteListUpdatePacket mute = (MuteListUpdatePacket)packet;
             RequestXferPacket request = new RequestXferPacket();
             request.XferID.DeleteOnCompletion = true;
             request.XferID.Filename = mute.MuteData.Filename;
