@@ -34,7 +34,7 @@ namespace RenriVex.Tabs.Inventory
             // Expanding and selecting share one handler, so either one requests the folder's
             // contents. Collapse goes to an empty handler.
             treeView1.AfterExpand += new TreeViewEventHandler(treeview_AfterSelect);
-            treeView1.AfterCollapse += new TreeViewEventHandler(treeview_AfterSelect1);
+            treeView1.AfterCollapse += new TreeViewEventHandler(treeview_AfterCollapse);
             treeView1.AfterSelect += new TreeViewEventHandler(treeview_AfterSelect);
 
         }
@@ -131,7 +131,7 @@ namespace RenriVex.Tabs.Inventory
         }
 
 
-        private void treeview_AfterSelect1(object sender, TreeViewEventArgs e)
+        private void treeview_AfterCollapse(object sender, TreeViewEventArgs e)
         {
 
         }
@@ -145,7 +145,7 @@ namespace RenriVex.Tabs.Inventory
             
             if (lastclickedTreeViewNode != null && lastclickedTreeViewNode.Name == ifol.UUID.ToString())
             {
-                List<InventoryBase> uuidfolderstore = Bot.Inventory.Store.GetContents(ifol);
+                List<InventoryBase> folderContents = Bot.Inventory.Store.GetContents(ifol);
                 TreeNode sourceTreeNode = null;
                 lock (invcontrol.Nodes)
                 {
@@ -168,11 +168,11 @@ namespace RenriVex.Tabs.Inventory
                 if (sourceTreeNode != null)
                 {
                     // An empty folder adds no nodes, but the views are still refreshed below.
-                    if (uuidfolderstore.Count > 0)
+                    if (folderContents.Count > 0)
                     {
-                        lock (uuidfolderstore)
+                        lock (folderContents)
                         {
-                            foreach (InventoryBase inventorybase in uuidfolderstore)
+                            foreach (InventoryBase inventorybase in folderContents)
                             {
                                 // Keying by UUID makes repeated opens idempotent. An item already
                                 // in the model is not added again, and its name is not updated.
@@ -195,15 +195,15 @@ namespace RenriVex.Tabs.Inventory
             }
         }
         /// <summary>
-        /// Depth-first search below treeviewnodes for the first node whose Name equals key. The
+        /// Depth-first search below parentNode for the first node whose Name equals key. The
         /// start node itself is not compared. Returns null when nothing matches.
         /// </summary>
-        public TreeNode FindComparingNode(TreeNode treeviewnodes, string key)
+        public TreeNode FindComparingNode(TreeNode parentNode, string key)
         {
 
-            lock (treeviewnodes.Nodes)
+            lock (parentNode.Nodes)
             {
-                foreach (TreeNode treeviewnode in treeviewnodes.Nodes)
+                foreach (TreeNode treeviewnode in parentNode.Nodes)
                 {
                     if (treeviewnode.Name == key)
                     {
@@ -232,12 +232,12 @@ namespace RenriVex.Tabs.Inventory
         /// </summary>
         public void CallOnLogin()
         {
-            InventoryFolder myuuid = Bot.Inventory.Store.RootFolder;
+            InventoryFolder rootFolder = Bot.Inventory.Store.RootFolder;
             invcontrol.Nodes.Clear();
             treeView1.Nodes.Clear();
-            MyBaseNode = invcontrol.Nodes.Add(myuuid.UUID.ToString(), myuuid.Name);
-            MyBaseNode.Tag = myuuid;
-            MyTopNode = treeView1.Nodes.Add(myuuid.UUID.ToString(), myuuid.Name);
+            MyBaseNode = invcontrol.Nodes.Add(rootFolder.UUID.ToString(), rootFolder.Name);
+            MyBaseNode.Tag = rootFolder;
+            MyTopNode = treeView1.Nodes.Add(rootFolder.UUID.ToString(), rootFolder.Name);
             MyTopNode.Nodes.Add("loadtext", "loading contents");
             MyTopNode.Expand();
         }
@@ -399,9 +399,9 @@ namespace RenriVex.Tabs.Inventory
             else if (item is InventoryTexture) { Image = 37; }
             else if (item is InventoryWearable)
             {
-                WearableType type2 = ((InventoryWearable)item).WearableType;
+                WearableType wearableType = ((InventoryWearable)item).WearableType;
 
-                switch (type2)
+                switch (wearableType)
                 {
                     case WearableType.Shape: Image = 30; break;
                     case WearableType.Skin: Image = 33; break;
@@ -446,19 +446,19 @@ namespace RenriVex.Tabs.Inventory
                         {
                             ListViewItem lvi = new ListViewItem(ifol.Name);
                             lvi.Name = ifol.UUID.ToString();
-                            lvi.ImageIndex = getimagekey((InventoryBase)tn.Tag); ;
+                            lvi.ImageIndex = getimagekey((InventoryBase)tn.Tag);
                             listView1.Items.Add(lvi);
                         }
                     }
                     else if (tn.Tag is InventoryItem)
                     {
-                        InventoryItem ifol = ((InventoryItem)tn.Tag);
+                        InventoryItem invItem = ((InventoryItem)tn.Tag);
 
-                        if (ifol.ParentUUID == folder.UUID)
+                        if (invItem.ParentUUID == folder.UUID)
                         {
-                            ListViewItem lvi = new ListViewItem(ifol.Name);
-                            lvi.Name = ifol.UUID.ToString();
-                            lvi.ImageIndex = getimagekey((InventoryBase)tn.Tag); ;
+                            ListViewItem lvi = new ListViewItem(invItem.Name);
+                            lvi.Name = invItem.UUID.ToString();
+                            lvi.ImageIndex = getimagekey((InventoryBase)tn.Tag);
                             // An item whose UUID is in WearableKeys is drawn in bold. With an
                             // empty array, nothing is bold. The check is a linear scan per item.
                             lock (WearableKeys)
@@ -467,7 +467,7 @@ namespace RenriVex.Tabs.Inventory
                                 foreach (LLUUID key in WearableKeys)
                                 {
                                     
-                                    if (key == ifol.UUID)
+                                    if (key == invItem.UUID)
                                     {
                                         lvi.Font = new Font(lvi.Font, FontStyle.Bold);
                                     }
