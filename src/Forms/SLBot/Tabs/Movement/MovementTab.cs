@@ -6,18 +6,18 @@ namespace RenriVex.Forms.SLBot.Tabs.Movement
 {
     public class MovementTab : UserControl
     {
-        frmSLBOT bot;
+        frmSLBOT botform;
         RotationCompass RCdirection;
         MoveControl MCForward;
 
         IContainer components = null;
 
         /// <summary>
-        /// The bot form is kept so the compass handler can reach bot.Bot.
+        /// The bot form is kept so the compass handler can reach botform.Bot.
         /// </summary>
-        public MovementTab(frmSLBOT bot)
+        public MovementTab(frmSLBOT botform)
         {
-            this.bot = bot;
+            this.botform = botform;
             InitializeComponent();
         }
 
@@ -52,7 +52,7 @@ namespace RenriVex.Forms.SLBot.Tabs.Movement
             this.RCdirection.TabStop = false;
             this.RCdirection.OnRotationChanged += new RenriVex.Forms.SLBot.Tabs.Movement.RotationCompass.RotationchangedHandler(delegate(double heading)
             {
-                bot.Bot.SetHeadingRotation(heading);
+                botform.Bot.SetHeadingRotation(heading);
             });
             // 
             // MCForward

@@ -9,7 +9,7 @@ namespace RenriVex.Forms.SLBot.Tabs.PandoraBot
 {
     public class PandoraBotTab : UserControl
     {
-        private frmSLBOT Bot;
+        private frmSLBOT botform;
         private Label label18;
         public TextBox tbPandoraBotID;
         private TextBox textBox1;
@@ -19,9 +19,9 @@ namespace RenriVex.Forms.SLBot.Tabs.PandoraBot
         private string BotID = "";
         private System.ComponentModel.IContainer components = null;
 
-        public PandoraBotTab(frmSLBOT bot)
+        public PandoraBotTab(frmSLBOT botform)
         {
-            this.Bot = bot;
+            this.botform = botform;
 
             InitializeComponent();
         }
@@ -31,16 +31,16 @@ namespace RenriVex.Forms.SLBot.Tabs.PandoraBot
             // Trimmed so spaces around a pasted ID are neither saved nor sent. The ID is saved to
             // the config before the bot is switched over to it.
             this.BotID = tbPandoraBotID.Text.Trim();
-            this.Bot.BotConf.PandoraID = this.BotID;
+            this.botform.BotConf.PandoraID = this.BotID;
             Program.rg.Save();
-            this.Bot.Bot.setPandoraChat(this.cbPandoraEnabled.Checked, this.BotID);
+            this.botform.Bot.setPandoraChat(this.cbPandoraEnabled.Checked, this.BotID);
         }
 
         private void cbPandoraEnabled_CheckedChanged(object sender, EventArgs e)
         {
             // Uses the saved ID (loaded with the bot or last applied with Set), not whatever is
             // currently typed in the box.
-            this.Bot.Bot.setPandoraChat(this.cbPandoraEnabled.Checked, this.Bot.BotConf.PandoraID);
+            this.botform.Bot.setPandoraChat(this.cbPandoraEnabled.Checked, this.botform.BotConf.PandoraID);
         }
 
         private void tbPandoraBotID_KeyPress(object sender, KeyPressEventArgs e)
