@@ -46,7 +46,7 @@ namespace RenriVex
         /// Passes SessionID so the owner can tell which conversation to close; nothing happens when
         /// no handler is attached.
         /// </summary>
-        private void btnClose_Click(object e, EventArgs args)
+        private void btnClose_Click(object sender, EventArgs e)
         {
             if (OnClose != null)
             {
