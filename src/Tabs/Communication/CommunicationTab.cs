@@ -65,10 +65,10 @@ namespace RenriVex.Tabs.Communication
             }
             else //making new one
             {
-                CommunicationObject Obj = new CommunicationObject(BotFrm.Bot, ReceiverID, Session);
-                IMSessions.Add(Session, Obj);
+                CommunicationObject newSession = new CommunicationObject(BotFrm.Bot, ReceiverID, Session);
+                IMSessions.Add(Session, newSession);
 
-                ((CommunicationIMPanel)Obj.panel).OnClose += new CommunicationIMPanel.Close(CommunicationTab_OnClose);
+                ((CommunicationIMPanel)newSession.panel).OnClose += new CommunicationIMPanel.Close(IMPanel_OnClose);
 
                 ToolStripButton newButton = new ToolStripButton("[IM] " + ReceiverName);
                 newButton.Click += new EventHandler(IMWindowButton_Click);
@@ -76,7 +76,7 @@ namespace RenriVex.Tabs.Communication
 
                 this.toolStrip1.Items.Add(newButton);
 
-                ret = Obj;
+                ret = newSession;
             }
 
             return ret;
@@ -84,39 +84,39 @@ namespace RenriVex.Tabs.Communication
 
         public void FocusIMWindow(LLUUID Session)
         {
-            foreach (ToolStripItem obj in toolStrip1.Items)
+            foreach (ToolStripItem item in toolStrip1.Items)
             {
-                if (obj.Tag is LLUUID && (LLUUID)obj.Tag == Session)
+                if (item.Tag is LLUUID && (LLUUID)item.Tag == Session)
                 {
-                    if (obj is ToolStripButton)
+                    if (item is ToolStripButton)
                     {
-                        ToolStripButton button = (ToolStripButton)obj;
+                        ToolStripButton button = (ToolStripButton)item;
                         button.PerformClick();
                     }
                 }
             }
         }
 
-        public void IncommingMessageFlash(LLUUID Session)
+        public void IncomingMessageFlash(LLUUID Session)
         {
-            foreach (ToolStripItem obj in toolStrip1.Items)
+            foreach (ToolStripItem item in toolStrip1.Items)
             {
-                if (obj.Tag is LLUUID && (LLUUID)obj.Tag == Session)
+                if (item.Tag is LLUUID && (LLUUID)item.Tag == Session)
                 {
-                    obj.ForeColor = Color.Red;
+                    item.ForeColor = Color.Red;
                 }
             }
         }
         
         public void IMWindowButtonChecked(LLUUID Session, bool check)
         {
-            foreach (ToolStripItem obj in toolStrip1.Items)
+            foreach (ToolStripItem item in toolStrip1.Items)
             {
-                if (obj.Tag is LLUUID && (LLUUID)obj.Tag == Session)
+                if (item.Tag is LLUUID && (LLUUID)item.Tag == Session)
                 {
-                    if (obj is ToolStripButton)
+                    if (item is ToolStripButton)
                     {
-                        ToolStripButton button = (ToolStripButton)obj;
+                        ToolStripButton button = (ToolStripButton)item;
                         button.CheckState = (check ? CheckState.Checked : CheckState.Unchecked);
                     }
                 }
@@ -125,33 +125,33 @@ namespace RenriVex.Tabs.Communication
 
         public void RemoveMessageFlash(LLUUID Session)
         {
-            foreach (ToolStripItem obj in toolStrip1.Items)
+            foreach (ToolStripItem item in toolStrip1.Items)
             {
-                if (obj.Tag is LLUUID && (LLUUID)obj.Tag == Session)
+                if (item.Tag is LLUUID && (LLUUID)item.Tag == Session)
                 {
-                    obj.ForeColor = Color.Black;
+                    item.ForeColor = Color.Black;
                 }
             }
         }
 
-        void CommunicationTab_OnClose(LLUUID session)
+        void IMPanel_OnClose(LLUUID session)
         {
-            ToolStripItem BTN = null;
+            ToolStripItem closedButton = null;
 
-            foreach (ToolStripItem obj in toolStrip1.Items)
+            foreach (ToolStripItem item in toolStrip1.Items)
             {
-                if (obj.Tag is LLUUID)
+                if (item.Tag is LLUUID)
                 {
-                    if ((LLUUID)obj.Tag == session)
+                    if ((LLUUID)item.Tag == session)
                     {
-                        BTN = obj;
+                        closedButton = item;
                     }
                 }
             }
 
-            if (BTN != null)
+            if (closedButton != null)
             {
-                toolStrip1.Items.Remove(BTN);
+                toolStrip1.Items.Remove(closedButton);
             }
 
             if (curCommObject.panel is CommunicationIMPanel)
@@ -171,16 +171,16 @@ namespace RenriVex.Tabs.Communication
         #region Event Handlers
 
         //This method gets executed when a instant message has been recieved
-        public void IncommingInstantMessage(InstantMessage im)
+        public void IncomingInstantMessage(InstantMessage im)
         {
             CommunicationObject CommObj = GetIMSession(im.IMSessionID, im.FromAgentID, im.FromAgentName);
 
-            CommObj.IncommingMessage(im.FromAgentName, im.Message);
-            LLUUID CCOSessionID = (curCommObject == null ? LLUUID.Zero : curCommObject.sessionID);
+            CommObj.IncomingMessage(im.FromAgentName, im.Message);
+            LLUUID currentSessionID = (curCommObject == null ? LLUUID.Zero : curCommObject.sessionID);
 
-            if (CCOSessionID != CommObj.sessionID)
+            if (currentSessionID != CommObj.sessionID)
             {
-                IncommingMessageFlash(CommObj.sessionID);
+                IncomingMessageFlash(CommObj.sessionID);
             }
         }
 
@@ -200,9 +200,9 @@ namespace RenriVex.Tabs.Communication
             }
         }
 
-        public void IncommingLocalChat(string[] data)
+        public void IncomingLocalChat(string[] data)
         {
-            LocalChat.IncommingLocalChat(data[0], data[1], data[2]);
+            LocalChat.IncomingLocalChat(data[0], data[1], data[2]);
 
             if (curCommObject != this.LocalChat)
                 this.tsbLocalChat.ForeColor = Color.Red;
@@ -217,45 +217,45 @@ namespace RenriVex.Tabs.Communication
             CommunicationFriendsObject.CallOnLogin();
         }
 
-        public void SetCurrentPanel(UserControl Panel)
+        public void SetCurrentPanel(UserControl panel)
         {
-            UserControl CurrentPanel = null;
+            UserControl currentPanel = null;
 
             if (curCommObject != null)
             {
-                CurrentPanel = curCommObject.panel;
+                currentPanel = curCommObject.panel;
             }
 
-            if (Panel != CurrentPanel)
+            if (panel != currentPanel)
             {
                 this.SuspendLayout();
 
-                foreach (ToolStripItem obj in toolStrip1.Items)
+                foreach (ToolStripItem item in toolStrip1.Items)
                 {
-                    if (obj is ToolStripButton)
+                    if (item is ToolStripButton)
                     {
-                        ToolStripButton button = (ToolStripButton)obj;
+                        ToolStripButton button = (ToolStripButton)item;
                         button.CheckState = CheckState.Unchecked;
                     }
                 }
 
-                if (Panel == CommunicationFriendsObject)
+                if (panel == CommunicationFriendsObject)
                 {
                     this.curCommObject = null;
                     splitContainer1.Panel2Collapsed = true;
 
                     tsbFriends.CheckState = CheckState.Indeterminate;
                 }
-                else if (Panel == LocalChat.panel)
+                else if (panel == LocalChat.panel)
                 {
                     this.curCommObject = LocalChat;
 
                     tsbLocalChat.ForeColor = Color.Black;
                     tsbLocalChat.CheckState = CheckState.Indeterminate;
                 }
-                else if (Panel is CommunicationIMPanel)
+                else if (panel is CommunicationIMPanel)
                 {
-                    CommunicationIMPanel imPanel = (CommunicationIMPanel)Panel;
+                    CommunicationIMPanel imPanel = (CommunicationIMPanel)panel;
 
                     if (IMSessions.ContainsKey(imPanel.SessionID))
                     {
@@ -275,7 +275,7 @@ namespace RenriVex.Tabs.Communication
                     throw new Exception("Unknown Panel Switch in CommunicationTab");
                 }
 
-                if (Panel != CommunicationFriendsObject)
+                if (panel != CommunicationFriendsObject)
                     splitContainer1.Panel2Collapsed = false;
 
                 this.toolStripContainer1.ContentPanel.Controls.Clear();
@@ -319,9 +319,9 @@ namespace RenriVex.Tabs.Communication
         {
             if (curCommObject.panel is CommunicationChatPanel)
             {
-                CommunicationChatPanel ChatPan = (CommunicationChatPanel)LocalChat.panel;
+                CommunicationChatPanel chatPanel = (CommunicationChatPanel)LocalChat.panel;
 
-                BotFrm.Bot.LocalChat(ChatPan.GetChannel(), tbChatInput.Text, ChatPan.GetChatType());
+                BotFrm.Bot.LocalChat(chatPanel.GetChannel(), tbChatInput.Text, chatPanel.GetChatType());
             }
             else if (curCommObject.panel is CommunicationIMPanel)
             {

@@ -6,18 +6,18 @@ namespace RenriVex.Forms.SLBot.Tabs.Movement
 {
     public class MovementTab : UserControl
     {
-        frmSLBOT bot;
-        RotationCompas RCdirection;
+        frmSLBOT botform;
+        RotationCompass RCdirection;
         MoveControl MCForward;
 
         IContainer components = null;
 
         /// <summary>
-        /// The bot form is kept so the compass handler can reach bot.Bot.
+        /// The bot form is kept so the compass handler can reach botform.Bot.
         /// </summary>
-        public MovementTab(frmSLBOT bot)
+        public MovementTab(frmSLBOT botform)
         {
-            this.bot = bot;
+            this.botform = botform;
             InitializeComponent();
         }
 
@@ -38,7 +38,7 @@ namespace RenriVex.Forms.SLBot.Tabs.Movement
         private void InitializeComponent()
         {
             components = new Container();
-            this.RCdirection = new RenriVex.Forms.SLBot.Tabs.Movement.RotationCompas();
+            this.RCdirection = new RenriVex.Forms.SLBot.Tabs.Movement.RotationCompass();
             this.MCForward = new RenriVex.Forms.SLBot.Tabs.Movement.MoveControl(components);
             ((System.ComponentModel.ISupportInitialize)(this.RCdirection)).BeginInit();
             this.SuspendLayout();
@@ -50,9 +50,9 @@ namespace RenriVex.Forms.SLBot.Tabs.Movement
             this.RCdirection.Size = new System.Drawing.Size(124, 108);
             this.RCdirection.TabIndex = 0;
             this.RCdirection.TabStop = false;
-            this.RCdirection.OnRotationChanged += new RenriVex.Forms.SLBot.Tabs.Movement.RotationCompas.RotationchangedHandler(delegate(double heading)
+            this.RCdirection.OnRotationChanged += new RenriVex.Forms.SLBot.Tabs.Movement.RotationCompass.RotationchangedHandler(delegate(double heading)
             {
-                bot.Bot.SetHeadingRotation(heading);
+                botform.Bot.SetHeadingRotation(heading);
             });
             // 
             // MCForward
