@@ -14,7 +14,7 @@ namespace RenriVex
 
         public BotCore Client;
         protected NetworkManager Network;
-        private LoginParams le;
+        private LoginParams loginParams;
         private bool reconnecting = false;
         
         private Timer conchecktimer = new Timer(10000); 
@@ -34,7 +34,7 @@ namespace RenriVex
                 if ((Network.Connected == false) && (!reconnecting))
                 {
                     reconnecting = true;
-                    Network.BeginLogin(le);
+                    Network.BeginLogin(loginParams);
                 }
 
             }; 
@@ -54,15 +54,15 @@ namespace RenriVex
                 this.Client.Lastname = ln;
                 this.Client.Password = pass;
 
-                le = Network.DefaultLoginParams(
+                loginParams = Network.DefaultLoginParams(
                     this.Client.Firstname,
                     this.Client.Lastname,
                     this.Client.Password,
                     "Torneno' SL Bot 0.705", "your@ddressplz.com"
                 );
-                le.Start = startloc;
+                loginParams.Start = startloc;
             
-                Network.BeginLogin(le);
+                Network.BeginLogin(loginParams);
             }
             else
             {
@@ -98,7 +98,7 @@ namespace RenriVex
             if (login == LoginStatus.Failed)
             {
                 if (reconnecting)
-                    Network.BeginLogin(le);
+                    Network.BeginLogin(loginParams);
                 else
                     OnNetworkEvent(NetworkEventType.OFFLINE, "loginfail");
             }
@@ -108,7 +108,7 @@ namespace RenriVex
             if (reason != NetworkManager.DisconnectType.ClientInitiated)
             {
                 reconnecting = true;
-                Network.BeginLogin(le);
+                Network.BeginLogin(loginParams);
             }
             else
             {

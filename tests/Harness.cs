@@ -188,7 +188,7 @@ namespace RenriVex.Tests
             form.Bot.Lastname = names[1];
             form.Bot.Password = password;
             LoginParams login = form.Bot.Network.DefaultLoginParams(names[0], names[1], password, "tests", "tests");
-            typeof(TBNetworkManager).GetField("le", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(networking, login);
+            typeof(TBNetworkManager).GetField("loginParams", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(networking, login);
             form.Bot.Network.BeginLogin(login);
         }
 
