@@ -183,8 +183,11 @@ namespace RenriVex.Tests
             Scripts.ShowEditor();
             Ui.Eventually(delegate { return editor.Visible; }, "the editor shown");
             Ui.Run(delegate { editor.tbScript.Text = "event load { land }"; });
-            Ui.Post(editor.Close);
+            bool closeReturned = false;
+            Ui.Post(delegate { editor.Close(); closeReturned = true; });
             Ui.ClickMessageBoxButton("No");
+            // a second Close made before the first one has returned shows no box
+            Ui.Eventually(delegate { return closeReturned; }, "the first close to return");
             Assert.True(Ui.Run(delegate { return editor.Visible; }));
             Ui.Post(editor.Close);
             Ui.ClickMessageBoxButton("Yes");
